@@ -1,0 +1,4 @@
+// Stand-in for the UnityEngine namespace (Unity engine); filled by the engine stand-in.
+namespace UnityEngine
+{
+}
