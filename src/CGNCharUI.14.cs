@@ -42,6 +42,7 @@ public partial class CGNCharUI : IDisposable {
 
         m_DetailSpecialLabel = CLHSUIComponent<UILabel>.CreateUIComponent(m_SpecialPanel, "DetailLabel");
         m_ItemUseLabel = CLHSUIComponent<UILabel>.CreateUIComponent(m_SpecialPanel, "ItemUseLabel");
+        m_ItemUseLabelText = m_ItemUseLabel.m_Component.text;
         m_CountableDetailLabel = CLHSUIComponent<UILabel>.CreateUIComponent(m_SpecialPanel, "CountableDetailLabel");
 
         //Event
@@ -200,7 +201,7 @@ public partial class CGNCharUI : IDisposable {
     {
         CGNSaveData a = CGNGame.s_Singleton.m_Value.m_SaveData;
 
-        string v = m_ItemUseLabel.m_Component.text.Replace("2", (2 + CGNTeamStat.GetAddMaxOneItems(a.GetLevel())).ToString());
+        string v = m_ItemUseLabelText.Replace("2", (2 + CGNTeamStat.GetAddMaxOneItems(a.GetLevel())).ToString());
         v = v.Replace("1", (1 + CGNTeamStat.GetAddFreeOneItems(a.GetLevel())).ToString());
         m_ItemUseLabel.m_Component.text = v;
     }

@@ -370,7 +370,7 @@ public partial class CGNCharUI : IDisposable{
 		public CBilling(string publickey):base("com.example.thefinalduelkakao", publickey){
 		}
 		protected override void _ProcessConfirmBilling(CLHSBillingBase.CBillingInfo billinfo){
-			s_Singleton.m_Value.UpdateBillingUI();
+			CGNCharUI.s_Singleton.m_Value.UpdateBillingUI();
 			CGNTeamManagerBase teamman = (CGNTeamManagerBase)CLHSNetworkPlayerManagerBase.s_Singleton.m_Value;
 			// CBilling is not a MonoBehaviour, so the purchase coroutine is hosted on the
 			// framework's master behaviour. The UI is refreshed first, before the purchase is
@@ -378,17 +378,17 @@ public partial class CGNCharUI : IDisposable{
 			CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine(CLHSFrameworkBase.FrameworkCoroutine(teamman.ProcessPurchase(billinfo)));
 		}
 		protected override void StoreListBuilt(){
-			s_Singleton.m_Value.StoreListBuilt();
+			CGNCharUI.s_Singleton.m_Value.StoreListBuilt();
 		}
 		protected override void PurchaseSucceeded(string itemcode){
 			// nothing to do currently.
 		}
 		protected override void PurchaseFailed(string error){
 			// The store's error text is not shown. Every failure maps to the same message key.
-			s_Singleton.m_Value.ShowBillingMessageUI("purchase_fail", false);
+			CGNCharUI.s_Singleton.m_Value.ShowBillingMessageUI("purchase_fail", false);
 		}
 		protected override void UnprocessedItemsArePresent(){
-			s_Singleton.m_Value.ShowBillingMessageUI("have_unconfirmed_billing", true);
+			CGNCharUI.s_Singleton.m_Value.ShowBillingMessageUI("have_unconfirmed_billing", true);
 		}
 	}
 

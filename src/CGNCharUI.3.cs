@@ -800,4 +800,14 @@ public partial class CGNCharUI : IDisposable
         m_ShowingUIAfterGoldCharge = goldexchangeuifunc;
         OnLackofGoldResult(TALDELOR.CLHSUIDialog.EModalResult.MR_YES);
     }
+
+    /// <summary>
+    /// The emblem twin of ShowNoGoldDlg: acts as if yes were chosen, with the given UI queued for
+    /// after the purchase.
+    /// </summary>
+    public void ShowNoEmblemDlg(ShowUIFuncType purchaseuifunc)
+    {
+        m_ShowingUIAfterPurchase = purchaseuifunc;
+        OnLackofEmblemResult(TALDELOR.CLHSUIDialog.EModalResult.MR_YES);
+    }
 }

@@ -200,7 +200,7 @@ public partial class CGNCharUI : IDisposable {
             }
 
             // male default
-            if (m_CurrentSaveData.m_Sex == CGNTeamManagerBase.ESex.SEX_MALE) {
+            if (m_CurrentSaveData.m_Sex == CGNSaveData.ESex.SEX_MALE) {
                 for (int i = 0; i < 5; i++) {
                     m_CurrentSaveData.m_aPartItemIndices[i] = 1;
                     m_CurrentSaveData.m_aPartItemVariations[i] = (i == 1) ? 1 : 0;
@@ -274,6 +274,16 @@ public partial class CGNCharUI : IDisposable {
 
         // for server notice/mail
         RetrieveNoticeAndMail();
+    }
+    /// <summary>
+    /// Starts the store's message list request; its replies come back through NoticesIsRetrieved,
+    /// GlobalMailListRetrieved and MailListRetrieved.
+    /// </summary>
+    void RetrieveNoticeAndMail() {
+        CGNTeamManagerBase teamManager = (CGNTeamManagerBase)CLHSNetworkPlayerManagerBase.s_Singleton.m_Value;
+
+        CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine(
+            CLHSFrameworkBase.FrameworkCoroutine(teamManager.GetMessageList()));
     }
     void OutEquipWarnResultFunc(CLHSUIDialog.EModalResult result) {
         // The dialog has returned, so its reference is cleared. Only a Yes answer leaves to the
@@ -455,6 +465,24 @@ public partial class CGNCharUI : IDisposable {
         }
     }
     public void UpgradeActivated() {
+        m_WindowType = CGNCharUI.EWindowType.WINDOW_UPGRADE;
+        if (IsPopupShown())
+            return;
+
+        m_UpgradePanel.SetActive(true);
+        m_PartsPanel.m_GameObject.SetActive(false);
+        m_SpecialPanel.SetActive(false);
+        m_SkillSystemPanel.SetActive(false);
+        HideItemList();
+
+        m_ProfileButton.m_GameObject.SetActive(true);
+        m_MyCharViewPanel.m_GameObject.SetActive(true);
+
+        SetupUpgradeDetailLabel();
+
+        if (IsPopupShown()) {
+            HideTabs(true);
+        }
     }
     public void StoreActivated() {
         m_WindowType = CGNCharUI.EWindowType.WINDOW_STORE;
@@ -628,7 +656,7 @@ public partial class CGNCharUI : IDisposable {
             return true;
         }
         if (m_PaymentDiscountPanel.activeSelf) {
-            PaymentBonusPurchaseClosed();
+            PaymentDiscountPurchaseClosed();
             return true;
         }
         if (m_EquipDiscountPanel.activeSelf) {

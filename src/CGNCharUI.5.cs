@@ -573,8 +573,8 @@ public partial class CGNCharUI : IDisposable
 			}
 		}
 		
-		// Only the first four entries of oneitems are read. If all four are equal, a single
-		// "alloneitems" row shows that shared count. Otherwise each entry i becomes item 30000+i
+		// Only the first four entries of oneitems are read. If all four are equal and not zero, a
+		// single "alloneitems" row shows that shared count. Otherwise each entry i becomes item 30000+i
 		// with its count: {1,0,3,0} adds 30000 x1 and 30002 x3, and the zeros are dropped.
 		if(oneitems != null)
 		{
@@ -593,7 +593,7 @@ public partial class CGNCharUI : IDisposable
 				for(int i = 0 ; i < 4 ; i ++)
 					SetupItemRewardUI(ref index, 30000+i, oneitems[i]);
 			}
-			else
+			else if(oneitems[0] != 0)
 			{
 				// When all four rows are already used, the method returns here, and the coin sound
 				// below is not played.

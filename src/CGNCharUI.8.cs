@@ -705,7 +705,7 @@ public partial class CGNCharUI : System.IDisposable
 		// Nothing changes while a popup is shown.
 		if (IsPopupShown())
 			return;
-		if (m_WindowType == EWindowType.WINDOW_MINE)
+		if (m_WindowType == EWindowType.WINDOW_EQUIP)
 		{
 			for (int i = 0; i < 5; i++)
 			{

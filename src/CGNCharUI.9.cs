@@ -505,7 +505,7 @@ public partial class CGNCharUI : IDisposable
         m_MailMessagePanel = CLHSUIComponent<UIPanel>.CreateUIComponent(m_MailPanel, "MessagePanel");
 
         uiel = m_MailMessagePanel.m_GameObject.GetComponent<UIEventListener>();
-        
+        uiel.onClick = MailConfirmClicked;
 
         m_MailImage1 = CLHSUIComponent<UITexture>.CreateUIComponent(m_MailPanel, "Image1");
         m_MailImage2 = CLHSUIComponent<UITexture>.CreateUIComponent(m_MailPanel, "Image2");

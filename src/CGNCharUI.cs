@@ -86,7 +86,7 @@ public partial class CGNCharUI : System.IDisposable
 	private CLHSUIComponent<UIToggle> m_SpecialCheck;
 	private CLHSUIComponent<UIToggle> m_SkillSystemCheck;
 	public EWindowType m_WindowType;
-	private CGNShopItem.EPart m_PartType = CGNShopItem.EPart.Hair;
+	private CGNShopItem.EPart m_PartType = CGNShopItem.EPart.PART_HAIR;
 	private CLHSNGUIMessageBox m_CharUIMessageBox;
 	private Light m_GoalLight;
 	private Light m_KickerLight;
@@ -132,7 +132,7 @@ public partial class CGNCharUI : System.IDisposable
 	private bool m_StoreListIsSet = false;
 
 	public bool m_ShowGoldExchangeUIAfterBilling = false;
-	public ShowUIFuncType m_ShowingUIAfterGoldExchange = ShowUIFuncType.None;
+	public ShowUIFuncType m_ShowingUIAfterGoldExchange = null;
 
 	// for ITEM billing
 	public bool m_GameSelectBilling = false;
@@ -143,7 +143,7 @@ public partial class CGNCharUI : System.IDisposable
 	public CLHSUIComponent<UIButton> m_BillingResultCloseButton;
 
 	private bool m_BillingSuccess = false;
-	public ShowUIFuncType m_ShowingUIAfterPurchase = ShowUIFuncType.None;
+	public ShowUIFuncType m_ShowingUIAfterPurchase = null;
 
 	// goldexchange
 	private GameObject m_GoldExchangePanel;
@@ -169,7 +169,7 @@ public partial class CGNCharUI : System.IDisposable
 	private GameObject m_GoldChargePanel;
 	private CGoldChargeDirectOnePanel[] m_aGoldChargeDirectOnePanels;
 	private CGoldChargeDirectOnePanel m_GoldChargeDirectDailyBonusPanel;
-	private ShowUIFuncType m_ShowingUIAfterGoldCharge = ShowUIFuncType.None;
+	private ShowUIFuncType m_ShowingUIAfterGoldCharge = null;
 
 	// potion discount
 	private GameObject m_PotionDiscountPanel;
@@ -401,7 +401,7 @@ public partial class CGNCharUI : System.IDisposable
 	private int m_NumSkillLotteryResults;
 	private StrSkillLotteryResult[] m_aSkillLotteryResults;
 	private int m_CurrentSkillLotteryResultIndex;
-	private ESkillLotteryStatus m_SkillLotteryStatus = ESkillLotteryStatus.Idle;
+	private ESkillLotteryStatus m_SkillLotteryStatus = ESkillLotteryStatus.READY;
 	private int m_SkillNumLotteryRoll;
 	private float m_SkillLotteryStatusStartTime;
 	private float m_SkillLotteryRollingTime = 2.0f;
@@ -461,6 +461,10 @@ public partial class CGNCharUI : System.IDisposable
 	private CLHSUIComponent<UIButton> m_Buy10SpecialButton;
 	private CLHSUIComponent<UILabel> m_DetailSpecialLabel;
 	private CLHSUIComponent<UILabel> m_ItemUseLabel;
+	/// <summary>
+	/// The item-use label's text from the string table, with its "2" and "1" placeholders.
+	/// </summary>
+	private string m_ItemUseLabelText;
 	private CLHSUIComponent<UILabel> m_CountableDetailLabel;
 	private CLHSUIComponent<UILabel> m_SelectedSpecialNameLabel;
 	private CLHSUIComponent<UILabel> m_SelectedSpecialGoldLabel;

@@ -355,6 +355,11 @@ public class CGNGame : MonoBehaviour
             new CLHSURLImageManager();
 
             new CGNRankingManager();
+            // The team manager registers itself as CLHSNetworkPlayerManagerBase.s_Singleton.
+            if (c_ClientGame)
+                new CGNTeamManager_ClientStore();
+            else
+                new CGNTeamManager_WebStore();
 
             CGNShopItemManager shopItems = CGNShopItemManager.Load();
             if (shopItems == null)
@@ -418,7 +423,7 @@ public class CGNGame : MonoBehaviour
                 TimeSpan diff = (CLHSTime.GetCurrentDateTime() - s_LastEnterTime);
                 // This takes the return-to-login path and returns before the billing and
                 // friend-match handling below.
-                if (diff.Hours >= 1) { s_LastEnterTime = CLHSTime.GetCurrentDateTime(); if (m_CharViewFramework != null) { m_CharViewFramework.ReturnToLogin(); return; } }
+                if (diff.TotalHours >= 1) { s_LastEnterTime = CLHSTime.GetCurrentDateTime(); if (m_CharViewFramework != null) { m_CharViewFramework.ReturnToLogin(); return; } }
                 else if (diff.TotalMinutes > 40) { s_LastEnterTime = CLHSTime.GetCurrentDateTime().AddMinutes(-40); }
             }
             /// @note: It need. Because billing can be progressed with UserData load overwrited.

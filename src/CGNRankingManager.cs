@@ -83,7 +83,7 @@ public class CGNRankingManager : IDisposable
         #region Virtual ILHSSerializable Interface
         public string GetFullFileName(string name)
         {
-            return "SAVE/Ranking.dat";
+            return string.Format("SAVE/{0}.dat", name);
         }
 
         public bool _Serialize_DontCall_(CLHSSerializerBase ser)
@@ -581,8 +581,8 @@ public class CGNRankingManager : IDisposable
             data["ix"] = CLHSNetworkPlayerManagerBase.s_MyUserIndex;
             data["lv"] = savedata.GetLevel();
             data["nn"] = m_AES.AESEncrypt256(nickname);
-            data["nnfont"] = savedata.m_NickFont;
-            data["pr"] = savedata.m_PortraitCode;
+            data["nnfont"] = nickfont;
+            data["pr"] = portraitcode;
             data["prurl"] = m_AES.AESEncrypt256(portraiturl);
             data["win"] = (int)savedata.m_NumWin;
             data["lose"] = (int)savedata.m_NumLose;

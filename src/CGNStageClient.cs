@@ -285,7 +285,7 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 			// appears on the match where it is first reached.
 			bool alreadyreached = !(achievementBase.m_CurrentData.m_TargetReachedCount == 0);
 			
-			achievement.CheckAchievement((int)CGNAchievementManager.AchievementGroup.GAME_WIN, this,
+			achievement.CheckAchievement((int)CGNAchievementBase.ECode.CODE_WIN, this,
 				(int)saveData.m_NumMultiplayGames, (int)saveData.m_NumSerialWins);
 			
 			if (!alreadyreached && achievementBase.m_CurrentData.m_TargetReachedCount != 0)
@@ -300,12 +300,12 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 		{
 			if (m_TotalFirstScore.m_TotalScore == m_TotalLastScore.m_TotalScore)
 			{
-				achievement.CheckAchievement((int)CGNAchievementManager.AchievementGroup.GAME_DRAW, this,
+				achievement.CheckAchievement((int)CGNAchievementBase.ECode.CODE_DRAW, this,
 					(int)saveData.m_NumMultiplayGames, (int)saveData.m_NumSerialWins);
 			}
 			else
 			{
-				achievement.CheckAchievement((int)CGNAchievementManager.AchievementGroup.GAME_LOSE, this,
+				achievement.CheckAchievement((int)CGNAchievementBase.ECode.CODE_LOSE, this,
 					(int)saveData.m_NumMultiplayGames, (int)saveData.m_NumSerialWins);
 				
 				// Exactly three losses in a row, not three or more, shows the potion discount.

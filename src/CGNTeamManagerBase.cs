@@ -179,7 +179,7 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
             Disconnect();
             if (m_CurrentMode == EMode.MODE_GAME)
             {
-                CGNStageClient.s_Singleton.m_Value.m_Owner.ReturnToCharView();
+                CGNStageClient.s_Singleton.m_Value.m_Owner.ReturnToCharView(true);
             }
             else
             {
@@ -211,7 +211,7 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
         // A box left from an earlier attempt is closed first so only one connecting dialog is
         // open.
         DestroyConnectingMessageBox();
-        CGNGame.s_Singleton.m_Value.m_BattleModeFramework.CloseQuitDialog();
+        CGNGame.s_Singleton.m_Value.m_BattleModeFramework.CloseQuitDialog(true);
 
         if (mode == EMode.MODE_GAME)
         {
@@ -322,7 +322,7 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
                     CGNCharUI.s_Singleton.m_Value.m_GameSelectBilling = true;
                 }
 
-                stageclient.m_Owner.ReturnToCharView();
+                stageclient.m_Owner.ReturnToCharView(true);
 
                 return;
             }
@@ -336,13 +336,13 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
             else if (stageclient.m_GameType == CGNStageBase.EGameType.GAME_FRIENDMATCH)
             {
                 // Friend match rooms are named from the UID, hidden and hold one player.
-                PhotonNetwork.CreateRoom(CGNCommonDatum.s_UID + "_Match_", false, true, 1, m_CustomRoomProperties, null);
+                PhotonNetwork.CreateRoom(CLHSCommonDatum.s_UID + "_Match_", false, true, 1, m_CustomRoomProperties, null);
             }
         }
         else
         {
             // Store and profile operations use a private one-player room named from the UID.
-            PhotonNetwork.CreateRoom(CGNCommonDatum.s_UID + "_Store_", false, false, 1 /* max players in room*/, m_CustomRoomProperties, null);
+            PhotonNetwork.CreateRoom(CLHSCommonDatum.s_UID + "_Store_", false, false, 1 /* max players in room*/, m_CustomRoomProperties, null);
         }
     }
 
@@ -359,7 +359,7 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
         // an open two-player room with a server-chosen name is created for others to join.
         if (icode != CGNSaveData.EGameCounterCode.NONE)
         {
-            PhotonNetwork.CreateRoom(CGNCommonDatum.s_UID + "_Special_", false, false, 1, m_CustomRoomProperties, null);
+            PhotonNetwork.CreateRoom(CLHSCommonDatum.s_UID + "_Special_", false, false, 1, m_CustomRoomProperties, null);
         }
         else
         {
@@ -382,7 +382,7 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
 
             if (CGNStageClient.s_Singleton.m_Value != null)
             {
-                CGNGame.s_Singleton.m_Value.m_BattleModeFramework.CloseQuitDialog();
+                CGNGame.s_Singleton.m_Value.m_BattleModeFramework.CloseQuitDialog(true);
             }
             else if (CGNCharUI.s_Singleton.m_Value == null)
             {
@@ -444,7 +444,7 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
                 }
             }
 
-            CGNGame.s_Singleton.m_Value.m_BattleModeFramework.CloseQuitDialog();
+            CGNGame.s_Singleton.m_Value.m_BattleModeFramework.CloseQuitDialog(true);
         }
         else
         {
@@ -459,7 +459,7 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
         CGNSaveData savedata = CGNGame.s_Singleton.m_Value.m_SaveData;
         Dictionary<byte, object> customparam = new Dictionary<byte, object>();
 
-        customparam[(byte)CGNPacket.EPKey.HARDWARE_ID] = CGNCommonDatum.s_HardwareID;
+        customparam[(byte)CGNPacket.EPKey.HARDWARE_ID] = CLHSCommonDatum.s_HardwareID;
 
         CGNStageClient stageclient = CGNStageClient.s_Singleton.m_Value;
         if (stageclient == null)
@@ -632,11 +632,11 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
                         // SetupWithSaveData computed.
                         teamstat.Revert();
 
-                        // The local save data just received as MALE makes the initial setting
+                        // The local save data just received with no sex set makes the initial setting
                         // screen appear; any other value goes straight to the normal screen.
                         if (team == m_MyPlayer && CGNCharUI.s_Singleton.m_Value != null)
                         {
-                            if (savedata.m_Sex == CGNSaveData.ESex.MALE)
+                            if (savedata.m_Sex == CGNSaveData.ESex.SEX_NONE)
                             {
                                 CGNCharUI.s_Singleton.m_Value.ShowInitSettingUI();
                             }
@@ -1152,7 +1152,7 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
 
         if (CGNStageClient.s_Singleton.m_Value != null)
         {
-            CGNGame.s_Singleton.m_Value.m_BattleModeFramework.CloseQuitDialog();
+            CGNGame.s_Singleton.m_Value.m_BattleModeFramework.CloseQuitDialog(true);
         }
         else if (CGNCharUI.s_Singleton.m_Value != null)
         {
@@ -1189,7 +1189,7 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
 			Disconnect();
 			if (stageclient != null) {
 				stageclient.m_IsAbandoning = false;
-				stageclient.m_Owner.ReturnToCharView();
+				stageclient.m_Owner.ReturnToCharView(true);
 				return;
 			}
 
@@ -1201,7 +1201,7 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
         // returns quietly.
         if (CGNStageClient.s_Singleton.m_Value != null)
         {
-            CGNGame.s_Singleton.m_Value.m_BattleModeFramework.CloseQuitDialog();
+            CGNGame.s_Singleton.m_Value.m_BattleModeFramework.CloseQuitDialog(true);
         }
         else if (CGNCharUI.s_Singleton.m_Value == null)
         {
@@ -1242,7 +1242,7 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
     {
         if (CGNStageClient.s_Singleton.m_Value != null)
         {
-            CGNStageClient.s_Singleton.m_Value.m_Owner.ReturnToCharView();
+            CGNStageClient.s_Singleton.m_Value.m_Owner.ReturnToCharView(true);
         }
         else if (CGNCharUI.s_Singleton.m_Value != null)
         {
@@ -1279,7 +1279,7 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
 
         if(CGNStageClient.s_Singleton.m_Value != null)
         {
-            CGNStageClient.s_Singleton.m_Value.m_Owner.ReturnToCharView();
+            CGNStageClient.s_Singleton.m_Value.m_Owner.ReturnToCharView(true);
         }
         else if(CGNCharUI.s_Singleton.m_Value != null)
         {

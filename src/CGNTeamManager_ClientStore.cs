@@ -1441,7 +1441,7 @@ public partial class CGNTeamManager_ClientStore : CGNTeamManagerBase
             case 10:
                 if (!enabledailygoldbonus)
                 {
-                    charui.GoldChargeConfirmFailed();
+                    charui.GoldChargeConfirmFailed(null);
                     yield break;
                 }
 
