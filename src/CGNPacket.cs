@@ -247,9 +247,9 @@ public class CGNPacket
 	}
 
 	/// <summary>
-	/// Parameter keys of the custom packets (a byte each).
+	/// Parameter keys of the custom packets (sent as a byte each; callers add an offset to a key).
 	/// </summary>
-	public enum EPKey : byte
+	public enum EPKey : int
 	{
 		BACKNUMBER	= 1,
 		BALLPOS_X	= 2,

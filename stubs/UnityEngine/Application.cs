@@ -1,0 +1,402 @@
+// Stand-in for UnityEngine's Application, Time, Screen, Input, PlayerPrefs, SystemInfo, QualitySettings, Debug and AsyncOperation (Unity engine).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+
+namespace UnityEngine
+{
+	public enum RuntimePlatform
+	{
+		OSXEditor = 0,
+		OSXPlayer = 1,
+		WindowsPlayer = 2,
+		OSXWebPlayer = 3,
+		OSXDashboardPlayer = 4,
+		WindowsWebPlayer = 5,
+		WindowsEditor = 7,
+		IPhonePlayer = 8,
+		Android = 11,
+		LinuxPlayer = 13,
+	}
+
+	public enum SystemLanguage
+	{
+		Afrikaans = 0,
+		Arabic = 1,
+		Basque = 2,
+		Belarusian = 3,
+		Bulgarian = 4,
+		Catalan = 5,
+		Chinese = 6,
+		Czech = 7,
+		Danish = 8,
+		Dutch = 9,
+		English = 10,
+		Estonian = 11,
+		Faroese = 12,
+		Finnish = 13,
+		French = 14,
+		German = 15,
+		Greek = 16,
+		Hebrew = 17,
+		Icelandic = 19,
+		Indonesian = 20,
+		Italian = 21,
+		Japanese = 22,
+		Korean = 23,
+		Latvian = 24,
+		Lithuanian = 25,
+		Norwegian = 26,
+		Polish = 27,
+		Portuguese = 28,
+		Romanian = 29,
+		Russian = 30,
+		SerboCroatian = 31,
+		Slovak = 32,
+		Slovenian = 33,
+		Spanish = 34,
+		Swedish = 35,
+		Thai = 36,
+		Turkish = 37,
+		Ukrainian = 38,
+		Vietnamese = 39,
+		Hungarian = 18,
+		Unknown = 40,
+	}
+
+	/// <summary>A level load in progress; done at the end of the frame that asked for it.</summary>
+	public class AsyncOperation : YieldInstruction
+	{
+		internal bool m_Done;
+
+		public bool isDone { get { return m_Done; } }
+
+		public float progress { get { return m_Done ? 1f : 0f; } }
+	}
+
+	public static class Application
+	{
+		public static bool runInBackground;
+
+		/// <summary>This stand-in runs as a desktop Linux player.</summary>
+		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+
+		public static bool isPlaying { get { return true; } }
+
+		public static string loadedLevelName { get { return EngineHost.s_LoadedLevelName; } }
+
+		public static string persistentDataPath { get { return EnsureDir(EngineHost.DataDir); } }
+
+		public static string temporaryCachePath { get { return EnsureDir(Path.Combine(EngineHost.DataDir, "cache")); } }
+
+		/// <summary>Files shipped with the program: ResourcesDir/StreamingAssets.</summary>
+		public static string streamingAssetsPath { get { return Path.Combine(EngineHost.ResourcesDir, "StreamingAssets"); } }
+
+		static string EnsureDir(string dir)
+		{
+			Directory.CreateDirectory(dir);
+			return dir;
+		}
+
+		/// <summary>Drops the objects not kept by DontDestroyOnLoad and builds the level, at the end of this frame.</summary>
+		public static void LoadLevel(string name) { EngineHost.RequestLevel(name, null); }
+
+		public static AsyncOperation LoadLevelAsync(string name)
+		{
+			AsyncOperation op = new AsyncOperation();
+			EngineHost.RequestLevel(name, op);
+			return op;
+		}
+
+		/// <summary>Asks the host to end the program (EngineHost.QuitRequested).</summary>
+		public static void Quit() { EngineHost.RequestQuit(); }
+
+		/// <summary>No browser here: the URL is logged.</summary>
+		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
+	}
+
+	/// <summary>Frame time: a fixed 1/30 s per frame (scaled by timeScale).</summary>
+	public static class Time
+	{
+		internal const float c_FrameTime = 1f / 30f;
+
+		public static float timeScale = 1f;
+
+		public static float deltaTime { get { return c_FrameTime * timeScale; } }
+
+		public static float fixedDeltaTime
+		{
+			get { return c_FrameTime * timeScale; }
+			set { }
+		}
+
+		public static float time { get { return (float)EngineHost.s_Time; } }
+	}
+
+	public static class Screen
+	{
+		public static int width { get { return 1280; } }
+
+		public static int height { get { return 720; } }
+	}
+
+	public static class SleepTimeout
+	{
+	}
+
+	public enum ScreenOrientation
+	{
+		Unknown = 0,
+		Portrait = 1,
+		PortraitUpsideDown = 2,
+		LandscapeLeft = 3,
+		Landscape = 3,
+		LandscapeRight = 4,
+		AutoRotation = 5,
+	}
+
+	public enum KeyCode
+	{
+		None = 0,
+		Backspace = 8,
+		Tab = 9,
+		Clear = 12,
+		Return = 13,
+		Pause = 19,
+		Escape = 27,
+		Space = 32,
+		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+		Delete = 127,
+		UpArrow = 273,
+		DownArrow = 274,
+		RightArrow = 275,
+		LeftArrow = 276,
+		Insert = 277,
+		Home = 278,
+		End = 279,
+		PageUp = 280,
+		PageDown = 281,
+		F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
+		RightShift = 303,
+		LeftShift = 304,
+		RightControl = 305,
+		LeftControl = 306,
+		RightAlt = 307,
+		LeftAlt = 308,
+		Menu = 319,
+		Mouse0 = 323,
+		Mouse1 = 324,
+		Mouse2 = 325,
+	}
+
+	/// <summary>Keys and mouse as the host sets them (EngineHost.PressKey/SetMouse); no touches.</summary>
+	public static class Input
+	{
+		static HashSet<KeyCode> s_Pending = new HashSet<KeyCode>();
+		static HashSet<KeyCode> s_Down = new HashSet<KeyCode>();
+		static HashSet<KeyCode> s_Held = new HashSet<KeyCode>();
+		static HashSet<KeyCode> s_Up = new HashSet<KeyCode>();
+		static HashSet<KeyCode> s_Releasing = new HashSet<KeyCode>();
+		static Vector3 s_MousePosition;
+		static bool s_MouseWanted;
+		static bool s_MouseHeld;
+		static bool s_MouseDown;
+		static bool s_MouseUp;
+
+		internal static void PressKey(KeyCode key) { s_Pending.Add(key); }
+
+		internal static void SetMouse(Vector3 pos, bool down)
+		{
+			s_MousePosition = pos;
+			s_MouseWanted = down;
+		}
+
+		/// <summary>Keys pressed last frame go up, pending keys go down; mouse edges from the wanted state.</summary>
+		internal static void BeginFrame()
+		{
+			s_Up.Clear();
+			foreach (KeyCode k in s_Releasing)
+			{
+				s_Held.Remove(k);
+				s_Up.Add(k);
+			}
+			s_Releasing.Clear();
+			s_Down.Clear();
+			foreach (KeyCode k in s_Pending)
+			{
+				s_Down.Add(k);
+				s_Held.Add(k);
+				s_Releasing.Add(k);
+			}
+			s_Pending.Clear();
+			s_MouseDown = s_MouseWanted && !s_MouseHeld;
+			s_MouseUp = !s_MouseWanted && s_MouseHeld;
+			s_MouseHeld = s_MouseWanted;
+		}
+
+		internal static void Reset()
+		{
+			s_Pending.Clear();
+			s_Down.Clear();
+			s_Held.Clear();
+			s_Up.Clear();
+			s_Releasing.Clear();
+			s_MousePosition = Vector3.zero;
+			s_MouseWanted = false;
+			s_MouseHeld = false;
+			s_MouseDown = false;
+			s_MouseUp = false;
+		}
+
+		public static bool GetKey(KeyCode key) { return s_Held.Contains(key); }
+
+		public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
+
+		public static bool GetKeyUp(KeyCode key) { return s_Up.Contains(key); }
+
+		public static Vector3 mousePosition { get { return s_MousePosition; } }
+
+		public static bool GetMouseButton(int button) { return button == 0 && s_MouseHeld; }
+
+		public static bool GetMouseButtonDown(int button) { return button == 0 && s_MouseDown; }
+
+		public static bool GetMouseButtonUp(int button) { return button == 0 && s_MouseUp; }
+	}
+
+	/// <summary>Key/value settings kept in DataDir/playerprefs.txt (one escaped key, type and value a line).</summary>
+	public static class PlayerPrefs
+	{
+		static Dictionary<string, object> s_Values;
+
+		static string FilePath { get { return Path.Combine(EngineHost.DataDir, "playerprefs.txt"); } }
+
+		static Dictionary<string, object> Values
+		{
+			get
+			{
+				if (s_Values == null)
+				{
+					s_Values = new Dictionary<string, object>();
+					if (File.Exists(FilePath))
+					{
+						foreach (string line in File.ReadAllLines(FilePath))
+						{
+							string[] parts = line.Split('\t');
+							if (parts.Length != 3)
+							{
+								continue;
+							}
+							string key = Uri.UnescapeDataString(parts[0]);
+							string value = Uri.UnescapeDataString(parts[2]);
+							if (parts[1] == "i")
+							{
+								s_Values[key] = int.Parse(value);
+							}
+							else if (parts[1] == "f")
+							{
+								s_Values[key] = float.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
+							}
+							else
+							{
+								s_Values[key] = value;
+							}
+						}
+					}
+				}
+				return s_Values;
+			}
+		}
+
+		public static void Save()
+		{
+			StringBuilder sb = new StringBuilder();
+			foreach (KeyValuePair<string, object> p in Values)
+			{
+				string type = p.Value is int ? "i" : (p.Value is float ? "f" : "s");
+				string value = p.Value is float ? ((float)p.Value).ToString("R", System.Globalization.CultureInfo.InvariantCulture) : p.Value.ToString();
+				sb.Append(Uri.EscapeDataString(p.Key)).Append('\t').Append(type).Append('\t').Append(Uri.EscapeDataString(value)).Append('\n');
+			}
+			Directory.CreateDirectory(EngineHost.DataDir);
+			File.WriteAllText(FilePath, sb.ToString());
+		}
+
+		internal static void Reset() { s_Values = null; }
+
+		static void Set(string key, object value)
+		{
+			Values[key] = value;
+			Save();
+		}
+
+		public static void SetString(string key, string value) { Set(key, value ?? ""); }
+
+		public static void SetFloat(string key, float value) { Set(key, value); }
+
+		public static string GetString(string key) { return GetString(key, ""); }
+
+		public static string GetString(string key, string defaultValue)
+		{
+			object v;
+			return Values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue;
+		}
+	}
+
+	public static class SystemInfo
+	{
+		/// <summary>This machine's memory in MB.</summary>
+		public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); } }
+
+		/// <summary>This device's ID: made once (a GUID's hex digits) and kept in DataDir/deviceid.txt.</summary>
+		public static string deviceUniqueIdentifier
+		{
+			get
+			{
+				string file = Path.Combine(EngineHost.DataDir, "deviceid.txt");
+				if (File.Exists(file))
+				{
+					return File.ReadAllText(file).Trim();
+				}
+				string id = Guid.NewGuid().ToString("N");
+				Directory.CreateDirectory(EngineHost.DataDir);
+				File.WriteAllText(file, id);
+				return id;
+			}
+		}
+	}
+
+	public static class QualitySettings
+	{
+		static int s_Level = 2;
+
+		public static void SetQualityLevel(int index) { s_Level = index; }
+
+		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { s_Level = index; }
+
+		internal static void Reset() { s_Level = 2; }
+	}
+
+	/// <summary>Log output goes to standard error.</summary>
+	public static class Debug
+	{
+		/// <summary>This stand-in is a release player.</summary>
+		public static bool isDebugBuild { get { return false; } }
+
+		public static void Log(object message) { Console.Error.WriteLine(message); }
+
+		public static void Log(object message, Object context) { Log(message); }
+
+		public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
+
+		public static void LogWarning(object message, Object context) { LogWarning(message); }
+
+		public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
+
+		public static void LogError(object message, Object context) { LogError(message); }
+
+		public static void LogException(Exception exception) { Console.Error.WriteLine("Exception: " + exception); }
+
+		public static void LogException(Exception exception, Object context) { LogException(exception); }
+	}
+}

@@ -1,0 +1,488 @@
+// Stand-in for the UnityEngine maths types (Unity engine): Mathf, Vector2/3/4, Quaternion, Matrix4x4, Color, Color32, Rect, Bounds, Random.
+using System;
+
+namespace UnityEngine
+{
+	public static class Mathf
+	{
+		public const float PI = (float)Math.PI;
+		public const float Deg2Rad = PI / 180f;
+		public const float Rad2Deg = 180f / PI;
+		public const float Epsilon = float.Epsilon;
+
+		public static float Sin(float f) { return (float)Math.Sin(f); }
+		public static float Cos(float f) { return (float)Math.Cos(f); }
+		public static float Tan(float f) { return (float)Math.Tan(f); }
+		public static float Asin(float f) { return (float)Math.Asin(f); }
+		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
+		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
+		public static float Abs(float f) { return Math.Abs(f); }
+		public static int Abs(int v) { return Math.Abs(v); }
+		public static float Max(float a, float b) { return a > b ? a : b; }
+		public static int Max(int a, int b) { return a > b ? a : b; }
+		public static float Log(float f) { return (float)Math.Log(f); }
+		public static float Floor(float f) { return (float)Math.Floor(f); }
+		public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
+		public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
+		public static float Clamp(float value, float min, float max) { return value < min ? min : (value > max ? max : value); }
+		public static int Clamp(int value, int min, int max) { return value < min ? min : (value > max ? max : value); }
+		public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
+		public static float Repeat(float t, float length) { return t - Floor(t / length) * length; }
+	}
+
+	public struct Vector2
+	{
+		public float x;
+		public float y;
+
+		public Vector2(float x, float y) { this.x = x; this.y = y; }
+
+		public static Vector2 zero { get { return new Vector2(0f, 0f); } }
+		public static Vector2 one { get { return new Vector2(1f, 1f); } }
+		public static Vector2 up { get { return new Vector2(0f, 1f); } }
+		public static Vector2 right { get { return new Vector2(1f, 0f); } }
+
+		public float this[int i]
+		{
+			get { return i == 0 ? x : y; }
+			set { if (i == 0) x = value; else y = value; }
+		}
+		public float magnitude { get { return Mathf.Sqrt(x * x + y * y); } }
+		public float sqrMagnitude { get { return x * x + y * y; } }
+		public Vector2 normalized
+		{
+			get
+			{
+				float m = magnitude;
+				return m > 1E-05f ? this / m : zero;
+			}
+		}
+		public void Normalize() { this = normalized; }
+		public void Set(float nx, float ny) { x = nx; y = ny; }
+
+		public static float Dot(Vector2 a, Vector2 b) { return a.x * b.x + a.y * b.y; }
+		public static Vector2 Scale(Vector2 a, Vector2 b) { return new Vector2(a.x * b.x, a.y * b.y); }
+		public static Vector2 Max(Vector2 a, Vector2 b) { return new Vector2(Mathf.Max(a.x, b.x), Mathf.Max(a.y, b.y)); }
+
+		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
+		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
+		public static Vector2 operator -(Vector2 a) { return new Vector2(-a.x, -a.y); }
+		public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
+		public static Vector2 operator *(float d, Vector2 a) { return new Vector2(a.x * d, a.y * d); }
+		public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
+		public static bool operator ==(Vector2 a, Vector2 b) { return (a - b).sqrMagnitude < 9.99999944E-11f; }
+		public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
+		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0f); }
+		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
+
+		public override bool Equals(object other) { return other is Vector2 && x.Equals(((Vector2)other).x) && y.Equals(((Vector2)other).y); }
+		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2); }
+		public override string ToString() { return string.Format("({0:F1}, {1:F1})", x, y); }
+	}
+
+	public struct Vector3
+	{
+		public float x;
+		public float y;
+		public float z;
+
+		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
+		public Vector3(float x, float y) { this.x = x; this.y = y; z = 0f; }
+
+		public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
+		public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
+		public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
+		public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
+		public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
+
+		public float this[int i]
+		{
+			get { return i == 0 ? x : (i == 1 ? y : z); }
+			set { if (i == 0) x = value; else if (i == 1) y = value; else z = value; }
+		}
+		public float magnitude { get { return Mathf.Sqrt(x * x + y * y + z * z); } }
+		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
+		public Vector3 normalized { get { return Normalize(this); } }
+		public void Normalize() { this = Normalize(this); }
+		public void Set(float nx, float ny, float nz) { x = nx; y = ny; z = nz; }
+		public void Scale(Vector3 s) { x *= s.x; y *= s.y; z *= s.z; }
+
+		public static Vector3 Normalize(Vector3 v)
+		{
+			float m = v.magnitude;
+			return m > 1E-05f ? v / m : zero;
+		}
+		public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
+		public static Vector3 Cross(Vector3 a, Vector3 b) { return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x); }
+		public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
+		public static Vector3 Max(Vector3 a, Vector3 b) { return new Vector3(Mathf.Max(a.x, b.x), Mathf.Max(a.y, b.y), Mathf.Max(a.z, b.z)); }
+
+		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
+		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
+		public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
+		public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
+		public static Vector3 operator *(float d, Vector3 a) { return new Vector3(a.x * d, a.y * d, a.z * d); }
+		public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
+		public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).sqrMagnitude < 9.99999944E-11f; }
+		public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
+
+		public override bool Equals(object other) { return other is Vector3 && x.Equals(((Vector3)other).x) && y.Equals(((Vector3)other).y) && z.Equals(((Vector3)other).z); }
+		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2); }
+		public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1})", x, y, z); }
+	}
+
+	public struct Vector4
+	{
+		public float x;
+		public float y;
+		public float z;
+		public float w;
+
+		public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+
+		public static Vector4 zero { get { return new Vector4(0f, 0f, 0f, 0f); } }
+		public static Vector4 one { get { return new Vector4(1f, 1f, 1f, 1f); } }
+
+		public float this[int i]
+		{
+			get { return i == 0 ? x : (i == 1 ? y : (i == 2 ? z : w)); }
+			set { if (i == 0) x = value; else if (i == 1) y = value; else if (i == 2) z = value; else w = value; }
+		}
+
+		public static Vector4 operator +(Vector4 a, Vector4 b) { return new Vector4(a.x + b.x, a.y + b.y, a.z + b.z, a.w + b.w); }
+		public static Vector4 operator -(Vector4 a, Vector4 b) { return new Vector4(a.x - b.x, a.y - b.y, a.z - b.z, a.w - b.w); }
+		public static Vector4 operator *(Vector4 a, float d) { return new Vector4(a.x * d, a.y * d, a.z * d, a.w * d); }
+		public static implicit operator Vector4(Vector3 v) { return new Vector4(v.x, v.y, v.z, 0f); }
+		public static implicit operator Vector3(Vector4 v) { return new Vector3(v.x, v.y, v.z); }
+		public static bool operator ==(Vector4 a, Vector4 b) { return a.x == b.x && a.y == b.y && a.z == b.z && a.w == b.w; }
+		public static bool operator !=(Vector4 a, Vector4 b) { return !(a == b); }
+		public override bool Equals(object other) { return other is Vector4 && this == (Vector4)other; }
+		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
+		public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
+	}
+
+	public struct Quaternion
+	{
+		public float x;
+		public float y;
+		public float z;
+		public float w;
+
+		public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+
+		public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
+
+		public static Quaternion operator *(Quaternion a, Quaternion b)
+		{
+			return new Quaternion(
+				a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
+				a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
+				a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x,
+				a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
+		}
+
+		public static Vector3 operator *(Quaternion q, Vector3 v)
+		{
+			// v' = v + 2w(q x v) + 2(q x (q x v))
+			Vector3 u = new Vector3(q.x, q.y, q.z);
+			Vector3 t = 2f * Vector3.Cross(u, v);
+			return v + q.w * t + Vector3.Cross(u, t);
+		}
+
+		public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 0.999999f; }
+		public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
+
+		public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
+
+		public static Quaternion AngleAxis(float angle, Vector3 axis)
+		{
+			axis = axis.normalized;
+			float half = angle * Mathf.Deg2Rad * 0.5f;
+			float s = Mathf.Sin(half);
+			return new Quaternion(axis.x * s, axis.y * s, axis.z * s, Mathf.Cos(half));
+		}
+
+		/// <summary>Rotation by z, then x, then y degrees (Unity's order).</summary>
+		public static Quaternion Euler(float x, float y, float z)
+		{
+			return AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
+		}
+
+		public static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
+
+		public Vector3 eulerAngles
+		{
+			get
+			{
+				// inverse of Euler: R = Ry * Rx * Rz
+				float sinx = 2f * (w * x - y * z);
+				float ex;
+				float ey;
+				float ez;
+				if (Mathf.Abs(sinx) >= 0.99999f)
+				{
+					ex = Mathf.Sign(sinx) * 90f;
+					ey = Mathf.Atan2(2f * (x * z - w * y) * -Mathf.Sign(sinx), 1f - 2f * (y * y + z * z)) * Mathf.Rad2Deg;
+					ez = 0f;
+				}
+				else
+				{
+					ex = Mathf.Asin(sinx) * Mathf.Rad2Deg;
+					ey = Mathf.Atan2(2f * (w * y + x * z), 1f - 2f * (x * x + y * y)) * Mathf.Rad2Deg;
+					ez = Mathf.Atan2(2f * (w * z + x * y), 1f - 2f * (x * x + z * z)) * Mathf.Rad2Deg;
+				}
+				return new Vector3(Mathf.Repeat(ex, 360f), Mathf.Repeat(ey, 360f), Mathf.Repeat(ez, 360f));
+			}
+			set { this = Euler(value); }
+		}
+
+		public static Quaternion Inverse(Quaternion q)
+		{
+			float n = Dot(q, q);
+			return n > 0f ? new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n) : identity;
+		}
+
+		static Quaternion Normalized(Quaternion q)
+		{
+			float m = Mathf.Sqrt(Dot(q, q));
+			return m < Mathf.Epsilon ? identity : new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
+		}
+
+		public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
+
+		public static Quaternion LookRotation(Vector3 forward, Vector3 up)
+		{
+			forward = forward.normalized;
+			if (forward.sqrMagnitude < 1E-10f)
+			{
+				return identity;
+			}
+			Vector3 right = Vector3.Cross(up, forward);
+			if (right.sqrMagnitude < 1E-10f)
+			{
+				right = Vector3.Cross(Mathf.Abs(forward.y) < 0.9f ? Vector3.up : Vector3.forward, forward);
+			}
+			right = right.normalized;
+			up = Vector3.Cross(forward, right);
+			// rotation matrix columns: right, up, forward
+			float m00 = right.x, m01 = up.x, m02 = forward.x;
+			float m10 = right.y, m11 = up.y, m12 = forward.y;
+			float m20 = right.z, m21 = up.z, m22 = forward.z;
+			float trace = m00 + m11 + m22;
+			Quaternion q;
+			if (trace > 0f)
+			{
+				float s = Mathf.Sqrt(trace + 1f) * 2f;
+				q = new Quaternion((m21 - m12) / s, (m02 - m20) / s, (m10 - m01) / s, 0.25f * s);
+			}
+			else if (m00 > m11 && m00 > m22)
+			{
+				float s = Mathf.Sqrt(1f + m00 - m11 - m22) * 2f;
+				q = new Quaternion(0.25f * s, (m01 + m10) / s, (m02 + m20) / s, (m21 - m12) / s);
+			}
+			else if (m11 > m22)
+			{
+				float s = Mathf.Sqrt(1f + m11 - m00 - m22) * 2f;
+				q = new Quaternion((m01 + m10) / s, 0.25f * s, (m12 + m21) / s, (m02 - m20) / s);
+			}
+			else
+			{
+				float s = Mathf.Sqrt(1f + m22 - m00 - m11) * 2f;
+				q = new Quaternion((m02 + m20) / s, (m12 + m21) / s, 0.25f * s, (m10 - m01) / s);
+			}
+			return Normalized(q);
+		}
+
+		public override bool Equals(object other) { return other is Quaternion && this == (Quaternion)other; }
+		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
+		public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
+	}
+
+	public struct Matrix4x4
+	{
+		// row-major storage: m[row, col] = mRC
+		public float m00, m01, m02, m03;
+		public float m10, m11, m12, m13;
+		public float m20, m21, m22, m23;
+		public float m30, m31, m32, m33;
+
+		public static Matrix4x4 identity
+		{
+			get
+			{
+				Matrix4x4 m = new Matrix4x4();
+				m.m00 = 1f;
+				m.m11 = 1f;
+				m.m22 = 1f;
+				m.m33 = 1f;
+				return m;
+			}
+		}
+
+		public float this[int row, int col]
+		{
+			get
+			{
+				switch (row * 4 + col)
+				{
+					case 0: return m00; case 1: return m01; case 2: return m02; case 3: return m03;
+					case 4: return m10; case 5: return m11; case 6: return m12; case 7: return m13;
+					case 8: return m20; case 9: return m21; case 10: return m22; case 11: return m23;
+					case 12: return m30; case 13: return m31; case 14: return m32; default: return m33;
+				}
+			}
+			set
+			{
+				switch (row * 4 + col)
+				{
+					case 0: m00 = value; break; case 1: m01 = value; break; case 2: m02 = value; break; case 3: m03 = value; break;
+					case 4: m10 = value; break; case 5: m11 = value; break; case 6: m12 = value; break; case 7: m13 = value; break;
+					case 8: m20 = value; break; case 9: m21 = value; break; case 10: m22 = value; break; case 11: m23 = value; break;
+					case 12: m30 = value; break; case 13: m31 = value; break; case 14: m32 = value; break; default: m33 = value; break;
+				}
+			}
+		}
+
+		/// <summary>Translation * rotation * scale.</summary>
+		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
+		{
+			Vector3 r = q * new Vector3(s.x, 0f, 0f);
+			Vector3 u = q * new Vector3(0f, s.y, 0f);
+			Vector3 f = q * new Vector3(0f, 0f, s.z);
+			Matrix4x4 m = identity;
+			m.m00 = r.x; m.m10 = r.y; m.m20 = r.z;
+			m.m01 = u.x; m.m11 = u.y; m.m21 = u.z;
+			m.m02 = f.x; m.m12 = f.y; m.m22 = f.z;
+			m.m03 = pos.x; m.m13 = pos.y; m.m23 = pos.z;
+			return m;
+		}
+
+		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
+		{
+			Matrix4x4 m = new Matrix4x4();
+			for (int r = 0; r < 4; r++)
+			{
+				for (int c = 0; c < 4; c++)
+				{
+					m[r, c] = a[r, 0] * b[0, c] + a[r, 1] * b[1, c] + a[r, 2] * b[2, c] + a[r, 3] * b[3, c];
+				}
+			}
+			return m;
+		}
+
+		public Vector3 MultiplyVector(Vector3 v)
+		{
+			return new Vector3(m00 * v.x + m01 * v.y + m02 * v.z, m10 * v.x + m11 * v.y + m12 * v.z, m20 * v.x + m21 * v.y + m22 * v.z);
+		}
+	}
+
+	public struct Color
+	{
+		public float r;
+		public float g;
+		public float b;
+		public float a;
+
+		public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
+		public Color(float r, float g, float b) { this.r = r; this.g = g; this.b = b; a = 1f; }
+
+		public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
+		public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
+		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
+		public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
+		public static Color yellow { get { return new Color(1f, 0.921568632f, 0.0156862754f, 1f); } }
+		public static Color magenta { get { return new Color(1f, 0f, 1f, 1f); } }
+		public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
+
+		public float this[int i]
+		{
+			get { return i == 0 ? r : (i == 1 ? g : (i == 2 ? b : a)); }
+			set { if (i == 0) r = value; else if (i == 1) g = value; else if (i == 2) b = value; else a = value; }
+		}
+
+		public static Color operator +(Color x, Color y) { return new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a); }
+		public static Color operator -(Color x, Color y) { return new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a); }
+		public static Color operator *(Color x, Color y) { return new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a); }
+		public static Color operator *(Color x, float d) { return new Color(x.r * d, x.g * d, x.b * d, x.a * d); }
+		public static Color operator *(float d, Color x) { return new Color(x.r * d, x.g * d, x.b * d, x.a * d); }
+		public static Color operator /(Color x, float d) { return new Color(x.r / d, x.g / d, x.b / d, x.a / d); }
+		public static bool operator ==(Color x, Color y) { return x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a; }
+		public static bool operator !=(Color x, Color y) { return !(x == y); }
+		public static implicit operator Vector4(Color c) { return new Vector4(c.r, c.g, c.b, c.a); }
+		public static implicit operator Color(Vector4 v) { return new Color(v.x, v.y, v.z, v.w); }
+
+		public override bool Equals(object other) { return other is Color && this == (Color)other; }
+		public override int GetHashCode() { return r.GetHashCode() ^ (g.GetHashCode() << 2) ^ (b.GetHashCode() >> 2) ^ (a.GetHashCode() >> 1); }
+		public override string ToString() { return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
+	}
+
+	public struct Color32
+	{
+		public byte r;
+		public byte g;
+		public byte b;
+		public byte a;
+
+		public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
+
+		public static implicit operator Color(Color32 c) { return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f); }
+		public static implicit operator Color32(Color c)
+		{
+			return new Color32((byte)(Mathf.Clamp01(c.r) * 255f), (byte)(Mathf.Clamp01(c.g) * 255f), (byte)(Mathf.Clamp01(c.b) * 255f), (byte)(Mathf.Clamp01(c.a) * 255f));
+		}
+		public override string ToString() { return string.Format("RGBA({0}, {1}, {2}, {3})", r, g, b, a); }
+	}
+
+	public struct Rect
+	{
+		public float x;
+		public float y;
+		public float width;
+		public float height;
+
+		public Rect(float left, float top, float width, float height) { x = left; y = top; this.width = width; this.height = height; }
+
+		public Vector2 position { get { return new Vector2(x, y); } set { x = value.x; y = value.y; } }
+
+		public static bool operator ==(Rect a, Rect b) { return a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height; }
+		public static bool operator !=(Rect a, Rect b) { return !(a == b); }
+		public override bool Equals(object other) { return other is Rect && this == (Rect)other; }
+		public override int GetHashCode() { return x.GetHashCode() ^ (width.GetHashCode() << 2) ^ (y.GetHashCode() >> 2) ^ (height.GetHashCode() >> 1); }
+		public override string ToString() { return string.Format("(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height); }
+	}
+
+	public struct Bounds
+	{
+		Vector3 m_Center;
+		Vector3 m_Extents;
+
+		public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
+
+		public Vector3 min { get { return m_Center - m_Extents; } }
+		public Vector3 max { get { return m_Center + m_Extents; } }
+	}
+
+	/// <summary>Unity's random numbers: one generator, reseeded by the seed property.</summary>
+	public static class Random
+	{
+		static System.Random s_Random = new System.Random();
+		static int s_Seed;
+
+		/// <summary>A number in [0, 1], both ends included.</summary>
+		public static float value { get { return (float)(s_Random.Next(0, 16777217) / 16777216.0); } }
+
+		/// <summary>A float in [min, max].</summary>
+		public static float Range(float min, float max) { return min + (max - min) * value; }
+
+		/// <summary>An int in [min, max) (max itself when min >= max).</summary>
+		public static int Range(int min, int max) { return min < max ? s_Random.Next(min, max) : min; }
+
+		public static Quaternion rotation { get { return Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f)); } }
+
+		internal static void Reset()
+		{
+			s_Seed = 0;
+			s_Random = new System.Random();
+		}
+	}
+}
