@@ -255,8 +255,6 @@ namespace UnityEngine
 		internal float m_NormalizedTime;
 
 		public int nameHash { get { return m_NameHash; } }
-
-		public float length { get { return 1f; } }
 	}
 
 	/// <summary>
@@ -302,10 +300,6 @@ namespace UnityEngine
 		public void SetInteger(int id, int value) { m_Parameters[id] = value; }
 		public void SetFloat(string name, float value) { m_Parameters[StringToHash(name)] = value; }
 		public void SetFloat(int id, float value) { m_Parameters[id] = value; }
-
-		public void Play(string stateName) { m_StateHash = StringToHash(stateName.Contains(".") ? stateName : "Base Layer." + stateName); }
-
-		public void Play(int stateNameHash) { m_StateHash = stateNameHash; }
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{

@@ -82,8 +82,6 @@ namespace UnityEngine
 		/// <summary>This stand-in runs as a desktop Linux player.</summary>
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 
-		public static bool isPlaying { get { return true; } }
-
 		public static string loadedLevelName { get { return EngineHost.s_LoadedLevelName; } }
 
 		public static string persistentDataPath { get { return EnsureDir(EngineHost.DataDir); } }
@@ -331,8 +329,6 @@ namespace UnityEngine
 		}
 
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
-
-		public static void SetFloat(string key, float value) { Set(key, value); }
 
 		public static string GetString(string key) { return GetString(key, ""); }
 

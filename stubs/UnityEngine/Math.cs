@@ -39,8 +39,6 @@ namespace UnityEngine
 
 		public static Vector2 zero { get { return new Vector2(0f, 0f); } }
 		public static Vector2 one { get { return new Vector2(1f, 1f); } }
-		public static Vector2 up { get { return new Vector2(0f, 1f); } }
-		public static Vector2 right { get { return new Vector2(1f, 0f); } }
 
 		public float this[int i]
 		{
@@ -49,20 +47,8 @@ namespace UnityEngine
 		}
 		public float magnitude { get { return Mathf.Sqrt(x * x + y * y); } }
 		public float sqrMagnitude { get { return x * x + y * y; } }
-		public Vector2 normalized
-		{
-			get
-			{
-				float m = magnitude;
-				return m > 1E-05f ? this / m : zero;
-			}
-		}
-		public void Normalize() { this = normalized; }
-		public void Set(float nx, float ny) { x = nx; y = ny; }
 
 		public static float Dot(Vector2 a, Vector2 b) { return a.x * b.x + a.y * b.y; }
-		public static Vector2 Scale(Vector2 a, Vector2 b) { return new Vector2(a.x * b.x, a.y * b.y); }
-		public static Vector2 Max(Vector2 a, Vector2 b) { return new Vector2(Mathf.Max(a.x, b.x), Mathf.Max(a.y, b.y)); }
 
 		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
 		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
@@ -115,7 +101,6 @@ namespace UnityEngine
 		public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
 		public static Vector3 Cross(Vector3 a, Vector3 b) { return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x); }
 		public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
-		public static Vector3 Max(Vector3 a, Vector3 b) { return new Vector3(Mathf.Max(a.x, b.x), Mathf.Max(a.y, b.y), Mathf.Max(a.z, b.z)); }
 
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
@@ -139,9 +124,6 @@ namespace UnityEngine
 		public float w;
 
 		public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-
-		public static Vector4 zero { get { return new Vector4(0f, 0f, 0f, 0f); } }
-		public static Vector4 one { get { return new Vector4(1f, 1f, 1f, 1f); } }
 
 		public float this[int i]
 		{
@@ -246,51 +228,6 @@ namespace UnityEngine
 		{
 			float m = Mathf.Sqrt(Dot(q, q));
 			return m < Mathf.Epsilon ? identity : new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
-		}
-
-		public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
-
-		public static Quaternion LookRotation(Vector3 forward, Vector3 up)
-		{
-			forward = forward.normalized;
-			if (forward.sqrMagnitude < 1E-10f)
-			{
-				return identity;
-			}
-			Vector3 right = Vector3.Cross(up, forward);
-			if (right.sqrMagnitude < 1E-10f)
-			{
-				right = Vector3.Cross(Mathf.Abs(forward.y) < 0.9f ? Vector3.up : Vector3.forward, forward);
-			}
-			right = right.normalized;
-			up = Vector3.Cross(forward, right);
-			// rotation matrix columns: right, up, forward
-			float m00 = right.x, m01 = up.x, m02 = forward.x;
-			float m10 = right.y, m11 = up.y, m12 = forward.y;
-			float m20 = right.z, m21 = up.z, m22 = forward.z;
-			float trace = m00 + m11 + m22;
-			Quaternion q;
-			if (trace > 0f)
-			{
-				float s = Mathf.Sqrt(trace + 1f) * 2f;
-				q = new Quaternion((m21 - m12) / s, (m02 - m20) / s, (m10 - m01) / s, 0.25f * s);
-			}
-			else if (m00 > m11 && m00 > m22)
-			{
-				float s = Mathf.Sqrt(1f + m00 - m11 - m22) * 2f;
-				q = new Quaternion(0.25f * s, (m01 + m10) / s, (m02 + m20) / s, (m21 - m12) / s);
-			}
-			else if (m11 > m22)
-			{
-				float s = Mathf.Sqrt(1f + m11 - m00 - m22) * 2f;
-				q = new Quaternion((m01 + m10) / s, 0.25f * s, (m12 + m21) / s, (m02 - m20) / s);
-			}
-			else
-			{
-				float s = Mathf.Sqrt(1f + m22 - m00 - m11) * 2f;
-				q = new Quaternion((m02 + m20) / s, (m12 + m21) / s, 0.25f * s, (m10 - m01) / s);
-			}
-			return Normalized(q);
 		}
 
 		public override bool Equals(object other) { return other is Quaternion && this == (Quaternion)other; }
@@ -442,8 +379,6 @@ namespace UnityEngine
 
 		public Rect(float left, float top, float width, float height) { x = left; y = top; this.width = width; this.height = height; }
 
-		public Vector2 position { get { return new Vector2(x, y); } set { x = value.x; y = value.y; } }
-
 		public static bool operator ==(Rect a, Rect b) { return a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height; }
 		public static bool operator !=(Rect a, Rect b) { return !(a == b); }
 		public override bool Equals(object other) { return other is Rect && this == (Rect)other; }
@@ -457,9 +392,6 @@ namespace UnityEngine
 		Vector3 m_Extents;
 
 		public Bounds(Vector3 center, Vector3 size) { m_Center = center; m_Extents = size * 0.5f; }
-
-		public Vector3 min { get { return m_Center - m_Extents; } }
-		public Vector3 max { get { return m_Center + m_Extents; } }
 	}
 
 	/// <summary>Unity's random numbers: one generator, reseeded by the seed property.</summary>
@@ -470,14 +402,6 @@ namespace UnityEngine
 
 		/// <summary>A number in [0, 1], both ends included.</summary>
 		public static float value { get { return (float)(s_Random.Next(0, 16777217) / 16777216.0); } }
-
-		/// <summary>A float in [min, max].</summary>
-		public static float Range(float min, float max) { return min + (max - min) * value; }
-
-		/// <summary>An int in [min, max) (max itself when min >= max).</summary>
-		public static int Range(int min, int max) { return min < max ? s_Random.Next(min, max) : min; }
-
-		public static Quaternion rotation { get { return Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f)); } }
 
 		internal static void Reset()
 		{

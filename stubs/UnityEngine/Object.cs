@@ -448,12 +448,6 @@ namespace UnityEngine
 			}
 		}
 
-		public string tag
-		{
-			get { return m_GameObject.tag; }
-			set { m_GameObject.tag = value; }
-		}
-
 		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
 		public Component GetComponent(string type) { return m_GameObject.GetComponent(type); }
@@ -482,7 +476,6 @@ namespace UnityEngine
 
 		// Unity 4 shortcuts to the first component of each kind on the same object.
 		public Camera camera { get { return m_GameObject.camera; } }
-		public Light light { get { return m_GameObject.light; } }
 		public Animation animation { get { return m_GameObject.animation; } }
 	}
 

@@ -20,7 +20,6 @@ namespace UnityEngine
 			get { return m_Height; }
 			set { m_Height = value; }
 		}
-
 	}
 
 	/// <summary>A texture holding its pixels in memory (blank when loaded as art).</summary>

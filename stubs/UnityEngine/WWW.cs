@@ -154,8 +154,6 @@ namespace UnityEngine
 
 		public bool isDone { get { return true; } }
 
-		public float progress { get { return 1f; } }
-
 		/// <summary>Null when the request succeeded.</summary>
 		public string error { get { return m_Error; } }
 
