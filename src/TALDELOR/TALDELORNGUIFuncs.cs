@@ -72,8 +72,8 @@ namespace TALDELOR
 
 		/// <summary>
 		/// Gives every label under gobj (inactive ones too) the font of the font datum, sized by its
-		/// size factor. The labels are those the UI camera draws; the stand-in needs nothing from it.
-		/// Also callable as gobj.AddOrChangeALLGUIText(...).
+		/// size factor (uicamera: the camera that draws them). Also callable as
+		/// gobj.AddOrChangeALLGUIText(...).
 		/// </summary>
 		public static void AddOrChangeALLGUIText(this GameObject gobj, UICamera uicamera, CLHSFontInfo font)
 		{
@@ -97,7 +97,10 @@ namespace TALDELOR
 				basesize.m_Size = label.fontSize;
 				s_BaseFontSizes.Add(label, basesize);
 			}
-			label.bitmapFont = font.m_UIFont;
+			if (font.m_UIFont != null)
+			{
+				label.bitmapFont = font.m_UIFont;
+			}
 			label.fontSize = Mathf.RoundToInt(basesize.m_Size * font.m_FontSizeFactor.y);
 		}
 

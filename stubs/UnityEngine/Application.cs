@@ -8,61 +8,18 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0,
-		OSXPlayer = 1,
 		WindowsPlayer = 2,
-		OSXWebPlayer = 3,
-		OSXDashboardPlayer = 4,
-		WindowsWebPlayer = 5,
 		WindowsEditor = 7,
 		IPhonePlayer = 8,
-		Android = 11,
 		LinuxPlayer = 13,
 	}
 
 	public enum SystemLanguage
 	{
-		Afrikaans = 0,
-		Arabic = 1,
-		Basque = 2,
-		Belarusian = 3,
-		Bulgarian = 4,
-		Catalan = 5,
 		Chinese = 6,
-		Czech = 7,
-		Danish = 8,
-		Dutch = 9,
 		English = 10,
-		Estonian = 11,
-		Faroese = 12,
-		Finnish = 13,
-		French = 14,
-		German = 15,
-		Greek = 16,
-		Hebrew = 17,
-		Icelandic = 19,
-		Indonesian = 20,
-		Italian = 21,
-		Japanese = 22,
 		Korean = 23,
-		Latvian = 24,
-		Lithuanian = 25,
-		Norwegian = 26,
-		Polish = 27,
-		Portuguese = 28,
-		Romanian = 29,
-		Russian = 30,
-		SerboCroatian = 31,
-		Slovak = 32,
-		Slovenian = 33,
-		Spanish = 34,
-		Swedish = 35,
-		Thai = 36,
-		Turkish = 37,
-		Ukrainian = 38,
 		Vietnamese = 39,
-		Hungarian = 18,
-		Unknown = 40,
 	}
 
 	/// <summary>A level load in progress; done at the end of the frame that asked for it.</summary>
@@ -114,20 +71,14 @@ namespace UnityEngine
 		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
 	}
 
-	/// <summary>Frame time: a fixed 1/30 s per frame (scaled by timeScale).</summary>
+	/// <summary>Frame time: a fixed 1/30 s per frame; FixedUpdate steps by fixedDeltaTime.</summary>
 	public static class Time
 	{
 		internal const float c_FrameTime = 1f / 30f;
 
-		public static float timeScale = 1f;
+		public static float deltaTime { get { return c_FrameTime; } }
 
-		public static float deltaTime { get { return c_FrameTime * timeScale; } }
-
-		public static float fixedDeltaTime
-		{
-			get { return c_FrameTime * timeScale; }
-			set { }
-		}
+		public static float fixedDeltaTime = c_FrameTime;
 
 		public static float time { get { return (float)EngineHost.s_Time; } }
 	}
@@ -139,54 +90,10 @@ namespace UnityEngine
 		public static int height { get { return 720; } }
 	}
 
-	public static class SleepTimeout
-	{
-	}
-
-	public enum ScreenOrientation
-	{
-		Unknown = 0,
-		Portrait = 1,
-		PortraitUpsideDown = 2,
-		LandscapeLeft = 3,
-		Landscape = 3,
-		LandscapeRight = 4,
-		AutoRotation = 5,
-	}
-
 	public enum KeyCode
 	{
-		None = 0,
-		Backspace = 8,
-		Tab = 9,
-		Clear = 12,
-		Return = 13,
-		Pause = 19,
 		Escape = 27,
-		Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		Delete = 127,
-		UpArrow = 273,
-		DownArrow = 274,
-		RightArrow = 275,
-		LeftArrow = 276,
-		Insert = 277,
-		Home = 278,
-		End = 279,
-		PageUp = 280,
-		PageDown = 281,
-		F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-		RightShift = 303,
-		LeftShift = 304,
-		RightControl = 305,
-		LeftControl = 306,
-		RightAlt = 307,
-		LeftAlt = 308,
 		Menu = 319,
-		Mouse0 = 323,
-		Mouse1 = 324,
-		Mouse2 = 325,
 	}
 
 	/// <summary>Keys and mouse as the host sets them (EngineHost.PressKey/SetMouse); no touches.</summary>

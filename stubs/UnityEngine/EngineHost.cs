@@ -60,6 +60,7 @@ namespace UnityEngine
 		internal static bool s_BuildingAsset;
 		internal static int s_Frame;
 		internal static double s_Time;
+		static double s_FixedTime;
 		internal static string s_LoadedLevelName = "";
 		internal static int s_LoadedLevel;
 
@@ -84,7 +85,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// One frame: pending Start, FixedUpdate, Update, coroutines and invokes, LateUpdate, OnRenderObject,
+		/// One frame: pending Start, FixedUpdate (per fixed step due), Update, coroutines and invokes, LateUpdate, OnRenderObject,
 		/// OnGUI, end-of-frame coroutines; then a requested quit (OnApplicationQuit) and a requested level load.
 		/// </summary>
 		public static void RunFrame()
@@ -99,7 +100,11 @@ namespace UnityEngine
 				}
 				Input.BeginFrame();
 				RunStarts();
-				CallAll("FixedUpdate");
+				while (s_FixedTime <= s_Time + 0.0001)
+				{
+					CallAll("FixedUpdate");
+					s_FixedTime += Time.fixedDeltaTime;
+				}
 				CallAll("Update");
 				FlushDestroys();
 				RunCoroutines();
@@ -170,7 +175,8 @@ namespace UnityEngine
 			QuitRequested = false;
 			GUITexts.Clear();
 			Input.Reset();
-			Time.timeScale = 1f;
+			Time.fixedDeltaTime = Time.c_FrameTime;
+			s_FixedTime = 0;
 			Application.runInBackground = false;
 			PlayerPrefs.Reset();
 			Resources.Reset();

@@ -4,12 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space
-	{
-		World = 0,
-		Self = 1,
-	}
-
 	/// <summary>
 	/// Local position/rotation/scale relative to the parent; world values are derived from the parent chain.
 	/// Enumerating a Transform gives its children.
