@@ -399,6 +399,15 @@ public class GNCharViewNGUIEvent : MonoBehaviour
 			m_Queue.Add(delegate { ui.MainPreviousClicked(button); });
 		}
 	}
+	public void OnNoticeNextClick()
+	{
+		CGNCharUI ui = CGNCharUI.s_Singleton.m_Value;
+		if (ui != null && UIButton.current != null)
+		{
+			GameObject button = UIButton.current.gameObject;
+			m_Queue.Add(delegate { ui.NoticeNextClicked(button); });
+		}
+	}
 	public void OnNoticePreviousClick()
 	{
 		CGNCharUI ui = CGNCharUI.s_Singleton.m_Value;

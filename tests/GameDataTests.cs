@@ -144,4 +144,22 @@ public class GameDataTests : IDisposable
 			CGNGameSetting.SetAddItemFactorInfos(old);
 		}
 	}
+
+	[Fact]
+	public void UnpaidCarrierBillingReachesTheRunningMatch()
+	{
+		GNFivePackBilling billing = new GameObject("Game").AddComponent<GNFivePackBilling>();
+		CGNStageClient stage = new CGNStageClient(null, CGNStageBase.EGameType.GAME_TRAINING);
+		try
+		{
+			stage.m_InPurchase = true;
+			billing.PurchaseItem(billing.GetBillingInfo(GNFivePackBilling.s_DBillCode_FullPower));
+			Assert.False(stage.m_InPurchase);
+		}
+		finally
+		{
+			CGNStageClient.s_Singleton.Reset();
+			CLHSFivePackBillingBase.s_Singleton.Reset();
+		}
+	}
 }

@@ -10,6 +10,7 @@ public class MatchTests : IDisposable
 {
 	static readonly string s_Dir = Path.Combine(Path.GetTempPath(), "matchtests-" + Guid.NewGuid().ToString("N"));
 	readonly CLHSOutStringManager m_OldStrings = CLHSOutStringManager.s_Singleton;
+	readonly int m_OldGameGold = (int)CGNGameSetting.s_GameGold;
 
 	public MatchTests()
 	{
@@ -31,6 +32,7 @@ public class MatchTests : IDisposable
 		CGNGame.s_Singleton.Reset();
 		CLHSNetworkPlayerManagerBase.s_Singleton.Reset();
 		CLHSOutStringManager.s_Singleton = m_OldStrings;
+		CGNGameSetting.s_GameGold = m_OldGameGold;
 		CLHSThrowCommon.s_ExceptionThrowed = false;
 		EngineHost.Reset();
 	}
@@ -39,25 +41,23 @@ public class MatchTests : IDisposable
 
 	/// <summary>
 	/// What the match needs of the game's start (CGNGame.GameStart without the character screen),
-	/// the scene objects the stage looks up, and the match started from the battle framework.
+	/// the scene objects the stage looks up, and the match started from the battle framework (a
+	/// random match with an entry gold of 30).
 	/// </summary>
 	static CGNStageClient StartMatch(CGNStageBase.EGameType type)
 	{
+		CGNGameSetting.s_GameGold = 30;
 		Directory.CreateDirectory(Path.Combine(s_Dir, "res/chinese"));
 		File.WriteAllText(Path.Combine(s_Dir, "res/chinese/OutString.txt"), "");
 		EngineHost.ResourcesDir = Path.Combine(s_Dir, "res");
 		CLHSOutStringManager.CreateManager("chinese");
 		EngineHost.ResourcesDir = null;
 		EngineHost.SceneBuilder = BuildScene;
-		BuildScene("Main");
 		GameObject go = new GameObject("Game");
 		CGNGame game = go.AddComponent<CGNGame>();
 		UnityEngine.Object.DontDestroyOnLoad(go);
 		CGNGame.s_Singleton.Set(game);
-		CLHSSerializerBase.SetupDirs();
-		CLHSNGUIFuncs.s_CurrentGUIFont = CLHSFontInfo.GetOrLoadFontInfo("FONT_chn");
 		CLHSFrameworkBase.s_MasterBehaviour = game;
-		CGNSaveData.ComputeMaxEXP();
 		CGNAchievementBase.SetupAchievements(game.m_AchievementManager);
 		new CGNRankingManager();
 		new CGNTeamManager_ClientStore();
@@ -101,9 +101,10 @@ public class MatchTests : IDisposable
 	/// </summary>
 	static void PlayToResult(CGNStageClient stage)
 	{
-		GameObject touch = GameObject.Find("TouchArea");
+		GameObject touch = stage.m_BattlePanel.transform.Find("TouchArea").gameObject;
 		CGNComputing computing = stage.m_Computing;
-		for (int i = 0; i < 30 * 300 && stage.m_Status != CGNStageBase.EStatus.STATUS_TOTALRESULT; i++)
+		int i;
+		for (i = 0; i < 30 * 300 && stage.m_Status != CGNStageBase.EStatus.STATUS_TOTALRESULT; i++)
 		{
 			Frame();
 			if (stage.m_KickButton.m_Component.isEnabled)
@@ -115,22 +116,190 @@ public class MatchTests : IDisposable
 				(double)computing.m_TotalComputingTime > 0.2 && !stage.m_KeeperTargetView.activeSelf)
 			{
 				StrTALDELORFixedVector2 aim = CGNComputing.PredictCrossingPoint(computing.m_Ball.m_Velocity);
-				NGUIHost.Press(touch, new Vector2(((float)aim.x / 5.49f + 1.0f) * 0.5f * Screen.width, (float)aim.y / 4.88f * Screen.height));
+				float x = stage.m_CurrentInfo.m_CurrentRound % 2 == 0 ? (float)aim.x : -(float)aim.x;
+				NGUIHost.Press(touch, new Vector2((x / 5.49f + 1.0f) * 0.5f * Screen.width, (float)aim.y / 4.88f * Screen.height));
 				NGUIHost.Release(touch, Vector2.zero);
 			}
 		}
+		Console.WriteLine("frames " + i + " rounds " + stage.m_CurrentInfo.m_CurrentRound);
 		Assert.Equal(CGNStageBase.EStatus.STATUS_TOTALRESULT, stage.m_Status);
+		for (i = 0; i < 30 * 30 && !stage.m_QuitButton.m_Component.isEnabled; i++)
+		{
+			Frame();
+		}
+		Assert.True(stage.m_QuitButton.m_Component.isEnabled);
+	}
+
+	/// <summary>
+	/// Checks the match's end against its kicks: the score is the player's goals, the match was
+	/// decided at its last round and not before, the result follows the scores, and the save data
+	/// got the EXP (and in a random match the gold and the win/draw/loss) for the goals and catches.
+	/// </summary>
+	static void CheckResultAndRewards(CGNStageClient stage, int exp, int gold)
+	{
+		bool myfirst = (object)stage.m_MyKeeper == (object)stage.m_FirstKeeper;
+		int mine = myfirst ? 0 : 1, goals = 0, catches = 0, othergoals = 0;
+		int rounds = stage.m_CurrentInfo.m_CurrentRound;
+		for (int r = 0; r < rounds; r++)
+		{
+			goals += CGNStageBase.IsGoal(stage.m_aResults[r][mine].m_ServerResult1) ? 1 : 0;
+			othergoals += CGNStageBase.IsGoal(stage.m_aResults[r][1 - mine].m_ServerResult1) ? 1 : 0;
+			catches += CGNStageBase.IsCatch(stage.m_aResults[r][1 - mine].m_ServerResult1) ? 1 : 0;
+		}
+		Assert.Equal(goals, (myfirst ? stage.m_TotalFirstScore : stage.m_TotalLastScore).m_TotalScore);
+		Assert.True(CGNStageBase.IsMatchDecided(rounds, goals, othergoals));
+		Assert.False(CGNStageBase.IsMatchDecided(rounds - 1, goals - (IsGoal(stage, rounds, mine) ? 1 : 0), othergoals - (IsGoal(stage, rounds, 1 - mine) ? 1 : 0)));
+		bool win = goals > othergoals, draw = goals == othergoals;
+		Assert.Equal(draw ? CGNStageBase.ETotalResult.DRAW : (win == myfirst ? CGNStageBase.ETotalResult.FIRSTWIN : CGNStageBase.ETotalResult.LASTWIN), stage.m_TotalResult);
+
+		CGNSaveData save = CGNGame.s_Singleton.m_Value.m_SaveData;
+		double expfactor = stage.m_GameSetting.m_EXPFactor, goldfactor = stage.m_GameSetting.m_GoldFactor;
+		exp += (int)((20 + 10 * (goals + catches)) * expfactor) + (win ? (int)(30 * expfactor) : 0);
+		Assert.Equal(exp, (int)save.m_EXP);
+		Assert.Equal(CGNSaveData.GetLevelFromEXP(exp), (int)save.m_Level);
+		if (stage.IsMultiPlay())
+		{
+			gold += (int)(10 * goals * goldfactor) + (int)(10 * catches * goldfactor) + (win ? (int)(20 * goldfactor) + 30 : (draw ? 0 : -30));
+			Assert.Equal(new[] { win ? 1 : 0, draw ? 1 : 0, win || draw ? 0 : 1, 1 }, new[] { (int)save.m_NumWin, (int)save.m_NumDraw, (int)save.m_NumLose, (int)save.m_NumMultiplayGames });
+		}
+		Assert.Equal(gold, (int)save.m_Gold);
+	}
+
+	static bool IsGoal(CGNStageClient stage, int round, int index)
+	{
+		return CGNStageBase.IsGoal(stage.m_aResults[round - 1][index].m_ServerResult1);
+	}
+
+	[Theory]
+	[InlineData(CGNStageBase.EGameType.GAME_TRAINING)]
+	[InlineData(CGNStageBase.EGameType.GAME_RANDOM)]
+	public void WholeMatchEndsWithItsResultAndRewardsInTheSaveData(CGNStageBase.EGameType type)
+	{
+		CGNStageClient stage = StartMatch(type);
+		CGNSaveData save = CGNGame.s_Singleton.m_Value.m_SaveData;
+		int exp = (int)save.m_EXP, gold = (int)save.m_Gold;
+		PlayToResult(stage);
+		CheckResultAndRewards(stage, exp, gold);
 	}
 
 	[Fact]
-	public void TrainingMatchPlaysToItsResultAndGivesEXPOnly()
+	public void AbandonEndsTheMatchAsALossWithoutScore()
 	{
-		CGNStageClient stage = StartMatch(CGNStageBase.EGameType.GAME_TRAINING);
+		CGNStageClient stage = StartMatch(CGNStageBase.EGameType.GAME_RANDOM);
 		CGNSaveData save = CGNGame.s_Singleton.m_Value.m_SaveData;
-		int gold = (int)save.m_Gold;
-		PlayToResult(stage);
-		Console.WriteLine("{0}:{1} {2} exp {3} gold {4}", stage.m_TotalFirstScore.m_TotalScore, stage.m_TotalLastScore.m_TotalScore, stage.m_TotalResult, (int)save.m_EXP, (int)save.m_Gold);
+		int exp = (int)save.m_EXP, gold = (int)save.m_Gold;
+		while (stage.m_MyKeeper == null)
+		{
+			Frame();
+		}
+		((CGNStageClientAddonSingle)stage.m_Addon).m_VirtualServer.ProcessTotalResult(true);
+		bool myfirst = (object)stage.m_MyKeeper == (object)stage.m_FirstKeeper;
+		Assert.Equal(-1, (myfirst ? stage.m_TotalFirstScore : stage.m_TotalLastScore).m_TotalScore);
+		Assert.Equal(myfirst ? CGNStageBase.ETotalResult.LASTWIN : CGNStageBase.ETotalResult.FIRSTWIN, stage.m_TotalResult);
+		Assert.Equal(CGNStageBase.EStatus.STATUS_TOTALRESULT, stage.m_Status);
+		Assert.Equal(new[] { 1, 1, 0, exp, gold - 30 }, new[] { (int)save.m_NumLose, (int)save.m_NumAbandon, (int)save.m_NumWin, (int)save.m_EXP, (int)save.m_Gold });
 	}
+
+	// ---- round and total-result rules ---------------------------------------------------------
+
+	[Fact]
+	public void WithinTheMinimumRoundsTheMatchEndsOnlyWhenASideCannotCatchUp()
+	{
+		Assert.False(CGNStageBase.IsMatchDecided(3, 2, 0));
+		Assert.True(CGNStageBase.IsMatchDecided(3, 0, 3));
+	}
+
+	[Fact]
+	public void AfterTheMinimumRoundsATieGoesOnAndADifferenceEndsTheMatch()
+	{
+		Assert.False(CGNStageBase.IsMatchDecided(5, 3, 3));
+		Assert.True(CGNStageBase.IsMatchDecided(6, 4, 5));
+	}
+
+	[Fact]
+	public void AtTheMaximumRoundsATieEndsTheMatch()
+	{
+		Assert.True(CGNStageBase.IsMatchDecided(CGNStageBase.s_MaxRounds, 6, 6));
+	}
+
+	[Theory]
+	[InlineData(-1, -1, CGNStageBase.ETotalResult.NONE)]
+	[InlineData(-1, 0, CGNStageBase.ETotalResult.LASTWIN)]
+	[InlineData(0, -1, CGNStageBase.ETotalResult.FIRSTWIN)]
+	[InlineData(2, 2, CGNStageBase.ETotalResult.DRAW)]
+	[InlineData(4, 3, CGNStageBase.ETotalResult.FIRSTWIN)]
+	[InlineData(1, 3, CGNStageBase.ETotalResult.LASTWIN)]
+	public void TotalResultFollowsTheScoresAndASideWithoutScoreLoses(int first, int last, CGNStageBase.ETotalResult expected)
+	{
+		CGNStageBase stage = new CGNStageBase(CGNStageBase.EGameType.GAME_RANDOM);
+		stage.m_TotalFirstScore.m_TotalScore = first;
+		stage.m_TotalLastScore.m_TotalScore = last;
+		stage.DetermineTotalResult();
+		Assert.Equal(expected, stage.m_TotalResult);
+	}
+
+	/// <summary>
+	/// Rewards of a match where the first side scored first (goals) with 1 catch and the last side
+	/// last with 2 catches; EXP factor 2, gold factor 1.5, entry gold 50, emblem bonus 3, win rank
+	/// factor 2, lose rank factor 3. Returns the two sides' scores.
+	/// </summary>
+	static CGNStageBase.StrScore[] Points(CGNStageBase.EGameType type, int first, int last)
+	{
+		CGNStageBase stage = new CGNStageBase(type);
+		CGNGameSetting setting = stage.m_GameSetting;
+		setting.m_EXPFactor = 2;
+		setting.m_GoldFactor = 1.5;
+		setting.m_GameGold = 50;
+		setting.m_EmblemBonus = 3;
+		setting.m_WinRankFactor = 2;
+		setting.m_LoseRankFactor = 3;
+		stage.m_TotalFirstScore.m_TotalScore = first;
+		stage.m_TotalFirstScore.m_NumTouchGoals = Math.Max(first, 0);
+		stage.m_TotalFirstScore.m_NumCatches = 1;
+		stage.m_TotalLastScore.m_TotalScore = stage.m_TotalLastScore.m_NumTouchGoals = last;
+		stage.m_TotalLastScore.m_NumCatches = 2;
+		stage.ComputePoint(null, null);
+		return new[] { stage.m_TotalFirstScore, stage.m_TotalLastScore };
+	}
+
+	static int[] Rewards(CGNStageBase.StrScore s)
+	{
+		return new[] { s.m_BaseEXP, s.m_BonusEXP, s.m_TotalEXP, s.m_TouchGoalGold, s.m_CatchGold, s.m_BonusGold, s.m_TotalGold, s.m_TotalEmblem, s.m_RankingPoint, s.m_GameGold };
+	}
+
+	[Fact]
+	public void SinglePlayGivesEXPOnlyWithTheWinBonus()
+	{
+		CGNStageBase.StrScore[] s = Points(CGNStageBase.EGameType.GAME_TRAINING, 3, 2);
+		Assert.Equal(new[] { 120, 60, 180, 0, 0, 0, 0, 0, 0, 0 }, Rewards(s[0]));
+		Assert.Equal(new[] { 120, 0, 120, 0, 0, 0, 0, 0, 0, 0 }, Rewards(s[1]));
+	}
+
+	[Fact]
+	public void MultiplayWinnerTakesBonusEmblemRankAndBothFeesLoserLosesRankPoints()
+	{
+		CGNStageBase.StrScore[] s = Points(CGNStageBase.EGameType.GAME_RANDOM, 3, 2);
+		Assert.Equal(new[] { 120, 60, 180, 45, 15, 30, 90, 3, 20, 100 }, Rewards(s[0]));
+		Assert.Equal(new[] { 120, 0, 120, 30, 30, 0, 60, 0, -15, 0 }, Rewards(s[1]));
+	}
+
+	[Fact]
+	public void MultiplayDrawGivesEachSideItsFeeBack()
+	{
+		CGNStageBase.StrScore[] s = Points(CGNStageBase.EGameType.GAME_RANDOM, 2, 2);
+		Assert.Equal(new[] { 100, 0, 100, 30, 15, 0, 45, 0, 0, 50 }, Rewards(s[0]));
+	}
+
+	[Fact]
+	public void AbandonedSideGetsNothingAndTheOtherWins()
+	{
+		CGNStageBase.StrScore[] s = Points(CGNStageBase.EGameType.GAME_RANDOM, -1, 0);
+		Assert.Equal(new int[10], Rewards(s[0]));
+		Assert.Equal(new[] { 80, 60, 140, 0, 30, 30, 60, 3, 20, 100 }, Rewards(s[1]));
+	}
+
+	// ---- the kick computation -----------------------------------------------------------------
+
 	static StrTALDELORFixedPoint F(float value)
 	{
 		return new StrTALDELORFixedPoint(value);

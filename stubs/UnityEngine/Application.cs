@@ -170,42 +170,28 @@ namespace UnityEngine
 		public static bool GetMouseButtonUp(int button) { return button == 0 && s_MouseUp; }
 	}
 
-	/// <summary>Key/value settings kept in DataDir/playerprefs.txt (one escaped key, type and value a line).</summary>
+	/// <summary>String settings kept in DataDir/playerprefs.txt (escaped key, tab, escaped value a line), written at each change.</summary>
 	public static class PlayerPrefs
 	{
-		static Dictionary<string, object> s_Values;
+		static Dictionary<string, string> s_Values;
 
 		static string FilePath { get { return Path.Combine(EngineHost.DataDir, "playerprefs.txt"); } }
 
-		static Dictionary<string, object> Values
+		static Dictionary<string, string> Values
 		{
 			get
 			{
 				if (s_Values == null)
 				{
-					s_Values = new Dictionary<string, object>();
+					s_Values = new Dictionary<string, string>();
 					if (File.Exists(FilePath))
 					{
 						foreach (string line in File.ReadAllLines(FilePath))
 						{
 							string[] parts = line.Split('\t');
-							if (parts.Length != 3)
+							if (parts.Length == 2)
 							{
-								continue;
-							}
-							string key = Uri.UnescapeDataString(parts[0]);
-							string value = Uri.UnescapeDataString(parts[2]);
-							if (parts[1] == "i")
-							{
-								s_Values[key] = int.Parse(value);
-							}
-							else if (parts[1] == "f")
-							{
-								s_Values[key] = float.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
-							}
-							else
-							{
-								s_Values[key] = value;
+								s_Values[Uri.UnescapeDataString(parts[0])] = Uri.UnescapeDataString(parts[1]);
 							}
 						}
 					}
@@ -214,35 +200,31 @@ namespace UnityEngine
 			}
 		}
 
+		internal static void Reset() { s_Values = null; }
+
 		public static void Save()
 		{
 			StringBuilder sb = new StringBuilder();
-			foreach (KeyValuePair<string, object> p in Values)
+			foreach (KeyValuePair<string, string> p in Values)
 			{
-				string type = p.Value is int ? "i" : (p.Value is float ? "f" : "s");
-				string value = p.Value is float ? ((float)p.Value).ToString("R", System.Globalization.CultureInfo.InvariantCulture) : p.Value.ToString();
-				sb.Append(Uri.EscapeDataString(p.Key)).Append('\t').Append(type).Append('\t').Append(Uri.EscapeDataString(value)).Append('\n');
+				sb.Append(Uri.EscapeDataString(p.Key)).Append('\t').Append(Uri.EscapeDataString(p.Value)).Append('\n');
 			}
 			Directory.CreateDirectory(EngineHost.DataDir);
 			File.WriteAllText(FilePath, sb.ToString());
 		}
 
-		internal static void Reset() { s_Values = null; }
-
-		static void Set(string key, object value)
+		public static void SetString(string key, string value)
 		{
-			Values[key] = value;
+			Values[key] = value ?? "";
 			Save();
 		}
-
-		public static void SetString(string key, string value) { Set(key, value ?? ""); }
 
 		public static string GetString(string key) { return GetString(key, ""); }
 
 		public static string GetString(string key, string defaultValue)
 		{
-			object v;
-			return Values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue;
+			string v;
+			return Values.TryGetValue(key, out v) ? v : defaultValue;
 		}
 	}
 
@@ -275,8 +257,6 @@ namespace UnityEngine
 
 		public static void SetQualityLevel(int index) { s_Level = index; }
 
-		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { s_Level = index; }
-
 		internal static void Reset() { s_Level = 2; }
 	}
 
@@ -288,18 +268,10 @@ namespace UnityEngine
 
 		public static void Log(object message) { Console.Error.WriteLine(message); }
 
-		public static void Log(object message, Object context) { Log(message); }
-
 		public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
-
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 
 		public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
 
-		public static void LogError(object message, Object context) { LogError(message); }
-
 		public static void LogException(Exception exception) { Console.Error.WriteLine("Exception: " + exception); }
-
-		public static void LogException(Exception exception, Object context) { LogException(exception); }
 	}
 }

@@ -65,8 +65,7 @@ namespace UnityEngine
 		internal static int s_LoadedLevel;
 
 		static List<Coroutine> s_Coroutines = new List<Coroutine>();
-		static List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
-		static List<KeyValuePair<Object, double>> s_PendingDestroys = new List<KeyValuePair<Object, double>>();
+		static List<Object> s_PendingDestroys = new List<Object>();
 		static Dictionary<string, int> s_LevelIndices = new Dictionary<string, int>();
 		static bool s_InFrame;
 		static bool s_InEndOfFrame;
@@ -76,16 +75,8 @@ namespace UnityEngine
 		static List<Behaviour> s_DeferredAwakes;
 		static Dictionary<string, MethodInfo[]> s_MethodCache = new Dictionary<string, MethodInfo[]>();
 
-		class InvokeEntry
-		{
-			public MonoBehaviour m_Owner;
-			public string m_Method;
-			public double m_Time;
-			public float m_Repeat;
-		}
-
 		/// <summary>
-		/// One frame: pending Start, FixedUpdate (per fixed step due), Update, coroutines and invokes, LateUpdate, OnRenderObject,
+		/// One frame: pending Start, FixedUpdate (per fixed step due), Update, coroutines, LateUpdate, OnRenderObject,
 		/// OnGUI, end-of-frame coroutines; then a requested quit (OnApplicationQuit) and a requested level load.
 		/// </summary>
 		public static void RunFrame()
@@ -141,7 +132,7 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Drops every object, coroutine, pending call and engine static (for tests).</summary>
+		/// <summary>Drops every object, coroutine and engine static (for tests).</summary>
 		public static void Reset()
 		{
 			foreach (GameObject go in s_Objects)
@@ -155,7 +146,6 @@ namespace UnityEngine
 			s_Objects.Clear();
 			s_Behaviours.Clear();
 			s_Coroutines.Clear();
-			s_Invokes.Clear();
 			s_PendingDestroys.Clear();
 			s_LevelIndices.Clear();
 			s_BuildingAsset = false;
@@ -246,7 +236,7 @@ namespace UnityEngine
 		internal static bool HasMethod(MonoBehaviour mb, string name) { return FindMethods(mb.GetType(), name).Length > 0; }
 
 		/// <summary>Calls the method of that name with value (if it takes one); logs what it throws, as the engine does.</summary>
-		internal static object Invoke(MonoBehaviour mb, string name, object value, bool passValue)
+		internal static object Invoke(MonoBehaviour mb, string name, object value)
 		{
 			MethodInfo m = PickMethod(FindMethods(mb.GetType(), name), value);
 			if (m == null)
@@ -278,7 +268,7 @@ namespace UnityEngine
 			return null;
 		}
 
-		internal static object Call(MonoBehaviour mb, string name) { return Invoke(mb, name, null, false); }
+		internal static object Call(MonoBehaviour mb, string name) { return Invoke(mb, name, null); }
 
 		internal static bool SendMessageTo(GameObject go, string name, object value)
 		{
@@ -297,7 +287,7 @@ namespace UnityEngine
 				if (PickMethod(FindMethods(mb.GetType(), name), value) != null)
 				{
 					received = true;
-					Invoke(mb, name, value, true);
+					Invoke(mb, name, value);
 				}
 			}
 			return received;
@@ -325,7 +315,7 @@ namespace UnityEngine
 					Animator animator = mb.m_GameObject.GetComponent<Animator>();
 					if (animator != null && animator.enabled)
 					{
-						Invoke(mb, "OnAnimatorIK", 0, true);
+						Invoke(mb, "OnAnimatorIK", 0);
 					}
 				}
 			}
@@ -362,12 +352,9 @@ namespace UnityEngine
 			}
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				foreach (Type t in new Type[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+				if ((object)go.GetComponent(req.m_Type) == null)
 				{
-					if (t != null && (object)go.GetComponent(t) == null)
-					{
-						AddComponent(go, t, callbacks);
-					}
+					AddComponent(go, req.m_Type, callbacks);
 				}
 			}
 			Component c = (Component)Activator.CreateInstance(type, true);
@@ -528,7 +515,7 @@ namespace UnityEngine
 			return null;
 		}
 
-		// ---- coroutines and invokes -------------------------------------------------------------
+		// ---- coroutines -------------------------------------------------------------
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
 		{
@@ -643,7 +630,7 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner, string methodName, IEnumerator routine, Coroutine handle)
+		internal static void StopCoroutines(MonoBehaviour owner, string methodName, IEnumerator routine)
 		{
 			foreach (Coroutine co in s_Coroutines.ToArray())
 			{
@@ -651,7 +638,7 @@ namespace UnityEngine
 				{
 					continue;
 				}
-				if ((methodName != null && co.m_MethodName != methodName) || (routine != null && co.m_Routine != routine) || (handle != null && co != handle))
+				if ((methodName != null && co.m_MethodName != methodName) || (routine != null && co.m_Routine != routine))
 				{
 					continue;
 				}
@@ -695,27 +682,6 @@ namespace UnityEngine
 				}
 				Step(co);
 			}
-			foreach (InvokeEntry e in s_Invokes.ToArray())
-			{
-				if (e.m_Owner.m_Destroyed)
-				{
-					s_Invokes.Remove(e);
-					continue;
-				}
-				if (e.m_Time > s_Time + 0.0001 || !e.m_Owner.m_GameObject.activeInHierarchy)
-				{
-					continue;
-				}
-				if (e.m_Repeat > 0f)
-				{
-					e.m_Time += e.m_Repeat;
-				}
-				else
-				{
-					s_Invokes.Remove(e);
-				}
-				Call(e.m_Owner, e.m_Method);
-			}
 		}
 
 		static void RunEndOfFrame()
@@ -734,50 +700,23 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
-		{
-			InvokeEntry e = new InvokeEntry();
-			e.m_Owner = owner;
-			e.m_Method = method;
-			e.m_Time = s_Time + time;
-			e.m_Repeat = repeat;
-			s_Invokes.Add(e);
-		}
-
-		internal static void CancelInvoke(MonoBehaviour owner, string method)
-		{
-			s_Invokes.RemoveAll(e => e.m_Owner == (object)owner && (method == null || e.m_Method == method));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return s_Invokes.Exists(e => e.m_Owner == (object)owner && (method == null || e.m_Method == method));
-		}
-
 		// ---- destroy ------------------------------------------------------------------------------
 
-		internal static void ScheduleDestroy(Object obj, float t)
+		internal static void ScheduleDestroy(Object obj)
 		{
-			if (obj == null)
+			if (obj != null)
 			{
-				return;
+				s_PendingDestroys.Add(obj);
 			}
-			s_PendingDestroys.Add(new KeyValuePair<Object, double>(obj, s_Time + t));
 		}
 
 		static void FlushDestroys()
 		{
-			if (s_PendingDestroys.Count == 0)
+			Object[] pending = s_PendingDestroys.ToArray();
+			s_PendingDestroys.Clear();
+			foreach (Object obj in pending)
 			{
-				return;
-			}
-			foreach (KeyValuePair<Object, double> p in s_PendingDestroys.ToArray())
-			{
-				if (p.Value <= s_Time + 0.0001)
-				{
-					s_PendingDestroys.Remove(p);
-					DestroyNow(p.Key);
-				}
+				DestroyNow(obj);
 			}
 			s_Objects.RemoveAll(go => go.m_Destroyed);
 			s_Behaviours.RemoveAll(mb => mb.m_Destroyed);
@@ -825,7 +764,6 @@ namespace UnityEngine
 					Call(mb, "OnDestroy");
 				}
 				KillCoroutines(mb);
-				CancelInvoke(mb, null);
 			}
 			c.m_Destroyed = true;
 			if (detach)
@@ -877,7 +815,6 @@ namespace UnityEngine
 					if ((object)mb != null)
 					{
 						KillCoroutines(mb);
-						CancelInvoke(mb, null);
 					}
 					c.m_Destroyed = true;
 				}
@@ -892,7 +829,7 @@ namespace UnityEngine
 		/// components; component fields are copied by reflection, references into the copied hierarchy
 		/// pointing to their copies. The copy gets Awake/OnEnable when active in the scene.
 		/// </summary>
-		internal static Object Clone(Object original, bool place, Vector3 position, Quaternion rotation)
+		internal static Object Clone(Object original)
 		{
 			if (original == null)
 			{
@@ -913,8 +850,8 @@ namespace UnityEngine
 			List<KeyValuePair<Component, Component>> pairs = new List<KeyValuePair<Component, Component>>();
 			GameObject root = CloneTree(srcRoot, map, pairs);
 			root.m_Name = srcRoot.m_Name + "(Clone)";
-			root.m_Transform.localPosition = place ? position : srcRoot.m_Transform.position;
-			root.m_Transform.localRotation = place ? rotation : srcRoot.m_Transform.rotation;
+			root.m_Transform.localPosition = srcRoot.m_Transform.position;
+			root.m_Transform.localRotation = srcRoot.m_Transform.rotation;
 			root.m_Transform.localScale = srcRoot.m_Transform.localScale;
 			foreach (KeyValuePair<Component, Component> p in pairs)
 			{
@@ -943,7 +880,6 @@ namespace UnityEngine
 			GameObject dst = new GameObject(src.m_Name);
 			dst.m_ActiveSelf = src.m_ActiveSelf;
 			dst.tag = src.tag;
-			dst.layer = src.layer;
 			map[src] = dst;
 			map[src.m_Transform] = dst.m_Transform;
 			dst.m_Transform.localPosition = src.m_Transform.localPosition;
@@ -1179,7 +1115,7 @@ namespace UnityEngine
 			{
 				if (!mb.m_Destroyed && mb.m_Awoken && mb.isActiveAndEnabled && HasMethod(mb, "OnLevelWasLoaded"))
 				{
-					Invoke(mb, "OnLevelWasLoaded", level, true);
+					Invoke(mb, "OnLevelWasLoaded", level);
 				}
 			}
 		}

@@ -6,28 +6,27 @@ namespace UnityEngine
 	public static class Mathf
 	{
 		public const float PI = (float)Math.PI;
-		public const float Deg2Rad = PI / 180f;
-		public const float Rad2Deg = 180f / PI;
-		public const float Epsilon = float.Epsilon;
+		internal const float Deg2Rad = PI / 180f;
+		internal const float Rad2Deg = 180f / PI;
+		internal const float Epsilon = float.Epsilon;
 
 		public static float Sin(float f) { return (float)Math.Sin(f); }
-		public static float Cos(float f) { return (float)Math.Cos(f); }
-		public static float Tan(float f) { return (float)Math.Tan(f); }
-		public static float Asin(float f) { return (float)Math.Asin(f); }
-		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
-		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
+		internal static float Cos(float f) { return (float)Math.Cos(f); }
+		internal static float Tan(float f) { return (float)Math.Tan(f); }
+		internal static float Asin(float f) { return (float)Math.Asin(f); }
+		internal static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
+		internal static float Sqrt(float f) { return (float)Math.Sqrt(f); }
 		public static float Abs(float f) { return Math.Abs(f); }
 		public static int Abs(int v) { return Math.Abs(v); }
 		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static int Max(int a, int b) { return a > b ? a : b; }
-		public static float Log(float f) { return (float)Math.Log(f); }
-		public static float Floor(float f) { return (float)Math.Floor(f); }
+		internal static float Floor(float f) { return (float)Math.Floor(f); }
 		public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
-		public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
-		public static float Clamp(float value, float min, float max) { return value < min ? min : (value > max ? max : value); }
-		public static int Clamp(int value, int min, int max) { return value < min ? min : (value > max ? max : value); }
+		internal static float Sign(float f) { return f >= 0f ? 1f : -1f; }
+		internal static float Clamp(float value, float min, float max) { return value < min ? min : (value > max ? max : value); }
+		internal static int Clamp(int value, int min, int max) { return value < min ? min : (value > max ? max : value); }
 		public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
-		public static float Repeat(float t, float length) { return t - Floor(t / length) * length; }
+		internal static float Repeat(float t, float length) { return t - Floor(t / length) * length; }
 	}
 
 	public struct Vector2
@@ -40,15 +39,8 @@ namespace UnityEngine
 		public static Vector2 zero { get { return new Vector2(0f, 0f); } }
 		public static Vector2 one { get { return new Vector2(1f, 1f); } }
 
-		public float this[int i]
-		{
-			get { return i == 0 ? x : y; }
-			set { if (i == 0) x = value; else y = value; }
-		}
 		public float magnitude { get { return Mathf.Sqrt(x * x + y * y); } }
 		public float sqrMagnitude { get { return x * x + y * y; } }
-
-		public static float Dot(Vector2 a, Vector2 b) { return a.x * b.x + a.y * b.y; }
 
 		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
 		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
@@ -73,34 +65,27 @@ namespace UnityEngine
 		public float z;
 
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-		public Vector3(float x, float y) { this.x = x; this.y = y; z = 0f; }
 
 		public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
 		public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
 		public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
-		public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
-		public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
+		internal static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
+		internal static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
 
-		public float this[int i]
-		{
-			get { return i == 0 ? x : (i == 1 ? y : z); }
-			set { if (i == 0) x = value; else if (i == 1) y = value; else z = value; }
-		}
 		public float magnitude { get { return Mathf.Sqrt(x * x + y * y + z * z); } }
 		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
 		public Vector3 normalized { get { return Normalize(this); } }
 		public void Normalize() { this = Normalize(this); }
 		public void Set(float nx, float ny, float nz) { x = nx; y = ny; z = nz; }
-		public void Scale(Vector3 s) { x *= s.x; y *= s.y; z *= s.z; }
 
-		public static Vector3 Normalize(Vector3 v)
+		internal static Vector3 Normalize(Vector3 v)
 		{
 			float m = v.magnitude;
 			return m > 1E-05f ? v / m : zero;
 		}
 		public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
 		public static Vector3 Cross(Vector3 a, Vector3 b) { return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x); }
-		public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
+		internal static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
 
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
@@ -123,7 +108,7 @@ namespace UnityEngine
 		public float z;
 		public float w;
 
-		public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+		internal Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
 		public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
 
@@ -147,7 +132,7 @@ namespace UnityEngine
 		public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 0.999999f; }
 		public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
 
-		public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
+		internal static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
 
 		public static Quaternion AngleAxis(float angle, Vector3 axis)
 		{
@@ -191,16 +176,10 @@ namespace UnityEngine
 			set { this = Euler(value); }
 		}
 
-		public static Quaternion Inverse(Quaternion q)
+		internal static Quaternion Inverse(Quaternion q)
 		{
 			float n = Dot(q, q);
 			return n > 0f ? new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n) : identity;
-		}
-
-		static Quaternion Normalized(Quaternion q)
-		{
-			float m = Mathf.Sqrt(Dot(q, q));
-			return m < Mathf.Epsilon ? identity : new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
 		}
 
 		public override bool Equals(object other) { return other is Quaternion && this == (Quaternion)other; }
@@ -210,80 +189,22 @@ namespace UnityEngine
 
 	public struct Matrix4x4
 	{
-		// row-major storage: m[row, col] = mRC
-		public float m00, m01, m02, m03;
-		public float m10, m11, m12, m13;
-		public float m20, m21, m22, m23;
-		public float m30, m31, m32, m33;
+		// the 3x3 part: columns are the transformed x, y and z axes
+		Vector3 m_X;
+		Vector3 m_Y;
+		Vector3 m_Z;
 
-		public static Matrix4x4 identity
-		{
-			get
-			{
-				Matrix4x4 m = new Matrix4x4();
-				m.m00 = 1f;
-				m.m11 = 1f;
-				m.m22 = 1f;
-				m.m33 = 1f;
-				return m;
-			}
-		}
-
-		public float this[int row, int col]
-		{
-			get
-			{
-				switch (row * 4 + col)
-				{
-					case 0: return m00; case 1: return m01; case 2: return m02; case 3: return m03;
-					case 4: return m10; case 5: return m11; case 6: return m12; case 7: return m13;
-					case 8: return m20; case 9: return m21; case 10: return m22; case 11: return m23;
-					case 12: return m30; case 13: return m31; case 14: return m32; default: return m33;
-				}
-			}
-			set
-			{
-				switch (row * 4 + col)
-				{
-					case 0: m00 = value; break; case 1: m01 = value; break; case 2: m02 = value; break; case 3: m03 = value; break;
-					case 4: m10 = value; break; case 5: m11 = value; break; case 6: m12 = value; break; case 7: m13 = value; break;
-					case 8: m20 = value; break; case 9: m21 = value; break; case 10: m22 = value; break; case 11: m23 = value; break;
-					case 12: m30 = value; break; case 13: m31 = value; break; case 14: m32 = value; break; default: m33 = value; break;
-				}
-			}
-		}
-
-		/// <summary>Translation * rotation * scale.</summary>
+		/// <summary>Translation * rotation * scale (only its directions are kept: MultiplyVector is all that is asked).</summary>
 		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
 		{
-			Vector3 r = q * new Vector3(s.x, 0f, 0f);
-			Vector3 u = q * new Vector3(0f, s.y, 0f);
-			Vector3 f = q * new Vector3(0f, 0f, s.z);
-			Matrix4x4 m = identity;
-			m.m00 = r.x; m.m10 = r.y; m.m20 = r.z;
-			m.m01 = u.x; m.m11 = u.y; m.m21 = u.z;
-			m.m02 = f.x; m.m12 = f.y; m.m22 = f.z;
-			m.m03 = pos.x; m.m13 = pos.y; m.m23 = pos.z;
-			return m;
-		}
-
-		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
-		{
 			Matrix4x4 m = new Matrix4x4();
-			for (int r = 0; r < 4; r++)
-			{
-				for (int c = 0; c < 4; c++)
-				{
-					m[r, c] = a[r, 0] * b[0, c] + a[r, 1] * b[1, c] + a[r, 2] * b[2, c] + a[r, 3] * b[3, c];
-				}
-			}
+			m.m_X = q * new Vector3(s.x, 0f, 0f);
+			m.m_Y = q * new Vector3(0f, s.y, 0f);
+			m.m_Z = q * new Vector3(0f, 0f, s.z);
 			return m;
 		}
 
-		public Vector3 MultiplyVector(Vector3 v)
-		{
-			return new Vector3(m00 * v.x + m01 * v.y + m02 * v.z, m10 * v.x + m11 * v.y + m12 * v.z, m20 * v.x + m21 * v.y + m22 * v.z);
-		}
+		public Vector3 MultiplyVector(Vector3 v) { return m_X * v.x + m_Y * v.y + m_Z * v.z; }
 	}
 
 	public struct Color
@@ -294,7 +215,6 @@ namespace UnityEngine
 		public float a;
 
 		public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-		public Color(float r, float g, float b) { this.r = r; this.g = g; this.b = b; a = 1f; }
 
 		public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
 		public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
@@ -304,18 +224,6 @@ namespace UnityEngine
 		public static Color magenta { get { return new Color(1f, 0f, 1f, 1f); } }
 		public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
 
-		public float this[int i]
-		{
-			get { return i == 0 ? r : (i == 1 ? g : (i == 2 ? b : a)); }
-			set { if (i == 0) r = value; else if (i == 1) g = value; else if (i == 2) b = value; else a = value; }
-		}
-
-		public static Color operator +(Color x, Color y) { return new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a); }
-		public static Color operator -(Color x, Color y) { return new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a); }
-		public static Color operator *(Color x, Color y) { return new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a); }
-		public static Color operator *(Color x, float d) { return new Color(x.r * d, x.g * d, x.b * d, x.a * d); }
-		public static Color operator *(float d, Color x) { return new Color(x.r * d, x.g * d, x.b * d, x.a * d); }
-		public static Color operator /(Color x, float d) { return new Color(x.r / d, x.g / d, x.b / d, x.a / d); }
 		public static bool operator ==(Color x, Color y) { return x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a; }
 		public static bool operator !=(Color x, Color y) { return !(x == y); }
 

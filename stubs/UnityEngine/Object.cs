@@ -56,14 +56,7 @@ namespace UnityEngine
 		public override string ToString() { return m_Destroyed ? "null" : name + " (" + GetType().FullName + ")"; }
 
 		/// <summary>Destroys the object at the end of the current frame phase.</summary>
-		public static void Destroy(Object obj) { EngineHost.ScheduleDestroy(obj, 0f); }
-
-		/// <summary>Destroys the object after t seconds.</summary>
-		public static void Destroy(Object obj, float t) { EngineHost.ScheduleDestroy(obj, t); }
-
-		public static void DestroyImmediate(Object obj) { EngineHost.DestroyNow(obj); }
-
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { EngineHost.DestroyNow(obj); }
+		public static void Destroy(Object obj) { EngineHost.ScheduleDestroy(obj); }
 
 		/// <summary>Keeps the root of the object's hierarchy alive across level loads.</summary>
 		public static void DontDestroyOnLoad(Object target)
@@ -79,9 +72,7 @@ namespace UnityEngine
 			}
 		}
 
-		public static Object Instantiate(Object original) { return EngineHost.Clone(original, false, Vector3.zero, Quaternion.identity); }
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return EngineHost.Clone(original, true, position, rotation); }
+		public static Object Instantiate(Object original) { return EngineHost.Clone(original); }
 
 		/// <summary>Active scene objects (GameObjects or components) of the type.</summary>
 		public static Object[] FindObjectsOfType(Type type)
@@ -128,12 +119,6 @@ namespace UnityEngine
 		internal bool m_Kept;
 		string m_Tag = "Untagged";
 
-		public int layer;
-
-		public GameObject() : this("New Game Object")
-		{
-		}
-
 		public GameObject(string name)
 		{
 			m_Name = name;
@@ -144,14 +129,6 @@ namespace UnityEngine
 			if (!m_IsAsset)
 			{
 				EngineHost.s_Objects.Add(this);
-			}
-		}
-
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type t in components)
-			{
-				AddComponent(t);
 			}
 		}
 
@@ -205,32 +182,13 @@ namespace UnityEngine
 
 		public Component AddComponent(Type componentType) { return EngineHost.AddComponent(this, componentType, true); }
 
-		/// <summary>Unity 4's AddComponent by class name.</summary>
-		public Component AddComponent(string className)
-		{
-			Type t = EngineHost.FindType(className);
-			return t != null ? AddComponent(t) : null;
-		}
-
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 
-		public Component GetComponent(Type type)
+		internal Component GetComponent(Type type)
 		{
 			foreach (Component c in m_Components)
 			{
 				if (type.IsInstanceOfType(c))
-				{
-					return c;
-				}
-			}
-			return null;
-		}
-
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in m_Components)
-			{
-				if (c.GetType().Name == type)
 				{
 					return c;
 				}
@@ -251,27 +209,10 @@ namespace UnityEngine
 			return result.ToArray();
 		}
 
-		public Component[] GetComponents(Type type)
-		{
-			List<Component> result = new List<Component>();
-			foreach (Component c in m_Components)
-			{
-				if (type.IsInstanceOfType(c))
-				{
-					result.Add(c);
-				}
-			}
-			return result.ToArray();
-		}
-
 		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T), false); }
 
-		public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
-
-		public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
-
 		/// <summary>First component of the type on this object or a descendant (depth first), active objects only unless asked.</summary>
-		public Component GetComponentInChildren(Type type, bool includeInactive)
+		Component GetComponentInChildren(Type type, bool includeInactive)
 		{
 			if (!includeInactive && !activeInHierarchy)
 			{
@@ -293,24 +234,15 @@ namespace UnityEngine
 			return null;
 		}
 
-		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
+			List<Component> found = new List<Component>();
+			CollectInChildren(typeof(T), includeInactive, found);
 			List<T> result = new List<T>();
-			foreach (Component c in GetComponentsInChildren(typeof(T), includeInactive))
+			foreach (Component c in found)
 			{
 				result.Add((T)(object)c);
 			}
-			return result.ToArray();
-		}
-
-		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-		{
-			List<Component> result = new List<Component>();
-			CollectInChildren(type, includeInactive, result);
 			return result.ToArray();
 		}
 
@@ -335,7 +267,7 @@ namespace UnityEngine
 
 		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
 
-		public Component GetComponentInParent(Type type)
+		Component GetComponentInParent(Type type)
 		{
 			for (Transform t = m_Transform; (object)t != null; t = t.m_Parent)
 			{
@@ -352,27 +284,7 @@ namespace UnityEngine
 			return null;
 		}
 
-		public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
-
-		public T[] GetComponentsInParent<T>(bool includeInactive)
-		{
-			List<T> result = new List<T>();
-			for (Transform t = m_Transform; (object)t != null; t = t.m_Parent)
-			{
-				if (!includeInactive && !t.m_GameObject.activeInHierarchy)
-				{
-					continue;
-				}
-				result.AddRange(t.m_GameObject.GetComponents<T>());
-			}
-			return result.ToArray();
-		}
-
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
 		/// <summary>Calls methodName on every MonoBehaviour of this (active) object.</summary>
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
@@ -383,17 +295,10 @@ namespace UnityEngine
 			}
 		}
 
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-
 		/// <summary>SendMessage to this object and all its descendants.</summary>
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
+		public void BroadcastMessage(string methodName, object parameter)
 		{
-			bool received = Broadcast(methodName, parameter);
-			if (!received && options == SendMessageOptions.RequireReceiver)
+			if (!Broadcast(methodName, parameter))
 			{
 				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
 			}
@@ -439,30 +344,10 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
-		public Component GetComponent(string type) { return m_GameObject.GetComponent(type); }
 		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
-		public Component[] GetComponents(Type type) { return m_GameObject.GetComponents(type); }
 		public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
-		public Component GetComponentInChildren(Type type) { return m_GameObject.GetComponentInChildren(type); }
-		public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-		public Component[] GetComponentsInChildren(Type type) { return m_GameObject.GetComponentsInChildren(type); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return m_GameObject.GetComponentsInChildren(type, includeInactive); }
 		public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
-		public Component GetComponentInParent(Type type) { return m_GameObject.GetComponentInParent(type); }
-		public T[] GetComponentsInParent<T>() { return m_GameObject.GetComponentsInParent<T>(); }
-		public T[] GetComponentsInParent<T>(bool includeInactive) { return m_GameObject.GetComponentsInParent<T>(includeInactive); }
-
-		public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, SendMessageOptions options) { m_GameObject.SendMessage(methodName, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessage(methodName, value, options); }
-		public void BroadcastMessage(string methodName) { m_GameObject.BroadcastMessage(methodName); }
-		public void BroadcastMessage(string methodName, object parameter) { m_GameObject.BroadcastMessage(methodName, parameter); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { m_GameObject.BroadcastMessage(methodName, options); }
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { m_GameObject.BroadcastMessage(methodName, parameter, options); }
 
 		// Unity 4 shortcuts to the first component of each kind on the same object.
 		public Camera camera { get { return m_GameObject.camera; } }
@@ -493,7 +378,7 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isActiveAndEnabled { get { return m_Enabled && (object)m_GameObject != null && m_GameObject.activeInHierarchy; } }
+		internal bool isActiveAndEnabled { get { return m_Enabled && (object)m_GameObject != null && m_GameObject.activeInHierarchy; } }
 	}
 
 	/// <summary>
@@ -505,13 +390,10 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.StartCoroutine(this, routine, null); }
 
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-
-		/// <summary>Starts the coroutine method of that name (with 0 or 1 argument); StopCoroutine(name) can stop it.</summary>
-		public Coroutine StartCoroutine(string methodName, object value)
+		/// <summary>Starts the coroutine method of that name; StopCoroutine(name) can stop it.</summary>
+		public Coroutine StartCoroutine(string methodName)
 		{
-			object result = EngineHost.Invoke(this, methodName, value, true);
-			IEnumerator routine = result as IEnumerator;
+			IEnumerator routine = EngineHost.Invoke(this, methodName, null) as IEnumerator;
 			if (routine == null)
 			{
 				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
@@ -520,13 +402,11 @@ namespace UnityEngine
 			return EngineHost.StartCoroutine(this, routine, methodName);
 		}
 
-		public void StopCoroutine(string methodName) { EngineHost.StopCoroutines(this, methodName, null, null); }
+		public void StopCoroutine(string methodName) { EngineHost.StopCoroutines(this, methodName, null); }
 
-		public void StopCoroutine(IEnumerator routine) { EngineHost.StopCoroutines(this, null, routine, null); }
+		public void StopCoroutine(IEnumerator routine) { EngineHost.StopCoroutines(this, null, routine); }
 
-		public void StopCoroutine(Coroutine routine) { EngineHost.StopCoroutines(this, null, null, routine); }
-
-		public void StopAllCoroutines() { EngineHost.StopCoroutines(this, null, null, null); }
+		public void StopAllCoroutines() { EngineHost.StopCoroutines(this, null, null); }
 	}
 
 	/// <summary>Handle of a running coroutine; yield it to wait for its end.</summary>
@@ -560,12 +440,8 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0;
-		public Type m_Type1;
-		public Type m_Type2;
+		internal Type m_Type;
 
-		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
+		public RequireComponent(Type requiredComponent) { m_Type = requiredComponent; }
 	}
 }

@@ -9,17 +9,9 @@ namespace UnityEngine
 		internal int m_Width;
 		internal int m_Height;
 
-		public virtual int width
-		{
-			get { return m_Width; }
-			set { m_Width = value; }
-		}
+		public int width { get { return m_Width; } }
 
-		public virtual int height
-		{
-			get { return m_Height; }
-			set { m_Height = value; }
-		}
+		public int height { get { return m_Height; } }
 	}
 
 	/// <summary>A texture holding its pixels in memory (blank when loaded as art).</summary>
@@ -59,23 +51,15 @@ namespace UnityEngine
 
 		public void Apply() { }
 
-		public bool Resize(int width, int height)
-		{
-			m_Width = width;
-			m_Height = height;
-			m_Pixels = null;
-			return true;
-		}
-
 		/// <summary>Takes the size from a PNG header; the pixels stay blank.</summary>
-		public bool LoadImage(byte[] data)
+		internal void LoadImage(byte[] data)
 		{
-			if (data == null || data.Length < 24 || data[0] != 0x89 || data[1] != (byte)'P')
+			if (data != null && data.Length >= 24 && data[0] == 0x89 && data[1] == (byte)'P')
 			{
-				return false;
+				m_Width = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
+				m_Height = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
+				m_Pixels = null;
 			}
-			Resize((data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19], (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23]);
-			return true;
 		}
 	}
 
@@ -134,13 +118,13 @@ namespace UnityEngine
 			set { SetTexture("_MainTex", value); }
 		}
 
-		public Color GetColor(string propertyName) { object v; return m_Properties.TryGetValue(propertyName, out v) ? (Color)v : Color.white; }
+		Color GetColor(string propertyName) { object v; return m_Properties.TryGetValue(propertyName, out v) ? (Color)v : Color.white; }
 
-		public void SetColor(string propertyName, Color color) { m_Properties[propertyName] = color; }
+		void SetColor(string propertyName, Color color) { m_Properties[propertyName] = color; }
 
-		public Texture GetTexture(string propertyName) { object v; return m_Properties.TryGetValue(propertyName, out v) ? (Texture)v : null; }
+		Texture GetTexture(string propertyName) { object v; return m_Properties.TryGetValue(propertyName, out v) ? (Texture)v : null; }
 
-		public void SetTexture(string propertyName, Texture texture) { m_Properties[propertyName] = texture; }
+		void SetTexture(string propertyName, Texture texture) { m_Properties[propertyName] = texture; }
 	}
 
 	/// <summary>
@@ -154,7 +138,7 @@ namespace UnityEngine
 
 		public bool enabled = true;
 
-		public Material sharedMaterial
+		Material sharedMaterial
 		{
 			get { return m_SharedMaterials.Length > 0 ? m_SharedMaterials[0] : null; }
 			set
@@ -230,15 +214,15 @@ namespace UnityEngine
 			}
 		}
 
-		public float aspect { get { return (float)Screen.width / Screen.height; } }
+		float aspect { get { return (float)Screen.width / Screen.height; } }
 
-		public int pixelWidth { get { return Screen.width; } }
+		int pixelWidth { get { return Screen.width; } }
 
-		public int pixelHeight { get { return Screen.height; } }
+		int pixelHeight { get { return Screen.height; } }
 
 		float HalfHeightAt(float z) { return orthographic ? orthographicSize : z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); }
 
-		public Vector3 WorldToViewportPoint(Vector3 position)
+		Vector3 WorldToViewportPoint(Vector3 position)
 		{
 			Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
 			float h = HalfHeightAt(local.z);
@@ -249,7 +233,7 @@ namespace UnityEngine
 			return new Vector3(local.x / (h * aspect) * 0.5f + 0.5f, local.y / h * 0.5f + 0.5f, local.z);
 		}
 
-		public Vector3 ViewportToWorldPoint(Vector3 position)
+		Vector3 ViewportToWorldPoint(Vector3 position)
 		{
 			float h = HalfHeightAt(position.z);
 			Vector3 local = new Vector3((position.x - 0.5f) * 2f * h * aspect, (position.y - 0.5f) * 2f * h, position.z);
@@ -267,7 +251,7 @@ namespace UnityEngine
 			return ViewportToWorldPoint(ScreenToViewportPoint(position));
 		}
 
-		public Vector3 ScreenToViewportPoint(Vector3 position) { return new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z); }
+		Vector3 ScreenToViewportPoint(Vector3 position) { return new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z); }
 	}
 
 	public class Light : Behaviour

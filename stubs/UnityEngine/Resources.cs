@@ -10,11 +10,10 @@ namespace UnityEngine
 	{
 		internal byte[] m_Bytes = new byte[0];
 
-		public string text { get { return new UTF8Encoding(false).GetString(m_Bytes); } }
+		/// <summary>The file as UTF-8 (without a byte order mark).</summary>
+		public string text { get { return new UTF8Encoding(false).GetString(m_Bytes).TrimStart('\uFEFF'); } }
 
 		public byte[] bytes { get { return m_Bytes; } }
-
-		public override string ToString() { return text; }
 	}
 
 	/// <summary>
@@ -29,8 +28,6 @@ namespace UnityEngine
 		internal static void Reset() { s_Cache.Clear(); }
 
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
-
-		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 
 		public static Object Load(string path, Type systemTypeInstance)
 		{

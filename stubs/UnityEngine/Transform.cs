@@ -51,11 +51,9 @@ namespace UnityEngine
 			get { return (object)m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); }
 		}
 
-		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
+		internal Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
 
-		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
-
-		public Vector3 InverseTransformPoint(Vector3 p) { return DivideScale(Quaternion.Inverse(rotation) * (p - position), lossyScale); }
+		internal Vector3 InverseTransformPoint(Vector3 p) { return DivideScale(Quaternion.Inverse(rotation) * (p - position), lossyScale); }
 
 		static Vector3 DivideScale(Vector3 v, Vector3 s)
 		{
@@ -66,12 +64,10 @@ namespace UnityEngine
 		public Transform parent
 		{
 			get { return m_Parent; }
-			set { SetParent(value, true); }
+			set { SetParent(value); }
 		}
 
-		public void SetParent(Transform newParent) { SetParent(newParent, true); }
-
-		public void SetParent(Transform newParent, bool worldPositionStays)
+		void SetParent(Transform newParent)
 		{
 			if ((object)newParent == (object)m_Parent)
 			{
@@ -90,12 +86,9 @@ namespace UnityEngine
 			{
 				newParent.m_Children.Add(this);
 			}
-			if (worldPositionStays)
-			{
-				position = pos;
-				rotation = rot;
-				m_LocalScale = (object)m_Parent == null ? scale : DivideScale(scale, m_Parent.lossyScale);
-			}
+			position = pos;
+			rotation = rot;
+			m_LocalScale = (object)m_Parent == null ? scale : DivideScale(scale, m_Parent.lossyScale);
 			bool after = m_GameObject.activeInHierarchy;
 			if (before != after)
 			{
