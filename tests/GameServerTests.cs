@@ -125,12 +125,13 @@ public class GameServerTests : IDisposable
 		CGNTeamManager_ClientStore.s_BasicInfoReceivedFromServer = true;
 		CLHSNetworkPlayerManagerBase.s_MyUserIndex = 7;
 		m_Save.m_Gold = 1000;
+		int potions = (int)m_Save.m_aOneTimeItems[0];
 
 		Run(m_Store.SendGlobalMailConfirm(1, false));
 		Run(m_Store.SendGlobalMailConfirm(1, false));
 
 		Assert.Equal(1100, (int)m_Save.m_Gold);
 		Assert.Equal(5, (int)m_Save.m_Emblem);
-		Assert.Equal(1, (int)m_Save.m_aOneTimeItems[0]);
+		Assert.Equal(potions + 1, (int)m_Save.m_aOneTimeItems[0]);
 	}
 }

@@ -97,14 +97,17 @@ public class MatchTests : IDisposable
 
 	/// <summary>
 	/// Plays until the result screen: the player swipes his kick on the touch area when his kick
-	/// button comes on, and touches where he sees the ball going when it flies at his keeper.
+	/// button comes on, and touches where he sees the ball going when it flies at his keeper (on
+	/// the other side every second round). His kicks come at once, so a match of up to 10 rounds
+	/// ends within 2 minutes (not if the server waited its 30 seconds for each); then the result
+	/// screen counts up until the way out opens.
 	/// </summary>
 	static void PlayToResult(CGNStageClient stage)
 	{
 		GameObject touch = stage.m_BattlePanel.transform.Find("TouchArea").gameObject;
 		CGNComputing computing = stage.m_Computing;
 		int i;
-		for (i = 0; i < 30 * 300 && stage.m_Status != CGNStageBase.EStatus.STATUS_TOTALRESULT; i++)
+		for (i = 0; i < 30 * 120 && stage.m_Status != CGNStageBase.EStatus.STATUS_TOTALRESULT; i++)
 		{
 			Frame();
 			if (stage.m_KickButton.m_Component.isEnabled)
@@ -121,7 +124,6 @@ public class MatchTests : IDisposable
 				NGUIHost.Release(touch, Vector2.zero);
 			}
 		}
-		Console.WriteLine("frames " + i + " rounds " + stage.m_CurrentInfo.m_CurrentRound);
 		Assert.Equal(CGNStageBase.EStatus.STATUS_TOTALRESULT, stage.m_Status);
 		for (i = 0; i < 30 * 30 && !stage.m_QuitButton.m_Component.isEnabled; i++)
 		{
@@ -145,6 +147,7 @@ public class MatchTests : IDisposable
 			goals += CGNStageBase.IsGoal(stage.m_aResults[r][mine].m_ServerResult1) ? 1 : 0;
 			othergoals += CGNStageBase.IsGoal(stage.m_aResults[r][1 - mine].m_ServerResult1) ? 1 : 0;
 			catches += CGNStageBase.IsCatch(stage.m_aResults[r][1 - mine].m_ServerResult1) ? 1 : 0;
+			Assert.True((double)stage.m_aResults[r][1 - mine].m_DefenceTime > 0.2);
 		}
 		Assert.Equal(goals, (myfirst ? stage.m_TotalFirstScore : stage.m_TotalLastScore).m_TotalScore);
 		Assert.True(CGNStageBase.IsMatchDecided(rounds, goals, othergoals));

@@ -6,8 +6,9 @@ using UnityEngine;
 
 /// <summary>
 /// One object a line, two spaces of indent per level: [-]name (or "quoted name"), then component
-/// types, UILabel(key) for a label's starting text, and onClick=M / onChange=M / onSubmit=M for
-/// EventDelegates calling public method M on the nearest component upward that has it.
+/// types, UILabel(key) for a label's starting text, UIToggle(N) for a toggle's group, and
+/// onClick=M / onChange=M / onSubmit=M for EventDelegates calling public method M on the nearest
+/// component upward that has it.
 /// </summary>
 public static class ViewFormat
 {
@@ -134,9 +135,15 @@ public static class ViewFormat
 		if (arg != null)
 		{
 			UILabel label = c as UILabel;
+			UIToggle toggle = c as UIToggle;
+			if (toggle != null)
+			{
+				toggle.group = int.Parse(arg);
+				return;
+			}
 			if (label == null)
 			{
-				throw new FormatException("view line " + lineNo + ": only UILabel takes (text)");
+				throw new FormatException("view line " + lineNo + ": only UILabel (text) and UIToggle (group) take an argument");
 			}
 			label.text = arg;
 		}

@@ -62,7 +62,6 @@ namespace UnityEngine
 		internal static double s_Time;
 		static double s_FixedTime;
 		internal static string s_LoadedLevelName = "";
-		internal static int s_LoadedLevel;
 
 		static List<Coroutine> s_Coroutines = new List<Coroutine>();
 		static List<Object> s_PendingDestroys = new List<Object>();
@@ -73,7 +72,7 @@ namespace UnityEngine
 		static string s_PendingLevel;
 		static AsyncOperation s_PendingLevelOperation;
 		static List<Behaviour> s_DeferredAwakes;
-		static Dictionary<string, MethodInfo[]> s_MethodCache = new Dictionary<string, MethodInfo[]>();
+		static Dictionary<KeyValuePair<Type, string>, MethodInfo[]> s_MethodCache = new Dictionary<KeyValuePair<Type, string>, MethodInfo[]>();
 
 		/// <summary>
 		/// One frame: pending Start, FixedUpdate (per fixed step due), Update, coroutines, LateUpdate, OnRenderObject,
@@ -94,7 +93,7 @@ namespace UnityEngine
 				while (s_FixedTime <= s_Time + 0.0001)
 				{
 					CallAll("FixedUpdate");
-					s_FixedTime += Time.fixedDeltaTime;
+					s_FixedTime += Math.Max(Time.fixedDeltaTime, 0.001f);
 				}
 				CallAll("Update");
 				FlushDestroys();
@@ -152,7 +151,6 @@ namespace UnityEngine
 			s_Frame = 0;
 			s_Time = 0;
 			s_LoadedLevelName = "";
-			s_LoadedLevel = 0;
 			s_InFrame = false;
 			s_InEndOfFrame = false;
 			s_QuitCalled = false;
@@ -185,7 +183,7 @@ namespace UnityEngine
 
 		static MethodInfo[] FindMethods(Type type, string name)
 		{
-			string key = type.FullName + ":" + name;
+			KeyValuePair<Type, string> key = new KeyValuePair<Type, string>(type, name);
 			MethodInfo[] found;
 			if (s_MethodCache.TryGetValue(key, out found))
 			{
@@ -339,7 +337,7 @@ namespace UnityEngine
 
 		// ---- components and activation ------------------------------------------------------------
 
-		internal static Component AddComponent(GameObject go, Type type, bool callbacks)
+		internal static Component AddComponent(GameObject go, Type type)
 		{
 			if (type == typeof(Transform))
 			{
@@ -354,7 +352,7 @@ namespace UnityEngine
 			{
 				if ((object)go.GetComponent(req.m_Type) == null)
 				{
-					AddComponent(go, req.m_Type, callbacks);
+					AddComponent(go, req.m_Type);
 				}
 			}
 			Component c = (Component)Activator.CreateInstance(type, true);
@@ -366,7 +364,7 @@ namespace UnityEngine
 				s_Behaviours.Add(mb);
 			}
 			Behaviour b = c as Behaviour;
-			if (callbacks && (object)b != null && !go.m_IsAsset && go.activeInHierarchy)
+			if ((object)b != null && !go.m_IsAsset && go.activeInHierarchy)
 			{
 				Awaken(b);
 			}
@@ -486,30 +484,6 @@ namespace UnityEngine
 				if ((object)t != null && t.m_GameObject.activeInHierarchy)
 				{
 					return t.m_GameObject;
-				}
-			}
-			return null;
-		}
-
-		internal static Type FindType(string name)
-		{
-			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-			{
-				Type[] types;
-				try
-				{
-					types = a.GetTypes();
-				}
-				catch (ReflectionTypeLoadException e)
-				{
-					types = e.Types;
-				}
-				foreach (Type t in types)
-				{
-					if (t != null && (t.Name == name || t.FullName == name) && typeof(Component).IsAssignableFrom(t))
-					{
-						return t;
-					}
 				}
 			}
 			return null;
@@ -1081,7 +1055,6 @@ namespace UnityEngine
 				s_LevelIndices[name] = level;
 			}
 			s_LoadedLevelName = name;
-			s_LoadedLevel = level;
 			List<Behaviour> awakes = new List<Behaviour>();
 			s_DeferredAwakes = awakes;
 			try

@@ -42,7 +42,6 @@ namespace UnityEngine
 		public float magnitude { get { return Mathf.Sqrt(x * x + y * y); } }
 		public float sqrMagnitude { get { return x * x + y * y; } }
 
-		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
 		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
 		public static Vector2 operator -(Vector2 a) { return new Vector2(-a.x, -a.y); }
 		public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
@@ -252,15 +251,10 @@ namespace UnityEngine
 	public static class Random
 	{
 		static System.Random s_Random = new System.Random();
-		static int s_Seed;
 
 		/// <summary>A number in [0, 1], both ends included.</summary>
 		public static float value { get { return (float)(s_Random.Next(0, 16777217) / 16777216.0); } }
 
-		internal static void Reset()
-		{
-			s_Seed = 0;
-			s_Random = new System.Random();
-		}
+		internal static void Reset() { s_Random = new System.Random(); }
 	}
 }

@@ -180,7 +180,7 @@ namespace UnityEngine
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
-		public Component AddComponent(Type componentType) { return EngineHost.AddComponent(this, componentType, true); }
+		public Component AddComponent(Type componentType) { return EngineHost.AddComponent(this, componentType); }
 
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 
