@@ -49,6 +49,8 @@ public static class Program
 				Console.Error.WriteLine(line + ": " + e.Message);
 			}
 		}
+		// The player closes the program: the game gets OnApplicationQuit (and saves) as in Unity.
+		Application.Quit();
 		return 0;
 	}
 

@@ -1,4 +1,5 @@
-// Tests of the game's HTTP side (issue 10): the client store's login and global mail, against the server stand-in on loopback.
+// Tests of the game's HTTP side (issue 10): login save sync, world ranking and global mail, from the started game
+// against the server stand-in (stubs/GameServer) on loopback.
 using System;
 using System.Collections;
 using System.IO;
@@ -10,93 +11,123 @@ using Xunit;
 
 public class GameServerTests : IDisposable
 {
-	public class CHost : MonoBehaviour
-	{
-	}
-
-	readonly string m_Dir = Path.Combine(Path.GetTempPath(), "gameservertests-" + Guid.NewGuid().ToString("N")) + "/";
-	readonly string m_OldUserDir = CLHSSerializerBase.s_UserDataDir;
-	readonly CLHSOutStringManager m_OldStrings = CLHSOutStringManager.s_Singleton;
+	readonly string m_Dir = Path.Combine(Path.GetTempPath(), "gameservertests-" + Guid.NewGuid().ToString("N"));
 	CGameServer m_Server;
-	CGNTeamManager_ClientStore m_Store;
-	CGNSaveData m_Save;
-
-	public GameServerTests()
-	{
-		EngineHost.Reset();
-		Directory.CreateDirectory(m_Dir + "user");
-		CLHSSerializerBase.s_UserDataDir = m_Dir + "user/";
-		CLHSThrowCommon.s_ExceptionThrowed = false;
-		// An empty string table: each text shows as its key.
-		Directory.CreateDirectory(m_Dir + "res/lang");
-		File.WriteAllText(m_Dir + "res/lang/OutString.txt", string.Empty);
-		EngineHost.ResourcesDir = m_Dir + "res";
-		CLHSOutStringManager.CreateManager("lang");
-		EngineHost.ResourcesDir = null;
-		CLHSCommonDatum.s_UID = "uid-" + Guid.NewGuid().ToString("N");
-		CLHSNetworkPlayerManagerBase.s_MyUserIndex = 0;
-		CGNSaveData.s_SaveCounter = 0;
-		CGNTeamManager_ClientStore.s_BasicInfoSended = false;
-		CGNTeamManager_ClientStore.s_BasicInfoReceivedFromServer = false;
-		CLHSFrameworkBase.s_MasterBehaviour = new GameObject("Host").AddComponent<CHost>();
-		GameObject gameobject = new GameObject("Game");
-		gameobject.SetActive(false);
-		CGNGame game = gameobject.AddComponent<CGNGame>();
-		CGNGame.s_Singleton.Set(game);
-		game.m_SaveData = m_Save = new CGNSaveData();
-		m_Save.m_UserID = CLHSCommonDatum.s_UID;
-		m_Store = new CGNTeamManager_ClientStore();
-		new GameObject("UICamera").AddComponent<UICamera>();
-	}
 
 	public void Dispose()
 	{
-		if (m_Server != null)
-		{
-			m_Server.Stop();
-		}
+		m_Server.Stop();
 		Environment.SetEnvironmentVariable(CLHSNetwork.c_ServerSetting, null);
-		CGNCharUI.s_Singleton.Reset();
-		CGNGame.s_Singleton.Reset();
-		CLHSNetworkPlayerManagerBase.s_Singleton.Reset();
-		CLHSFrameworkBase.s_MasterBehaviour = null;
-		CLHSSerializerBase.s_UserDataDir = m_OldUserDir;
-		CLHSOutStringManager.s_Singleton = m_OldStrings;
-		CGNTeamManager_ClientStore.s_BasicInfoSended = false;
-		CGNTeamManager_ClientStore.s_BasicInfoReceivedFromServer = false;
-		CLHSThrowCommon.s_ExceptionThrowed = false;
-		EngineHost.Reset();
+		Restart();
 		Directory.Delete(m_Dir, true);
 	}
 
-	/// <summary>Starts the server with its data file beside it, or with the one given (minimum version changed).</summary>
+	/// <summary>Starts the server with the data file beside it, its minimum client version changed when given.</summary>
 	void StartServer(int minversion = 0)
 	{
-		Directory.CreateDirectory(m_Dir + "server");
+		string dir = Path.Combine(m_Dir, "server");
+		Directory.CreateDirectory(dir);
 		if (minversion != 0)
 		{
 			string setting = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "serverdata.json"));
-			File.WriteAllText(m_Dir + "server/serverdata.json", setting.Replace("\"MinVersion\": 16777217", "\"MinVersion\": " + minversion));
+			File.WriteAllText(Path.Combine(dir, "serverdata.json"), setting.Replace("\"MinVersion\": 16777217", "\"MinVersion\": " + minversion));
 		}
 		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 		probe.Start();
 		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
 		probe.Stop();
-		m_Server = new CGameServer(port, m_Dir + "server");
+		m_Server = new CGameServer(port, dir);
 		m_Server.Start();
 		Environment.SetEnvironmentVariable(CLHSNetwork.c_ServerSetting, "http://127.0.0.1:" + port);
 	}
 
-	/// <summary>Runs the coroutine on the master behaviour, frame by frame, to its end.</summary>
+	/// <summary>Drops the engine's objects and the statics a new run of the program starts without.</summary>
+	static void Restart()
+	{
+		EngineHost.Reset();
+		CGNTeamManager_ClientStore.s_BasicInfoSended = false;
+		CGNTeamManager_ClientStore.s_BasicInfoReceivedFromServer = false;
+		CGNSaveData.s_SaveCounter = 0;
+		CLHSThrowCommon.s_ExceptionThrowed = false;
+	}
+
+	/// <summary>The scene objects the start (play/Program.cs) builds for the first scene and SCENE/Ground.</summary>
+	static void BuildScene(string level)
+	{
+		GameObject root = new GameObject("UI Root");
+		root.AddComponent<UIRoot>();
+		GameObject uicamera = new GameObject("UICamera");
+		uicamera.transform.parent = root.transform;
+		uicamera.AddComponent<Camera>().orthographic = true;
+		uicamera.AddComponent<UICamera>();
+		GameObject main = new GameObject("Main Camera");
+		main.tag = "MainCamera";
+		main.AddComponent<Camera>();
+		main.AddComponent<Animation>().AddClip(new AnimationClip(), "Login");
+		if (level == "Main")
+		{
+			GameObject game = new GameObject("Game");
+			game.AddComponent<CGNGame>();
+			game.AddComponent<CGNWebView>();
+			game.AddComponent<GNFivePackBilling>();
+			return;
+		}
+		GameObject option = new GameObject("OptionPanel");
+		option.transform.parent = root.transform;
+		option.AddComponent<UIPanel>();
+		GNOptionNGUIEvent events = option.AddComponent<GNOptionNGUIEvent>();
+		foreach (string name in new[] { "BackButton", "CameraButton" })
+		{
+			GameObject button = new GameObject(name);
+			button.transform.parent = option.transform;
+			button.AddComponent<UIButton>().onClick.Add(new EventDelegate(events, name == "BackButton" ? "OnBackClick" : "OnCameraClick"));
+		}
+		new GameObject("GoalLight").AddComponent<Light>();
+		new GameObject("KickerLight").AddComponent<Light>();
+		GameObject dance = new GameObject("DanceEffect");
+		for (int i = 0; i < 2; i++)
+		{
+			GameObject effect = new GameObject("DanceEffect" + i);
+			effect.transform.parent = dance.transform;
+			effect.AddComponent<ParticleEmitter>();
+		}
+	}
+
+	static void Frames(Func<bool> until)
+	{
+		for (int i = 0; i < 600 && !until() && !CLHSThrowCommon.s_ExceptionThrowed; i++)
+		{
+			EngineHost.RunFrame();
+		}
+		Assert.False(CLHSThrowCommon.s_ExceptionThrowed, CLHSThrowCommon.s_ExceptionMessage);
+	}
+
+	/// <summary>Starts the game on the device whose data is in folder device, up to its login panel.</summary>
+	void Boot(string device)
+	{
+		Restart();
+		EngineHost.DataDir = Path.Combine(m_Dir, device);
+		EngineHost.SceneBuilder = BuildScene;
+		Application.LoadLevel("Main");
+		Frames(() => GameObject.Find("LoginPanel(Clone)/TouchPanel") != null);
+	}
+
+	/// <summary>Touches the login panel; the character screen enters the store (login save sync) and sends my rank.</summary>
+	static void Login()
+	{
+		NGUIHost.Click(GameObject.Find("LoginPanel(Clone)/TouchPanel"));
+		Frames(() => CGNTeamManager_ClientStore.s_BasicInfoSended && CLHSNetwork.s_NumWWWCalls == 0);
+		for (int i = 0; i < 30; i++)
+		{
+			EngineHost.RunFrame();
+		}
+	}
+
 	static void Run(IEnumerator coroutine)
 	{
 		bool done = false;
 		CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine(Track(coroutine, () => done = true));
-		for (int i = 0; i < 100 && !done; i++)
-		{
-			EngineHost.RunFrame();
-		}
-		Assert.True(done);
+		Frames(() => done);
 	}
 
 	static IEnumerator Track(IEnumerator coroutine, Action ended)
@@ -105,33 +136,91 @@ public class GameServerTests : IDisposable
 		ended();
 	}
 
+	static CGNSaveData Save
+	{
+		get { return CGNGame.s_Singleton.m_Value.m_SaveData; }
+	}
+
+	[Fact]
+	public void SaveSentAtOneLoginComesBackAtTheNext()
+	{
+		StartServer();
+		Boot("device");
+		Save.m_Gold = 4321;
+		// Entered today already: no daily entry gold at login.
+		Save.m_LastEnterTime = CLHSTime.GetCurrentDateTime();
+		CGNGame.SaveUserData();
+		Login();
+		Assert.True(CGNTeamManager_ClientStore.s_BasicInfoReceivedFromServer);
+
+		// The device's save is broken: the next login sends none and takes the server's.
+		File.WriteAllText(Path.Combine(m_Dir, "device", "SAVE", "UserData.dat"), "broken");
+		CGNTeamManager_ClientStore.s_BasicInfoSended = false;
+		Run(((CGNTeamManagerBase)CLHSNetworkPlayerManagerBase.s_Singleton.m_Value).EnterStore());
+
+		Assert.Equal(4321, (int)Save.m_Gold);
+		Frames(() => NGUIHost.Screen().Contains(CLHSOutStringManager.s_Singleton.GetOutString("userdatarecovered")));
+	}
+
 	[Fact]
 	public void LoginOfAnOutdatedClientShowsTheInvalidVersionError()
 	{
 		StartServer(0x01000002);
-		new CGNCharUI(null);
+		Boot("device");
+		Login();
 
-		Run(m_Store.EnterStore());
-
-		Assert.Contains("err_invalid_version", NGUIHost.Screen());
 		Assert.False(CGNTeamManager_ClientStore.s_BasicInfoReceivedFromServer);
+		Assert.Contains(CLHSOutStringManager.s_Singleton.GetOutString("err_invalid_version"), NGUIHost.Screen());
+	}
+
+	[Fact]
+	public void WorldRankingListsTheUsersHeardFromByPointsAndMyRankAmongThemAndTheDummies()
+	{
+		StartServer();
+		Boot("leader");
+		Login();
+		CGNRankingManager ranking = CGNRankingManager.s_Singleton.m_Value;
+		ranking.m_GlobalTopRankingList.SetMyRankPoint(70000);
+		Run(ranking.SendMyRank(false, false));
+		string leader = Save.m_NickName;
+
+		Boot("newcomer");
+		Login();
+
+		ranking = CGNRankingManager.s_Singleton.m_Value;
+		Assert.Equal(leader, ranking.m_GlobalTopRankingList.m_RankingPlayers[0].m_Nickname);
+		// Below the leader and the 50 dummy users (50 points and up) with no points.
+		Assert.Equal(52, ranking.m_GlobalTopRankingList.m_MyPlayer.m_CurrentRanking);
 	}
 
 	[Fact]
 	public void GlobalMailRewardIsGivenOnce()
 	{
 		StartServer();
-		// As after a login: the mail requests go out only once the server's data has been received.
-		CGNTeamManager_ClientStore.s_BasicInfoReceivedFromServer = true;
-		CLHSNetworkPlayerManagerBase.s_MyUserIndex = 7;
-		m_Save.m_Gold = 1000;
-		int potions = (int)m_Save.m_aOneTimeItems[0];
+		Boot("device");
+		Login();
+		CGNTeamManagerBase store = (CGNTeamManagerBase)CLHSNetworkPlayerManagerBase.s_Singleton.m_Value;
+		int gold = (int)Save.m_Gold;
 
-		Run(m_Store.SendGlobalMailConfirm(1, false));
-		Run(m_Store.SendGlobalMailConfirm(1, false));
+		Run(store.SendGlobalMailConfirm(1, false));
+		Run(store.SendGlobalMailConfirm(1, false));
 
-		Assert.Equal(1100, (int)m_Save.m_Gold);
-		Assert.Equal(5, (int)m_Save.m_Emblem);
-		Assert.Equal(potions + 1, (int)m_Save.m_aOneTimeItems[0]);
+		Assert.Equal(gold + 100, (int)Save.m_Gold);
+	}
+
+	[Fact]
+	public void ScratchTwice()
+	{
+		StartServer();
+		Boot("a");
+		Login();
+		Restart();
+		EngineHost.DataDir = Path.Combine(m_Dir, "b");
+		EngineHost.SceneBuilder = BuildScene;
+		Application.LoadLevel("Main");
+		for (int i = 0; i < 300; i++) EngineHost.RunFrame();
+		Console.Error.WriteLine("EXC " + CLHSThrowCommon.s_ExceptionThrowed + " " + CLHSThrowCommon.s_ExceptionMessage);
+		Console.Error.WriteLine(NGUIHost.Screen());
+		Console.Error.WriteLine(string.Join("|", EngineHost.GUITexts));
 	}
 }

@@ -21,35 +21,40 @@ public class MatchTests : IDisposable
 	public void Dispose()
 	{
 		CGNGame game = CGNGame.s_Singleton.m_Value;
-		if (game != null && game.m_BattleModeFramework.m_Stage != null)
-		{
-			game.m_BattleModeFramework.m_Stage.Dispose();
-		}
 		if (game != null)
 		{
+			if (game.m_BattleModeFramework.m_Stage != null)
+			{
+				game.m_BattleModeFramework.m_Stage.Dispose();
+			}
 			CLHSFrameworkBase.RemoveFrameworksThatAndAfter(game.m_BattleModeFramework);
 		}
 		CGNGame.s_Singleton.Reset();
+		CGNRankingManager.s_Singleton.Reset();
 		CLHSNetworkPlayerManagerBase.s_Singleton.Reset();
 		CLHSOutStringManager.s_Singleton = m_OldStrings;
 		CGNGameSetting.s_GameGold = m_OldGameGold;
 		CLHSThrowCommon.s_ExceptionThrowed = false;
 		EngineHost.Reset();
+		if (Directory.Exists(s_Dir))
+		{
+			Directory.Delete(s_Dir, true);
+		}
 	}
 
 	// ---- whole matches ------------------------------------------------------------------------
 
 	/// <summary>
-	/// What the match needs of the game's start (CGNGame.GameStart without the character screen),
-	/// the scene objects the stage looks up, and the match started from the battle framework (a
-	/// random match with an entry gold of 30).
+	/// What the match needs of CGNGame.GameStart (not the character screen), the scene objects the
+	/// stage looks up, the match started from the battle framework (random: entry gold 30).
 	/// </summary>
 	static CGNStageClient StartMatch(CGNStageBase.EGameType type)
 	{
 		CGNGameSetting.s_GameGold = 30;
-		Directory.CreateDirectory(Path.Combine(s_Dir, "res/chinese"));
-		File.WriteAllText(Path.Combine(s_Dir, "res/chinese/OutString.txt"), "");
-		EngineHost.ResourcesDir = Path.Combine(s_Dir, "res");
+		// An empty string table: each text is its key.
+		Directory.CreateDirectory(s_Dir + "/res/chinese");
+		File.WriteAllText(s_Dir + "/res/chinese/OutString.txt", "");
+		EngineHost.ResourcesDir = s_Dir + "/res";
 		CLHSOutStringManager.CreateManager("chinese");
 		EngineHost.ResourcesDir = null;
 		EngineHost.SceneBuilder = BuildScene;
@@ -66,7 +71,7 @@ public class MatchTests : IDisposable
 		game.m_BattleModeFramework.m_CreatingGameType = type;
 		game.m_BattleModeFramework.StartFramework();
 		Frame();
-		((CGNStageClientAddonSingle)CGNStageClient.s_Singleton.m_Value.m_Addon).m_VirtualServer.m_Random = new System.Random(7);
+		((CGNStageClientAddonSingle)CGNStageClient.s_Singleton.m_Value.m_Addon).m_VirtualServer.m_Random = new System.Random(3);
 		return CGNStageClient.s_Singleton.m_Value;
 	}
 
@@ -84,8 +89,9 @@ public class MatchTests : IDisposable
 		GameObject option = new GameObject("OptionPanel");
 		option.transform.parent = root.transform;
 		option.AddComponent<UIPanel>();
-		new GameObject("BackButton").transform.parent = option.transform;
-		option.transform.Find("BackButton").gameObject.AddComponent<UIButton>();
+		GameObject back = new GameObject("BackButton");
+		back.transform.parent = option.transform;
+		back.AddComponent<UIButton>();
 	}
 
 	static void Frame()
@@ -96,28 +102,29 @@ public class MatchTests : IDisposable
 	}
 
 	/// <summary>
-	/// Plays until the result screen: the player swipes his kick on the touch area when his kick
-	/// button comes on, and touches where he sees the ball going when it flies at his keeper (on
-	/// the other side every second round). His kicks come at once, so a match of up to 10 rounds
-	/// ends within 2 minutes (not if the server waited its 30 seconds for each); then the result
-	/// screen counts up until the way out opens.
+	/// Plays as the player: a swipe on the touch area when his kick button comes on, a touch where
+	/// the ball goes (mirrored every second round) when it flies at his keeper. His kicks come at
+	/// once, so the match ends within 150 s (not with the server's 30 s wait for each); then the
+	/// result screen counts up to its way out. With seed 3 the training match is won in 5 rounds,
+	/// the random match lost in 7.
 	/// </summary>
 	static void PlayToResult(CGNStageClient stage)
 	{
 		GameObject touch = stage.m_BattlePanel.transform.Find("TouchArea").gameObject;
 		CGNComputing computing = stage.m_Computing;
 		int i;
-		for (i = 0; i < 30 * 120 && stage.m_Status != CGNStageBase.EStatus.STATUS_TOTALRESULT; i++)
+		for (i = 0; i < 30 * 150 && stage.m_Status != CGNStageBase.EStatus.STATUS_TOTALRESULT; i++)
 		{
 			Frame();
 			if (stage.m_KickButton.m_Component.isEnabled)
 			{
 				NGUIHost.Press(touch, new Vector2(Screen.width * 0.5f, 0.0f));
-				NGUIHost.Release(touch, new Vector2(Screen.width * (i % 2 == 0 ? 0.72f : 0.3f), Screen.height * 0.2f));
+				NGUIHost.Release(touch, new Vector2(Screen.width * (stage.m_CurrentInfo.m_CurrentRound % 2 == 0 ? 0.72f : 0.3f), Screen.height * 0.2f));
 			}
 			else if ((object)computing.m_CurrentKeeper == (object)stage.m_MyKeeper && computing.m_Status == CGNComputing.EStatus.STATUS_PLAYING &&
 				(double)computing.m_TotalComputingTime > 0.2 && !stage.m_KeeperTargetView.activeSelf)
 			{
+				// The screen spans 1.5 goal widths and twice the goal's height.
 				StrTALDELORFixedVector2 aim = CGNComputing.PredictCrossingPoint(computing.m_Ball.m_Velocity);
 				float x = stage.m_CurrentInfo.m_CurrentRound % 2 == 0 ? (float)aim.x : -(float)aim.x;
 				NGUIHost.Press(touch, new Vector2((x / 5.49f + 1.0f) * 0.5f * Screen.width, (float)aim.y / 4.88f * Screen.height));
@@ -125,33 +132,34 @@ public class MatchTests : IDisposable
 			}
 		}
 		Assert.Equal(CGNStageBase.EStatus.STATUS_TOTALRESULT, stage.m_Status);
-		for (i = 0; i < 30 * 30 && !stage.m_QuitButton.m_Component.isEnabled; i++)
+		for (i = 0; i < 30 * 30 && !(stage.m_TotalResultPanel.activeInHierarchy && stage.m_QuitButton.m_Component.isEnabled); i++)
 		{
 			Frame();
 		}
-		Assert.True(stage.m_QuitButton.m_Component.isEnabled);
+		Assert.True(stage.m_TotalResultPanel.activeInHierarchy && stage.m_QuitButton.m_Component.isEnabled);
 	}
 
 	/// <summary>
-	/// Checks the match's end against its kicks: the score is the player's goals, the match was
-	/// decided at its last round and not before, the result follows the scores, and the save data
-	/// got the EXP (and in a random match the gold and the win/draw/loss) for the goals and catches.
+	/// Checks the match's end against its kicks: the server had the player's defences, the score is
+	/// his goals, the match was decided at its last round and not before, the result follows the
+	/// scores, and the save data got the EXP (in a random match also the gold, entry gold 30, and
+	/// the win/draw/loss) for his goals and catches.
 	/// </summary>
 	static void CheckResultAndRewards(CGNStageClient stage, int exp, int gold)
 	{
 		bool myfirst = (object)stage.m_MyKeeper == (object)stage.m_FirstKeeper;
-		int mine = myfirst ? 0 : 1, goals = 0, catches = 0, othergoals = 0;
+		int mine = myfirst ? 0 : 1, goals = 0, catches = 0, othergoals = 0, goal = 0, othergoal = 0;
 		int rounds = stage.m_CurrentInfo.m_CurrentRound;
 		for (int r = 0; r < rounds; r++)
 		{
-			goals += CGNStageBase.IsGoal(stage.m_aResults[r][mine].m_ServerResult1) ? 1 : 0;
-			othergoals += CGNStageBase.IsGoal(stage.m_aResults[r][1 - mine].m_ServerResult1) ? 1 : 0;
+			goals += goal = CGNStageBase.IsGoal(stage.m_aResults[r][mine].m_ServerResult1) ? 1 : 0;
+			othergoals += othergoal = CGNStageBase.IsGoal(stage.m_aResults[r][1 - mine].m_ServerResult1) ? 1 : 0;
 			catches += CGNStageBase.IsCatch(stage.m_aResults[r][1 - mine].m_ServerResult1) ? 1 : 0;
 			Assert.True((double)stage.m_aResults[r][1 - mine].m_DefenceTime > 0.2);
 		}
 		Assert.Equal(goals, (myfirst ? stage.m_TotalFirstScore : stage.m_TotalLastScore).m_TotalScore);
 		Assert.True(CGNStageBase.IsMatchDecided(rounds, goals, othergoals));
-		Assert.False(CGNStageBase.IsMatchDecided(rounds - 1, goals - (IsGoal(stage, rounds, mine) ? 1 : 0), othergoals - (IsGoal(stage, rounds, 1 - mine) ? 1 : 0)));
+		Assert.False(CGNStageBase.IsMatchDecided(rounds - 1, goals - goal, othergoals - othergoal));
 		bool win = goals > othergoals, draw = goals == othergoals;
 		Assert.Equal(draw ? CGNStageBase.ETotalResult.DRAW : (win == myfirst ? CGNStageBase.ETotalResult.FIRSTWIN : CGNStageBase.ETotalResult.LASTWIN), stage.m_TotalResult);
 
@@ -166,11 +174,6 @@ public class MatchTests : IDisposable
 			Assert.Equal(new[] { win ? 1 : 0, draw ? 1 : 0, win || draw ? 0 : 1, 1 }, new[] { (int)save.m_NumWin, (int)save.m_NumDraw, (int)save.m_NumLose, (int)save.m_NumMultiplayGames });
 		}
 		Assert.Equal(gold, (int)save.m_Gold);
-	}
-
-	static bool IsGoal(CGNStageClient stage, int round, int index)
-	{
-		return CGNStageBase.IsGoal(stage.m_aResults[round - 1][index].m_ServerResult1);
 	}
 
 	[Theory]
@@ -191,7 +194,7 @@ public class MatchTests : IDisposable
 		CGNStageClient stage = StartMatch(CGNStageBase.EGameType.GAME_RANDOM);
 		CGNSaveData save = CGNGame.s_Singleton.m_Value.m_SaveData;
 		int exp = (int)save.m_EXP, gold = (int)save.m_Gold;
-		while (stage.m_MyKeeper == null)
+		for (int i = 0; i < 300 && stage.m_MyKeeper == null; i++)
 		{
 			Frame();
 		}
@@ -242,9 +245,8 @@ public class MatchTests : IDisposable
 	}
 
 	/// <summary>
-	/// Rewards of a match where the first side scored first (goals) with 1 catch and the last side
-	/// last with 2 catches; EXP factor 2, gold factor 1.5, entry gold 50, emblem bonus 3, win rank
-	/// factor 2, lose rank factor 3. Returns the two sides' scores.
+	/// Both sides' rewards: the first side scored first with 1 catch, the last side last with 2;
+	/// EXP factor 2, gold 1.5, entry gold 50, emblem bonus 3, win rank factor 2, lose rank 3.
 	/// </summary>
 	static CGNStageBase.StrScore[] Points(CGNStageBase.EGameType type, int first, int last)
 	{

@@ -251,7 +251,7 @@ namespace TALDELOR
 
 			if( m_MainCamera == null )
 			{
-				m_MainCamera = Camera.main;
+				m_MainCamera = FindMainCamera();
 			}
 
 			Start();
@@ -337,7 +337,24 @@ namespace TALDELOR
 		/// </summary>
 		public virtual void SceneIsLoaded()
 		{
-			m_MainCamera = Camera.main;
+			m_MainCamera = FindMainCamera();
+		}
+
+		/// <summary>
+		/// The camera of the object tagged MainCamera, found also while a screen has switched the
+		/// camera off (Camera.main would not see it then).
+		/// </summary>
+		private static Camera FindMainCamera()
+		{
+			foreach( UnityEngine.Object found in UnityEngine.Object.FindObjectsOfType( typeof( Camera ) ) )
+			{
+				Camera camera = (Camera)found;
+				if( camera.gameObject.tag == "MainCamera" )
+				{
+					return camera;
+				}
+			}
+			return null;
 		}
 
 		/// <summary>

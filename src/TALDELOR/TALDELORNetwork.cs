@@ -109,7 +109,6 @@ namespace TALDELOR
 		protected List< CLHSNetworkPlayerBase >		m_ActivePlayers = new List< CLHSNetworkPlayerBase >();
 		protected string							m_ServerAddress = string.Empty;
 		protected int								m_ServerPort = 0;
-		protected string							m_UserID = string.Empty;
 		protected bool								m_StoreMode = false;
 		protected int								m_MyNetworkID = -1;
 
@@ -150,6 +149,7 @@ namespace TALDELOR
 		{
 			s_MyUserIndex = 0;
 			s_MySessionID = 0;
+			s_InRoom = false;
 			s_RoomName = string.Empty;
 			ResetLastConnectedInfos();
 
@@ -187,7 +187,6 @@ namespace TALDELOR
 		{
 			m_ServerAddress = address;
 			m_ServerPort = port;
-			m_UserID = userid;
 			m_StoreMode = storemode;
 
 			AttachCallbacks();

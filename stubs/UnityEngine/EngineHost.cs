@@ -543,7 +543,7 @@ namespace UnityEngine
 			co.m_ResumeFrame = s_Frame + 1;
 			if (y is WaitForSeconds)
 			{
-				co.m_ResumeTime = (float)(s_Time + ((WaitForSeconds)y).m_Seconds);
+				co.m_ResumeTime = s_Time + ((WaitForSeconds)y).m_Seconds;
 			}
 			else if (y is WaitForEndOfFrame)
 			{
@@ -844,7 +844,7 @@ namespace UnityEngine
 		{
 			MethodInfo m = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
 			Object copy = (Object)m.Invoke(o, null);
-			copy.m_InstanceID = new Object().m_InstanceID;
+			copy.m_InstanceID = Object.NextInstanceID();
 			copy.m_Destroyed = false;
 			return copy;
 		}

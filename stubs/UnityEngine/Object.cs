@@ -12,9 +12,11 @@ namespace UnityEngine
 	{
 		static int s_NextInstanceID = 1;
 
-		internal int m_InstanceID = s_NextInstanceID++;
+		internal int m_InstanceID = NextInstanceID();
 		internal string m_Name = "";
 		internal bool m_Destroyed;
+
+		internal static int NextInstanceID() { return s_NextInstanceID++; }
 
 		public string name
 		{
@@ -55,7 +57,7 @@ namespace UnityEngine
 
 		public override string ToString() { return m_Destroyed ? "null" : name + " (" + GetType().FullName + ")"; }
 
-		/// <summary>Destroys the object at the end of the current frame phase.</summary>
+		/// <summary>Destroys the object once the running phase of the frame (Update, coroutines, LateUpdate...) is over.</summary>
 		public static void Destroy(Object obj) { EngineHost.ScheduleDestroy(obj); }
 
 		/// <summary>Keeps the root of the object's hierarchy alive across level loads.</summary>
@@ -178,6 +180,19 @@ namespace UnityEngine
 
 		public static GameObject Find(string name) { return EngineHost.FindGameObject(name); }
 
+		/// <summary>The first active scene object with that tag.</summary>
+		public static GameObject FindWithTag(string tag)
+		{
+			foreach (GameObject go in EngineHost.s_Objects)
+			{
+				if (!go.m_Destroyed && go.m_Tag == tag && go.activeInHierarchy)
+				{
+					return go;
+				}
+			}
+			return null;
+		}
+
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
 		public Component AddComponent(Type componentType) { return EngineHost.AddComponent(this, componentType); }
@@ -209,12 +224,12 @@ namespace UnityEngine
 			return result.ToArray();
 		}
 
-		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T), false); }
+		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T)); }
 
-		/// <summary>First component of the type on this object or a descendant (depth first), active objects only unless asked.</summary>
-		Component GetComponentInChildren(Type type, bool includeInactive)
+		/// <summary>First component of the type on this object or an active descendant (depth first); null when inactive.</summary>
+		Component GetComponentInChildren(Type type)
 		{
-			if (!includeInactive && !activeInHierarchy)
+			if (!activeInHierarchy)
 			{
 				return null;
 			}
@@ -225,7 +240,7 @@ namespace UnityEngine
 			}
 			foreach (Transform child in m_Transform.m_Children)
 			{
-				c = child.m_GameObject.GetComponentInChildren(type, includeInactive);
+				c = child.m_GameObject.GetComponentInChildren(type);
 				if ((object)c != null)
 				{
 					return c;
@@ -409,11 +424,11 @@ namespace UnityEngine
 		public void StopAllCoroutines() { EngineHost.StopCoroutines(this, null, null); }
 	}
 
-	/// <summary>Handle of a running coroutine; yield it to wait for its end.</summary>
 	public class YieldInstruction
 	{
 	}
 
+	/// <summary>Handle of a running coroutine; yield it to wait for its end.</summary>
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour m_Owner;
@@ -421,7 +436,7 @@ namespace UnityEngine
 		internal string m_MethodName;
 		internal object m_Wait;
 		internal int m_ResumeFrame;
-		internal float m_ResumeTime;
+		internal double m_ResumeTime;
 		internal Coroutine m_Waiter;
 		internal bool m_Done;
 	}
