@@ -474,6 +474,7 @@ public class CGNRankingManager : IDisposable
                 player.m_PortraitURL = m_AES.AESDecrypt256(portraiturl);
                 player.m_Level = level;
                 player.m_Point7 = (StrTALDELOREncryptedInt)rankingpt;
+                player.m_UsingThisApp = true;
                 m_GlobalTopRankingList.AddPlayer(player);
             }
         }

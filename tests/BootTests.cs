@@ -13,24 +13,37 @@ public class BootTests : IDisposable
 
 	public BootTests()
 	{
-		// A game booted before in this process keeps its frameworks on the stack; the engine's
-		// Reset drops objects only.
+		EndGame();
+		EngineHost.DataDir = Path.Combine(m_Dir, "data");
+	}
+
+	public void Dispose()
+	{
+		EndGame();
+		if (Directory.Exists(m_Dir))
+		{
+			Directory.Delete(m_Dir, true);
+		}
+	}
+
+	/// <summary>
+	/// Ends a game started in this process as on quit (it saves and stops its frameworks; a failed game
+	/// skips that, so its frameworks are dropped here), then the engine's objects and statics.
+	/// </summary>
+	static void EndGame()
+	{
+		if (CGNGame.s_Singleton.m_Value != null)
+		{
+			Application.Quit();
+			EngineHost.RunFrame();
+			CGNGame.s_Singleton.Reset();
+		}
 		for (CLHSFrameworkBase last; (last = CLHSFrameworkBase.GetLastFramework()) != null; )
 		{
 			CLHSFrameworkBase.RemoveFrameworksThatAndAfter(last);
 		}
 		EngineHost.Reset();
 		CLHSThrowCommon.s_ExceptionThrowed = false;
-		EngineHost.DataDir = Path.Combine(m_Dir, "data");
-	}
-
-	public void Dispose()
-	{
-		EngineHost.Reset();
-		if (Directory.Exists(m_Dir))
-		{
-			Directory.Delete(m_Dir, true);
-		}
 	}
 
 	/// <summary>

@@ -18,7 +18,7 @@ public class GameServerTests : IDisposable
 	{
 		m_Server.Stop();
 		Environment.SetEnvironmentVariable(CLHSNetwork.c_ServerSetting, null);
-		Restart();
+		GameBoot.End();
 		Directory.Delete(m_Dir, true);
 	}
 
@@ -41,99 +41,25 @@ public class GameServerTests : IDisposable
 		Environment.SetEnvironmentVariable(CLHSNetwork.c_ServerSetting, "http://127.0.0.1:" + port);
 	}
 
-	/// <summary>Ends the game as on quit (it saves and stops its frameworks), then drops the engine's objects and the statics a new run of the program starts without.</summary>
-	static void Restart()
-	{
-		if (CGNGame.s_Singleton.m_Value != null)
-		{
-			Application.Quit();
-			EngineHost.RunFrame();
-		}
-		EngineHost.Reset();
-		CGNTeamManager_ClientStore.s_BasicInfoSended = false;
-		CGNTeamManager_ClientStore.s_BasicInfoReceivedFromServer = false;
-		CGNSaveData.s_SaveCounter = 0;
-		CLHSNGUIModalWindowBase.s_CurrentModalWindow = null;
-		CLHSThrowCommon.s_ExceptionThrowed = false;
-	}
-
-	/// <summary>The scene objects the start (play/Program.cs) builds for the first scene and SCENE/Ground.</summary>
-	static void BuildScene(string level)
-	{
-		GameObject root = new GameObject("UI Root");
-		root.AddComponent<UIRoot>();
-		GameObject uicamera = new GameObject("UICamera");
-		uicamera.transform.parent = root.transform;
-		uicamera.AddComponent<Camera>().orthographic = true;
-		uicamera.AddComponent<UICamera>();
-		GameObject main = new GameObject("Main Camera");
-		main.tag = "MainCamera";
-		main.AddComponent<Camera>();
-		main.AddComponent<Animation>().AddClip(new AnimationClip(), "Login");
-		if (level == "Main")
-		{
-			GameObject game = new GameObject("Game");
-			game.AddComponent<CGNGame>();
-			game.AddComponent<CGNWebView>();
-			game.AddComponent<GNFivePackBilling>();
-			return;
-		}
-		GameObject option = new GameObject("OptionPanel");
-		option.transform.parent = root.transform;
-		option.AddComponent<UIPanel>();
-		GNOptionNGUIEvent events = option.AddComponent<GNOptionNGUIEvent>();
-		foreach (string name in new[] { "BackButton", "CameraButton" })
-		{
-			GameObject button = new GameObject(name);
-			button.transform.parent = option.transform;
-			button.AddComponent<UIButton>().onClick.Add(new EventDelegate(events, name == "BackButton" ? "OnBackClick" : "OnCameraClick"));
-		}
-		new GameObject("GoalLight").AddComponent<Light>();
-		new GameObject("KickerLight").AddComponent<Light>();
-		GameObject dance = new GameObject("DanceEffect");
-		for (int i = 0; i < 2; i++)
-		{
-			GameObject effect = new GameObject("DanceEffect" + i);
-			effect.transform.parent = dance.transform;
-			effect.AddComponent<ParticleEmitter>();
-		}
-	}
-
-	static void Frames(Func<bool> until)
-	{
-		for (int i = 0; i < 600 && !until() && !CLHSThrowCommon.s_ExceptionThrowed; i++)
-		{
-			EngineHost.RunFrame();
-		}
-		Assert.False(CLHSThrowCommon.s_ExceptionThrowed, CLHSThrowCommon.s_ExceptionMessage);
-	}
-
 	/// <summary>Starts the game on the device whose data is in folder device, up to its login panel.</summary>
 	void Boot(string device)
 	{
-		Restart();
-		EngineHost.DataDir = Path.Combine(m_Dir, device);
-		EngineHost.SceneBuilder = BuildScene;
-		Application.LoadLevel("Main");
-		Frames(() => GameObject.Find("LoginPanel(Clone)/TouchPanel") != null);
+		GameBoot.ToLogin(Path.Combine(m_Dir, device));
 	}
 
 	/// <summary>Touches the login panel; the character screen enters the store (login save sync) and sends my rank.</summary>
 	static void Login()
 	{
 		NGUIHost.Click(GameObject.Find("LoginPanel(Clone)/TouchPanel"));
-		Frames(() => CGNTeamManager_ClientStore.s_BasicInfoSended && CLHSNetwork.s_NumWWWCalls == 0);
-		for (int i = 0; i < 30; i++)
-		{
-			EngineHost.RunFrame();
-		}
+		GameBoot.Frames(() => CGNTeamManager_ClientStore.s_BasicInfoSended && CLHSNetwork.s_NumWWWCalls == 0);
+		GameBoot.Frames(30);
 	}
 
 	static void Run(IEnumerator coroutine)
 	{
 		bool done = false;
 		CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine(Track(coroutine, () => done = true));
-		Frames(() => done);
+		GameBoot.Frames(() => done);
 	}
 
 	static IEnumerator Track(IEnumerator coroutine, Action ended)
@@ -165,7 +91,6 @@ public class GameServerTests : IDisposable
 		Run(((CGNTeamManagerBase)CLHSNetworkPlayerManagerBase.s_Singleton.m_Value).EnterStore());
 
 		Assert.Equal(4321, (int)Save.m_Gold);
-		Frames(() => NGUIHost.Screen().Contains(CLHSOutStringManager.s_Singleton.GetOutString("userdatarecovered")));
 	}
 
 	[Fact]
@@ -179,7 +104,7 @@ public class GameServerTests : IDisposable
 		Assert.Contains(CLHSOutStringManager.s_Singleton.GetOutString("err_invalid_version"), NGUIHost.Screen());
 	}
 
-	[Fact(Skip = "needs player.m_UsingThisApp = true for the server's top ranks in CGNRankingManager.SetupTopRankersAndMyRank (issue 10 report)")]
+	[Fact]
 	public void WorldRankingListsTheUsersHeardFromByPointsWithTheDummiesAndMyRankAmongThem()
 	{
 		StartServer();
@@ -202,11 +127,13 @@ public class GameServerTests : IDisposable
 	}
 
 	[Fact]
-	public void GlobalMailRewardIsGivenOnce()
+	public void NoticesAndGlobalMailArriveAtLoginAndTheMailsRewardIsGivenOnce()
 	{
 		StartServer();
 		Boot("device");
 		Login();
+		Assert.Single(CGNCharUI.s_Singleton.m_Value.m_Notices);
+		Assert.NotNull(CLHSMail.GetMail(1));
 		CGNTeamManagerBase store = (CGNTeamManagerBase)CLHSNetworkPlayerManagerBase.s_Singleton.m_Value;
 		int gold = (int)Save.m_Gold;
 

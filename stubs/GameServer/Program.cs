@@ -87,10 +87,7 @@ public class CGameServer
 			string reply;
 			try
 			{
-				lock (m_Users)
-				{
-					reply = Answer(Path.GetFileName(context.Request.Url.AbsolutePath), ReadForm(context.Request));
-				}
+				reply = Answer(Path.GetFileName(context.Request.Url.AbsolutePath), ReadForm(context.Request));
 			}
 			catch (Exception e)
 			{
@@ -206,6 +203,9 @@ public class CGameServer
 			SaveUser(index);
 		}
 
+		// The reply's userData (CGNTeamManager_ClientStore.EnterStore): [0] {value: user index}, [2] save counter,
+		// [3] [sex, back number], [15] [power, agility, stat points], [23] the 5 equips, [32] custom nickname
+		// (set only on the device: none here); 1, 12, 13, 29, 30 unused; the other sent values in order.
 		JsonArray u = (JsonArray)kept["userData"];
 		JsonArray userdata = new JsonArray
 		{

@@ -1,0 +1,123 @@
+// Boot helper for the tests: starts the game as the start (play/Program.cs) does, up to the login panel or the character screen.
+using System;
+using System.IO;
+using TALDELOR;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Starts the game in a fresh engine with its data in a temp folder, runs frames, and ends it again.
+/// </summary>
+public static class GameBoot
+{
+	/// <summary>
+	/// The scene objects the start builds for the first scene ("Main") and SCENE/Ground.
+	/// </summary>
+	public static void BuildScene(string level)
+	{
+		GameObject root = new GameObject("UI Root");
+		root.AddComponent<UIRoot>();
+		GameObject uicamera = new GameObject("UICamera");
+		uicamera.transform.parent = root.transform;
+		uicamera.AddComponent<Camera>().orthographic = true;
+		uicamera.AddComponent<UICamera>();
+		GameObject main = new GameObject("Main Camera");
+		main.tag = "MainCamera";
+		main.AddComponent<Camera>();
+		main.AddComponent<Animation>().AddClip(new AnimationClip(), "Login");
+		if (level == "Main")
+		{
+			GameObject game = new GameObject("Game");
+			game.AddComponent<CGNGame>();
+			game.AddComponent<CGNWebView>();
+			game.AddComponent<GNFivePackBilling>();
+			return;
+		}
+		GameObject option = new GameObject("OptionPanel");
+		option.transform.parent = root.transform;
+		option.AddComponent<UIPanel>();
+		GNOptionNGUIEvent events = option.AddComponent<GNOptionNGUIEvent>();
+		foreach (string name in new[] { "BackButton", "CameraButton" })
+		{
+			GameObject button = new GameObject(name);
+			button.transform.parent = option.transform;
+			button.AddComponent<UIButton>().onClick.Add(new EventDelegate(events, name == "BackButton" ? "OnBackClick" : "OnCameraClick"));
+		}
+		new GameObject("GoalLight").AddComponent<Light>();
+		new GameObject("KickerLight").AddComponent<Light>();
+		GameObject dance = new GameObject("DanceEffect");
+		for (int i = 0; i < 2; i++)
+		{
+			GameObject effect = new GameObject("DanceEffect" + i);
+			effect.transform.parent = dance.transform;
+			effect.AddComponent<ParticleEmitter>();
+		}
+	}
+
+	/// <summary>
+	/// Runs frames until until() holds or the game records a failure; at most 20 s of game time.
+	/// </summary>
+	public static void Frames(Func<bool> until)
+	{
+		for (int i = 0; i < 600 && !until() && !CLHSThrowCommon.s_ExceptionThrowed; i++)
+		{
+			EngineHost.RunFrame();
+		}
+		Assert.False(CLHSThrowCommon.s_ExceptionThrowed, CLHSThrowCommon.s_ExceptionMessage);
+	}
+
+	public static void Frames(int n)
+	{
+		int count = 0;
+		Frames(() => count++ >= n);
+	}
+
+	/// <summary>
+	/// Starts the game in a fresh engine with its data in dataDir, up to the login panel.
+	/// </summary>
+	public static void ToLogin(string dataDir)
+	{
+		End();
+		EngineHost.DataDir = dataDir;
+		EngineHost.SceneBuilder = BuildScene;
+		Application.LoadLevel("Main");
+		Frames(() => GameObject.Find("LoginPanel(Clone)/TouchPanel") != null);
+	}
+
+	/// <summary>
+	/// Touches the login panel; a new player confirms the first settings; ends on the character screen's tabs.
+	/// </summary>
+	public static void ToCharScreen(string dataDir)
+	{
+		ToLogin(dataDir);
+		NGUIHost.Click(GameObject.Find("LoginPanel(Clone)/TouchPanel"));
+		Frames(() => GameObject.Find("CharInitSettingPanel(Clone)/ConfirmButton") != null || GameObject.Find("TabPanel") != null);
+		GameObject confirm = GameObject.Find("CharInitSettingPanel(Clone)/ConfirmButton");
+		if (confirm != null)
+		{
+			NGUIHost.Click(confirm);
+		}
+		Frames(() => GameObject.Find("TabPanel") != null && GameObject.Find("CharInitSettingPanel(Clone)") == null);
+		Frames(10);
+	}
+
+	/// <summary>
+	/// Ends a started game as on quit (it saves), drops the engine's objects and resets the statics a new run starts without.
+	/// </summary>
+	public static void End()
+	{
+		if (CGNGame.s_Singleton.m_Value != null)
+		{
+			Application.Quit();
+			EngineHost.RunFrame();
+		}
+		EngineHost.Reset();
+		CGNTeamManager_ClientStore.s_BasicInfoSended = false;
+		CGNTeamManager_ClientStore.s_BasicInfoReceivedFromServer = false;
+		CGNSaveData.s_SaveCounter = 0;
+		CGNGame.s_LastEnterTime = DateTime.MinValue;
+		CLHSNGUIModalWindowBase.s_CurrentModalWindow = null;
+		CLHSThrowCommon.s_ExceptionThrowed = false;
+		CLHSThrowCommon.s_ExceptionMessage = string.Empty;
+	}
+}

@@ -1,0 +1,155 @@
+// Tests of the plain slips mended in first-commit files (issue 11), and of the character screen's screens opened
+// from their buttons (issue 9); each through the started game.
+using System;
+using System.Collections;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text.Json.Nodes;
+using TALDELOR;
+using UnityEngine;
+using Xunit;
+
+public class SlipTests : IDisposable
+{
+	readonly string m_Dir = Path.Combine(Path.GetTempPath(), "sliptests-" + Guid.NewGuid().ToString("N"));
+	CGameServer m_Server;
+
+	string Data
+	{
+		get { return Path.Combine(m_Dir, "data"); }
+	}
+
+	public void Dispose()
+	{
+		GameBoot.End();
+		if (m_Server != null)
+		{
+			m_Server.Stop();
+			Environment.SetEnvironmentVariable(CLHSNetwork.c_ServerSetting, null);
+		}
+		CGNSaveData.s_SocialProfileAllow = true;
+		Directory.Delete(m_Dir, true);
+	}
+
+	static CGNCharUI UI
+	{
+		get { return CGNCharUI.s_Singleton.m_Value; }
+	}
+
+	static CGNSaveData Save
+	{
+		get { return CGNGame.s_Singleton.m_Value.m_SaveData; }
+	}
+
+	static GameObject Child(string path)
+	{
+		return GameObject.Find("UI Root").transform.Find("CharPanel(Clone)/" + path).gameObject;
+	}
+
+	static void Run(IEnumerator coroutine)
+	{
+		bool done = false;
+		CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine(Track(coroutine, () => done = true));
+		GameBoot.Frames(() => done);
+	}
+
+	static IEnumerator Track(IEnumerator coroutine, Action ended)
+	{
+		yield return CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine(CLHSFrameworkBase.FrameworkCoroutine(coroutine));
+		ended();
+	}
+
+	[Fact]
+	public void ComingBackAfterADayAndAHalfReturnsToTheLoginScreen()
+	{
+		GameBoot.ToCharScreen(Data);
+		CGNGame.s_LastEnterTime = CLHSTime.GetCurrentDateTime() - new TimeSpan(1, 0, 30, 0);
+
+		CGNGame.s_Singleton.m_Value.OnApplicationPause(false);
+
+		GameBoot.Frames(() => GameObject.Find("LoginPanel(Clone)/TouchPanel") != null);
+		Assert.NotNull(GameObject.Find("LoginPanel(Clone)/TouchPanel"));
+	}
+
+	[Fact]
+	public void ItemUseLabelFollowsTheLevelAtEachShow()
+	{
+		GameBoot.ToCharScreen(Data);
+		Save.m_Level = 7;
+		UI.Show();
+		Save.m_Level = 17;
+		UI.Show();
+
+		// Level 17: 2 + (17 + 3) / 10 items a match, 1 + 17 / 1000 free.
+		string text = CLHSOutStringManager.s_Singleton.GetOutString("special_itemuse").Replace("2", "4");
+		Assert.Equal(text, Child("CharSpecialPanel(Clone)/ItemUseLabel").GetComponent<UILabel>().text);
+	}
+
+	[Fact]
+	public void BackKeyClosesAnOpenPaymentDiscountPanel()
+	{
+		GameBoot.ToCharScreen(Data);
+		GameObject panel = Child("PaymentDiscountPanel(Clone)");
+		panel.SetActive(true);
+		// Closed without asking (as after a purchase); billing is off in this edition, so the panel is opened here.
+		typeof(CGNCharUI).GetField("m_DontQueryDiscountClosing", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(UI, true);
+
+		EngineHost.PressKey(KeyCode.Escape);
+		GameBoot.Frames(5);
+
+		Assert.False(panel.activeSelf);
+	}
+
+	[Fact]
+	public void FriendsAndWorldRankingListsAreSavedApartAndEachLoadsItsOwn()
+	{
+		GameBoot.ToCharScreen(Data);
+		CGNRankingManager ranking = CGNRankingManager.s_Singleton.m_Value;
+		CGNRankingManager.CRankingList friends = ranking.m_FriendsRankingList;
+		friends.AddPlayer(new CGNRankingPlayer(friends, 7, "friend"));
+		friends.CheckRankChanges();
+		ranking.ResetMyScore();
+
+		friends.Load();
+		ranking.m_GlobalTopRankingList.Load();
+
+		Assert.Equal(new long[] { 7 }, friends.m_RankingInfos.Keys);
+		Assert.DoesNotContain(7L, ranking.m_GlobalTopRankingList.m_RankingInfos.Keys);
+	}
+
+	[Fact]
+	public void MyRankSentWithAHiddenProfileCarriesTheExportedFontAndPortrait()
+	{
+		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		m_Server = new CGameServer(port, Path.Combine(m_Dir, "server"));
+		m_Server.Start();
+		Environment.SetEnvironmentVariable(CLHSNetwork.c_ServerSetting, "http://127.0.0.1:" + port);
+		GameBoot.ToCharScreen(Data);
+		Assert.True(CGNTeamManager_ClientStore.s_BasicInfoReceivedFromServer);
+		Save.m_PortraitCode = 5;
+		Save.m_NickFont = "MyFont";
+		CGNSaveData.s_SocialProfileAllow = false;
+
+		Run(CGNRankingManager.s_Singleton.m_Value.SendMyRank(false, false));
+
+		string kept = Path.Combine(m_Dir, "server", "users", CLHSNetworkPlayerManagerBase.s_MyUserIndex + ".json");
+		JsonNode rank = JsonNode.Parse(File.ReadAllText(kept))["rank"];
+		Assert.Equal(0, (int)rank["pr"]);
+		Assert.Equal(CLHSNGUIFuncs.s_CurrentGUIFont.m_Name.ToString(), (string)rank["nnfont"]);
+	}
+
+	[Fact]
+	public void RewardWithNoOneTimeItemsShowsNoAllItemsRow()
+	{
+		GameBoot.ToCharScreen(Data);
+
+		UI.ShowReward(500, 0, null, new int[4]);
+
+		Assert.DoesNotContain(CLHSOutStringManager.s_Singleton.GetOutString("alloneitems"), NGUIHost.Screen());
+	}
+}
