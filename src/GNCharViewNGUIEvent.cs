@@ -328,6 +328,11 @@ public class GNCharViewNGUIEvent : MonoBehaviour
 		if (CGNCharUI.s_Singleton.m_Value != null)
 			m_Queue.Add(CGNCharUI.s_Singleton.m_Value.WebCloseClicked);
 	}
+	public void OnWorldRankingClick()
+	{
+		if (CGNCharUI.s_Singleton.m_Value != null)
+			m_Queue.Add(CGNCharUI.s_Singleton.m_Value.ShowWorldRakingUI);
+	}
 	public void OnWorldRakingUICloseClick()
 	{
 		if (CGNCharUI.s_Singleton.m_Value != null)

@@ -48,6 +48,18 @@ public class SlipTests : IDisposable
 		return GameObject.Find("UI Root").transform.Find("CharPanel(Clone)/" + path).gameObject;
 	}
 
+	/// <summary>Starts the server stand-in on a free loopback port and points the game at it.</summary>
+	void StartServer()
+	{
+		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		m_Server = new CGameServer(port, Path.Combine(m_Dir, "server"));
+		m_Server.Start();
+		Environment.SetEnvironmentVariable(CLHSNetwork.c_ServerSetting, "http://127.0.0.1:" + port);
+	}
+
 	static void Run(IEnumerator coroutine)
 	{
 		bool done = false;
@@ -122,13 +134,7 @@ public class SlipTests : IDisposable
 	[Fact]
 	public void MyRankSentWithAHiddenProfileCarriesTheExportedFontAndPortrait()
 	{
-		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		m_Server = new CGameServer(port, Path.Combine(m_Dir, "server"));
-		m_Server.Start();
-		Environment.SetEnvironmentVariable(CLHSNetwork.c_ServerSetting, "http://127.0.0.1:" + port);
+		StartServer();
 		GameBoot.ToCharScreen(Data);
 		Assert.True(CGNTeamManager_ClientStore.s_BasicInfoReceivedFromServer);
 		Save.m_PortraitCode = 5;
@@ -151,5 +157,56 @@ public class SlipTests : IDisposable
 		UI.ShowReward(500, 0, null, new int[4]);
 
 		Assert.DoesNotContain(CLHSOutStringManager.s_Singleton.GetOutString("alloneitems"), NGUIHost.Screen());
+	}
+
+	[Fact]
+	public void EachScreenOfTheCharacterScreenOpensFromItsButtonWithNoMissingObject()
+	{
+		// The server stand-in gives the notices; the notice button waits for them.
+		StartServer();
+		GameBoot.ToCharScreen(Data);
+		// Button or tab toggle, then the panel it shows; popups are closed again by the back key's CheckPopupClosed,
+		// but for the settings, whose coupon and question buttons come next.
+		string[,] screens =
+		{
+			{ "EquipCheck", "CharItemsPanel(Clone)/ItemRevertButton" },
+			{ "UpgradeCheck", "CharUpgradePanel(Clone)" },
+			{ "StoreCheck", "CharItemsPanel(Clone)/BuyGuideLabel" },
+			{ "SpecialCheck", "CharSpecialPanel(Clone)" },
+			{ "ProfileButton", "MyProfilePanel2(Clone)" },
+			{ "ExchangeGoldButton", "GoldChargePanel(Clone)" },
+			{ "NoticeButton", "NoticePanel(Clone)" },
+			{ "MailButton", "SocialMessagePanel(Clone)" },
+			{ "AchievementButton", "AchievePanel(Clone)" },
+			{ "SettingButton", "SettingPanel(Clone)" },
+			{ "CouponButton", "CouponPanel(Clone)" },
+			{ "SettingButton", "SettingPanel(Clone)" },
+			{ "AskButton", "AskinfoPanel(Clone)" },
+			{ "PointButton", "CharUpgradePanel(Clone)" },
+			{ "SkillSystemCheck", "CharSkillPanel(Clone)" },
+			{ "LotteryButton", "SkillLotteryPanel(Clone)" },
+			{ "WorldRankButton", "WorldRankPanel(Clone)" },
+		};
+		for (int i = 0; i < screens.GetLength(0); i++)
+		{
+			GameObject button = GameObject.Find(screens[i, 0]);
+			Assert.True(button != null, screens[i, 0] + " not shown");
+			if (button.GetComponent<UIToggle>() != null)
+			{
+				NGUIHost.Toggle(button);
+			}
+			else
+			{
+				NGUIHost.Click(button);
+			}
+			string panel = "CharPanel(Clone)/" + screens[i, 1];
+			GameBoot.Frames(() => GameObject.Find(panel) != null);
+			Assert.True(GameObject.Find(panel) != null, screens[i, 0] + " did not show " + panel);
+			if (screens[i, 0] != "SettingButton")
+			{
+				UI.CheckPopupClosed();
+				GameBoot.Frames(3);
+			}
+		}
 	}
 }

@@ -180,19 +180,6 @@ namespace UnityEngine
 
 		public static GameObject Find(string name) { return EngineHost.FindGameObject(name); }
 
-		/// <summary>The first active scene object with that tag.</summary>
-		public static GameObject FindWithTag(string tag)
-		{
-			foreach (GameObject go in EngineHost.s_Objects)
-			{
-				if (!go.m_Destroyed && go.m_Tag == tag && go.activeInHierarchy)
-				{
-					return go;
-				}
-			}
-			return null;
-		}
-
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
 		public Component AddComponent(Type componentType) { return EngineHost.AddComponent(this, componentType); }

@@ -194,26 +194,6 @@ namespace UnityEngine
 		public float nearClipPlane = 0.3f;
 		public float depth;
 
-		/// <summary>The first enabled camera tagged "MainCamera" on an active object.</summary>
-		public static Camera main
-		{
-			get
-			{
-				foreach (GameObject go in EngineHost.s_Objects)
-				{
-					if (!go.m_Destroyed && go.tag == "MainCamera" && go.activeInHierarchy)
-					{
-						Camera c = go.GetComponent<Camera>();
-						if (c != null && c.enabled)
-						{
-							return c;
-						}
-					}
-				}
-				return null;
-			}
-		}
-
 		float aspect { get { return (float)Screen.width / Screen.height; } }
 
 		int pixelWidth { get { return Screen.width; } }
