@@ -1,7 +1,6 @@
 // The start: the host's part (scene objects, frame loop, commands from standard input).
 using System;
 using System.Globalization;
-using System.Reflection;
 using System.Text;
 using UnityEngine;
 
@@ -13,18 +12,8 @@ public static class Program
 {
 	private const string c_FirstScene = "Main";
 
-	private static Assembly s_Game;
-
 	public static int Main(string[] args)
 	{
-		try
-		{
-			s_Game = Assembly.Load("Game");
-		}
-		catch (Exception e)
-		{
-			Console.Error.WriteLine("Game assembly not loaded: " + e.Message);
-		}
 		EngineHost.SceneBuilder = BuildScene;
 		Application.LoadLevel(c_FirstScene);
 		EngineHost.RunFrame();
@@ -124,10 +113,6 @@ public static class Program
 			break;
 		case "screen":
 			Console.Write(NGUIHost.Screen());
-			if (GameType("CGNGame") == null)
-			{
-				Console.Write(SceneObjects());
-			}
 			Console.WriteLine("--");
 			break;
 		default:
@@ -164,45 +149,6 @@ public static class Program
 		return float.Parse(s, NumberStyles.Float, CultureInfo.InvariantCulture);
 	}
 
-	/// <summary>
-	/// Every active object with its components, for when the game itself is not in the build.
-	/// </summary>
-	private static string SceneObjects()
-	{
-		StringBuilder sb = new StringBuilder();
-		foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
-		{
-			GameObject go = (GameObject)o;
-			if (go.transform.parent == null)
-			{
-				Describe(go, go.name, sb);
-			}
-		}
-		return sb.ToString();
-	}
-
-	private static void Describe(GameObject go, string path, StringBuilder sb)
-	{
-		if (!go.activeInHierarchy)
-		{
-			return;
-		}
-		sb.Append("object ").Append(path);
-		foreach (Component c in go.GetComponents<Component>())
-		{
-			if (!(c is Transform))
-			{
-				sb.Append(' ').Append(c.GetType().Name);
-			}
-		}
-		sb.Append('\n');
-		for (int i = 0; i < go.transform.childCount; i++)
-		{
-			GameObject child = go.transform.GetChild(i).gameObject;
-			Describe(child, path + "/" + child.name, sb);
-		}
-	}
-
 	// ========================================================================
 	//  Scenes
 	// ========================================================================
@@ -210,23 +156,23 @@ public static class Program
 	/// <summary>
 	/// Called by Application.LoadLevel with the level name ("SCENE/Ground" or the first scene).
 	/// </summary>
-	private static void BuildScene(string level)
+	public static void BuildScene(string level)
 	{
 		string name = level.Substring(level.LastIndexOf('/') + 1);
 		BuildUI();
 		if (name == c_FirstScene)
 		{
 			GameObject game = new GameObject("Game");
-			Add(game, "CGNGame");
-			Add(game, "CGNWebView");
-			Add(game, "GNFivePackBilling");
+			game.AddComponent<CGNGame>();
+			game.AddComponent<CGNWebView>();
+			game.AddComponent<GNFivePackBilling>();
 		}
 		else if (name == "Ground")
 		{
 			GameObject option = new GameObject("OptionPanel");
 			option.transform.parent = GameObject.Find("UI Root").transform;
 			option.AddComponent<UIPanel>();
-			MonoBehaviour events = Add(option, "GNOptionNGUIEvent");
+			MonoBehaviour events = option.AddComponent<GNOptionNGUIEvent>();
 			Button(option, "BackButton", events, "OnBackClick");
 			Button(option, "CameraButton", events, "OnCameraClick");
 			new GameObject("GoalLight").AddComponent<Light>();
@@ -236,7 +182,7 @@ public static class Program
 			{
 				GameObject effect = new GameObject("DanceEffect" + i);
 				effect.transform.parent = dance.transform;
-				Add(effect, "ParticleEmitter");
+				effect.AddComponent<ParticleEmitter>();
 			}
 		}
 		else
@@ -269,31 +215,6 @@ public static class Program
 	{
 		GameObject go = new GameObject(name);
 		go.transform.parent = parent.transform;
-		UIButton button = go.AddComponent<UIButton>();
-		if (receiver != null)
-		{
-			button.onClick.Add(new EventDelegate(receiver, method));
-		}
-	}
-
-	/// <summary>
-	/// Adds a component by type name (the game's or the engine's), so the start builds while a
-	/// class is not in the build yet; a missing one is reported and left out.
-	/// </summary>
-	private static MonoBehaviour Add(GameObject go, string typeName)
-	{
-		Type type = GameType(typeName);
-		if (type == null)
-		{
-			Console.Error.WriteLine("not in the build: " + typeName);
-			return null;
-		}
-		return go.AddComponent(type) as MonoBehaviour;
-	}
-
-	private static Type GameType(string typeName)
-	{
-		Type type = s_Game != null ? s_Game.GetType(typeName) : null;
-		return type ?? typeof(GameObject).Assembly.GetType("UnityEngine." + typeName);
+		go.AddComponent<UIButton>().onClick.Add(new EventDelegate(receiver, method));
 	}
 }

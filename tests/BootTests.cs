@@ -13,80 +13,16 @@ public class BootTests : IDisposable
 
 	public BootTests()
 	{
-		EndGame();
+		GameBoot.End();
 		EngineHost.DataDir = Path.Combine(m_Dir, "data");
 	}
 
 	public void Dispose()
 	{
-		EndGame();
+		GameBoot.End();
 		if (Directory.Exists(m_Dir))
 		{
 			Directory.Delete(m_Dir, true);
-		}
-	}
-
-	/// <summary>
-	/// Ends a game started in this process as on quit (it saves and stops its frameworks; a failed game
-	/// skips that, so its frameworks are dropped here), then the engine's objects and statics.
-	/// </summary>
-	static void EndGame()
-	{
-		if (CGNGame.s_Singleton.m_Value != null)
-		{
-			Application.Quit();
-			EngineHost.RunFrame();
-			CGNGame.s_Singleton.Reset();
-		}
-		for (CLHSFrameworkBase last; (last = CLHSFrameworkBase.GetLastFramework()) != null; )
-		{
-			CLHSFrameworkBase.RemoveFrameworksThatAndAfter(last);
-		}
-		EngineHost.Reset();
-		CLHSThrowCommon.s_ExceptionThrowed = false;
-	}
-
-	/// <summary>
-	/// The scene objects the start (play/Program.cs) builds for the first scene and SCENE/Ground.
-	/// </summary>
-	static void BuildScene(string level)
-	{
-		GameObject root = new GameObject("UI Root");
-		root.AddComponent<UIRoot>();
-		GameObject uicamera = new GameObject("UICamera");
-		uicamera.transform.parent = root.transform;
-		uicamera.AddComponent<Camera>().orthographic = true;
-		uicamera.AddComponent<UICamera>();
-		GameObject main = new GameObject("Main Camera");
-		main.tag = "MainCamera";
-		main.AddComponent<Camera>();
-		main.AddComponent<Animation>().AddClip(new AnimationClip(), "Login");
-		if (level == "Main")
-		{
-			GameObject game = new GameObject("Game");
-			game.AddComponent<CGNGame>();
-			game.AddComponent<CGNWebView>();
-			game.AddComponent<GNFivePackBilling>();
-			return;
-		}
-		GameObject option = new GameObject("OptionPanel");
-		option.transform.parent = root.transform;
-		option.AddComponent<UIPanel>();
-		GNOptionNGUIEvent events = option.AddComponent<GNOptionNGUIEvent>();
-		foreach (string name in new[] { "BackButton", "CameraButton" })
-		{
-			GameObject button = new GameObject(name);
-			button.transform.parent = option.transform;
-			button.AddComponent<UIButton>().onClick.Add(new EventDelegate(events, name == "BackButton" ? "OnBackClick" : "OnCameraClick"));
-		}
-		new GameObject("GoalLight").AddComponent<Light>();
-		new GameObject("KickerLight").AddComponent<Light>();
-		GameObject dance = new GameObject("DanceEffect");
-		for (int i = 0; i < 2; i++)
-		{
-			GameObject effect = new GameObject("DanceEffect" + i);
-			effect.transform.parent = dance.transform;
-			effect.AddComponent<ParticleEmitter>();
 		}
 	}
 
@@ -95,7 +31,7 @@ public class BootTests : IDisposable
 	/// </summary>
 	static void Boot(Func<bool> until)
 	{
-		EngineHost.SceneBuilder = BuildScene;
+		EngineHost.SceneBuilder = Program.BuildScene;
 		Application.LoadLevel("Main");
 		for (int i = 0; i < 600 && !until(); i++)
 		{

@@ -1,4 +1,4 @@
-// Boot helper for the tests: starts the game as the start (play/Program.cs) does, up to the login panel or the character screen.
+// Boot helper for the tests: starts the game with the start's scenes (play/Program.cs), up to the login panel or the character screen.
 using System;
 using System.IO;
 using TALDELOR;
@@ -10,50 +10,6 @@ using Xunit;
 /// </summary>
 public static class GameBoot
 {
-	/// <summary>
-	/// The scene objects the start builds for the first scene ("Main") and SCENE/Ground.
-	/// </summary>
-	public static void BuildScene(string level)
-	{
-		GameObject root = new GameObject("UI Root");
-		root.AddComponent<UIRoot>();
-		GameObject uicamera = new GameObject("UICamera");
-		uicamera.transform.parent = root.transform;
-		uicamera.AddComponent<Camera>().orthographic = true;
-		uicamera.AddComponent<UICamera>();
-		GameObject main = new GameObject("Main Camera");
-		main.tag = "MainCamera";
-		main.AddComponent<Camera>();
-		main.AddComponent<Animation>().AddClip(new AnimationClip(), "Login");
-		if (level == "Main")
-		{
-			GameObject game = new GameObject("Game");
-			game.AddComponent<CGNGame>();
-			game.AddComponent<CGNWebView>();
-			game.AddComponent<GNFivePackBilling>();
-			return;
-		}
-		GameObject option = new GameObject("OptionPanel");
-		option.transform.parent = root.transform;
-		option.AddComponent<UIPanel>();
-		GNOptionNGUIEvent events = option.AddComponent<GNOptionNGUIEvent>();
-		foreach (string name in new[] { "BackButton", "CameraButton" })
-		{
-			GameObject button = new GameObject(name);
-			button.transform.parent = option.transform;
-			button.AddComponent<UIButton>().onClick.Add(new EventDelegate(events, name == "BackButton" ? "OnBackClick" : "OnCameraClick"));
-		}
-		new GameObject("GoalLight").AddComponent<Light>();
-		new GameObject("KickerLight").AddComponent<Light>();
-		GameObject dance = new GameObject("DanceEffect");
-		for (int i = 0; i < 2; i++)
-		{
-			GameObject effect = new GameObject("DanceEffect" + i);
-			effect.transform.parent = dance.transform;
-			effect.AddComponent<ParticleEmitter>();
-		}
-	}
-
 	/// <summary>
 	/// Runs frames until until() holds or the game records a failure; at most 20 s of game time.
 	/// </summary>
@@ -79,7 +35,7 @@ public static class GameBoot
 	{
 		End();
 		EngineHost.DataDir = dataDir;
-		EngineHost.SceneBuilder = BuildScene;
+		EngineHost.SceneBuilder = Program.BuildScene;
 		Application.LoadLevel("Main");
 		Frames(() => GameObject.Find("LoginPanel(Clone)/TouchPanel") != null);
 	}
@@ -110,6 +66,12 @@ public static class GameBoot
 		{
 			Application.Quit();
 			EngineHost.RunFrame();
+			CGNGame.s_Singleton.Reset();
+		}
+		// A failed game skips its quit, so its frameworks are dropped here.
+		for (CLHSFrameworkBase last; (last = CLHSFrameworkBase.GetLastFramework()) != null; )
+		{
+			CLHSFrameworkBase.RemoveFrameworksThatAndAfter(last);
 		}
 		EngineHost.Reset();
 		CGNTeamManager_ClientStore.s_BasicInfoSended = false;

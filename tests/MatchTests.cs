@@ -51,13 +51,8 @@ public class MatchTests : IDisposable
 	static CGNStageClient StartMatch(CGNStageBase.EGameType type)
 	{
 		CGNGameSetting.s_GameGold = 30;
-		// An empty string table: each text is its key.
-		Directory.CreateDirectory(s_Dir + "/res/chinese");
-		File.WriteAllText(s_Dir + "/res/chinese/OutString.txt", "");
-		EngineHost.ResourcesDir = s_Dir + "/res";
 		CLHSOutStringManager.CreateManager("chinese");
-		EngineHost.ResourcesDir = null;
-		EngineHost.SceneBuilder = BuildScene;
+		EngineHost.SceneBuilder = Program.BuildScene;
 		GameObject go = new GameObject("Game");
 		CGNGame game = go.AddComponent<CGNGame>();
 		UnityEngine.Object.DontDestroyOnLoad(go);
@@ -73,25 +68,6 @@ public class MatchTests : IDisposable
 		Frame();
 		((CGNStageClientAddonSingle)CGNStageClient.s_Singleton.m_Value.m_Addon).m_VirtualServer.m_Random = new System.Random(3);
 		return CGNStageClient.s_Singleton.m_Value;
-	}
-
-	static void BuildScene(string level)
-	{
-		GameObject root = new GameObject("UI Root");
-		root.AddComponent<UIRoot>();
-		GameObject uicamera = new GameObject("UICamera");
-		uicamera.transform.parent = root.transform;
-		uicamera.AddComponent<Camera>();
-		uicamera.AddComponent<UICamera>();
-		GameObject main = new GameObject("Main Camera");
-		main.tag = "MainCamera";
-		main.AddComponent<Camera>();
-		GameObject option = new GameObject("OptionPanel");
-		option.transform.parent = root.transform;
-		option.AddComponent<UIPanel>();
-		GameObject back = new GameObject("BackButton");
-		back.transform.parent = option.transform;
-		back.AddComponent<UIButton>();
 	}
 
 	static void Frame()
