@@ -45,7 +45,7 @@ public class CGNComputing
 	public CGNKeeper m_CurrentKeeper;
 	public EStatus m_Status = EStatus.STATUS_NONE;
 	public StrTALDELORFixedPoint m_TotalComputingTime = StrTALDELORFixedPoint.s_Zero;
-	/// <summary>The kick speed before the kick booster buff (the stage shows the boost from it).</summary>
+	/// <summary>The kick speed before the kick booster buff.</summary>
 	public StrTALDELORFixedPoint m_NonBuffKickSpeed = StrTALDELORFixedPoint.s_Zero;
 
 	public void Init(CGNTeam kicker, CGNTeam keeper, bool clearinputs)
@@ -68,7 +68,6 @@ public class CGNComputing
 		if (clearinputs)
 		{
 			m_Ball.m_Velocity = StrTALDELORFixedVector3.zero;
-			m_NonBuffKickSpeed = StrTALDELORFixedPoint.s_Zero;
 			keeper.ClearDefence();
 		}
 		keeper.InitPhysics();

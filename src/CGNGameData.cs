@@ -167,7 +167,6 @@ public class CGNRidicule
 /// </summary>
 public class CGNStageServerCommon
 {
-	public static string s_Country = string.Empty;
 	public static string[] s_DummyRankUsers = null;
 
 	private static readonly string[] s_aNickHeads_CHN = { "飞翔", "闪电", "铁壁", "旋风", "神奇", "黄金", "无敌", "幸运", "快乐", "勇敢" };
@@ -176,12 +175,11 @@ public class CGNStageServerCommon
 	private static readonly string[] s_aNickTails = { "Keeper", "Striker", "Kicker", "Wall", "Hands" };
 
 	/// <summary>
-	/// Sets the country (KOR, CHN, TWN) and makes its 50 dummy nicknames: head x tail of the
-	/// country's word lists (Chinese for CHN and TWN).
+	/// Makes the 50 dummy nicknames of the country (KOR, CHN, TWN): head x tail of the country's
+	/// word lists (Chinese for CHN and TWN).
 	/// </summary>
 	public static void CheckNickAndRidicules(string country)
 	{
-		s_Country = country;
 		bool chinese = (country == "CHN" || country == "TWN");
 		string[] heads = chinese ? s_aNickHeads_CHN : s_aNickHeads;
 		string[] tails = chinese ? s_aNickTails_CHN : s_aNickTails;
@@ -216,11 +214,8 @@ public class CGNInput
 /// </summary>
 public class CGNDummyClient
 {
-	public int m_UpdateCount = 0;
-
 	public void Update()
 	{
-		m_UpdateCount++;
 	}
 }
 

@@ -648,7 +648,6 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 		m_LastReplaying = false;
 		m_RidiculeReady = false;
 		m_RidiculeReceived = false;
-		m_RidiculeSenderTeam = null;
 		m_WaitingSoundPlayed = false;
 		m_NewAchievement = null;
 		m_UpdateCount = 0;
@@ -857,7 +856,6 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 		}
 
 		m_Computing.m_Ball.m_Velocity = kickvelocity;
-		m_Computing.m_NonBuffKickSpeed = nonbuffkickspeed;
 
 		CGNKeeper kicker = m_Computing.m_CurrentKicker;
 		if (kicker.m_Animator != null)
@@ -1251,7 +1249,6 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 			CRoundResult roundResult = m_aResults[m_CurrentInfo.m_CurrentRound - 1][m_CurrentInfo.m_InRoundIndex];
 			m_Computing.Init(m_Computing.m_CurrentKicker.m_Owner, m_Computing.m_CurrentKeeper.m_Owner, false);
 			m_Computing.m_Ball.m_Velocity = roundResult.m_StartKickVelocity;
-			m_Computing.m_NonBuffKickSpeed = roundResult.m_NonBuffKickSpeed;
 			m_Computing.m_CurrentKeeper.m_DefenceTarget = roundResult.m_DefenceTarget;
 			m_Computing.m_CurrentKeeper.m_PredictedBallVelocity = roundResult.m_PredictedKickVelocity;
 			m_Computing.m_CurrentKeeper.m_DefenceStartTime = roundResult.m_DefenceTime;

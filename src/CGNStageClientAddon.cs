@@ -286,7 +286,6 @@ public class CGNStageClientAddonSingle : CGNStageClient.CStageAddon
 
 			m_Computing.Init(m_Keepers[team], m_Keepers[keeperteam], true);
 			m_Computing.m_Ball.m_Velocity = velocity;
-			m_Computing.m_NonBuffKickSpeed = nonbuffspeed;
 
 			CGNStageBase.CRoundResult result = m_Rules.m_aResults[m_Round - 1][m_InRoundIndex];
 			result.Init();

@@ -65,7 +65,6 @@ public class CGNTeam : CLHSNetworkPlayerBase
 	private const int c_DefaultItemID = 1;
 
 	public long m_SessionID;
-	public CGNStageClient m_Stage;
 
 	public string m_NickName = string.Empty;
 	public string m_NickFont = string.Empty;
@@ -93,11 +92,6 @@ public class CGNTeam : CLHSNetworkPlayerBase
 	/// </summary>
 	public bool m_ControlEnabled;
 	public bool m_AIEnabled;
-	/// <summary>A computer opponent (SetupMob) and its look.</summary>
-	public bool m_IsMob;
-	public int m_MobIconIndex;
-	public int m_MobCharType;
-	public int m_MobStageNum;
 	/// <summary>
 	/// Buffs and used items the server sent with the team's data, applied after the stats are set.
 	/// </summary>
@@ -123,7 +117,6 @@ public class CGNTeam : CLHSNetworkPlayerBase
 	public CGNTeam(long userindex, CGNStageClient stage)
 	{
 		m_UserIndex = userindex;
-		m_Stage = stage;
 		for (int i = 0; i < m_aPartTextureFilename.Length; i++)
 		{
 			m_aPartTextureFilename[i] = string.Empty;
@@ -152,8 +145,8 @@ public class CGNTeam : CLHSNetworkPlayerBase
 
 	/// <summary>
 	/// A computer opponent: its shown nickname, its look and stats from the given save data, the
-	/// portrait of its icon index; its character type picks the sex when the data has none, and
-	/// its stage number is the special (boss) match it belongs to. The AI plays it.
+	/// portrait of its icon index; its character type picks the sex when the data has none. The AI
+	/// plays it.
 	/// </summary>
 	public void SetupMob(string nickname, CGNSaveData savedata, int iconindex, int chartype, int stagenum)
 	{
@@ -170,10 +163,6 @@ public class CGNTeam : CLHSNetworkPlayerBase
 		{
 			m_NickName = nickname;
 		}
-		m_IsMob = true;
-		m_MobIconIndex = iconindex;
-		m_MobCharType = chartype;
-		m_MobStageNum = stagenum;
 		AIOn();
 	}
 

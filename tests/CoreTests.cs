@@ -151,12 +151,6 @@ public class CoreTests : IDisposable
 		StrTALDELORFixedPoint raw = StrTALDELORFixedPoint.s_Zero;
 		raw.SetRawData(3 << 19);
 		Assert.True(raw == a);
-		Assert.Equal(0, StrTALDELORFixedPoint.s_Zero.GetRawData());
-		Assert.Equal(1 << 20, StrTALDELORFixedPoint.s_One.GetRawData());
-
-		StrTALDELORFixedVector3 v = StrTALDELORFixedVector3.zero;
-		v.y = a;
-		Assert.Equal(new UnityEngine.Vector3(0f, 1.125f, 0f), (UnityEngine.Vector3)(v + v * b));
 	}
 
 	[Fact]

@@ -313,7 +313,7 @@ public class MatchTests : IDisposable
 		CGNComputing computing = new CGNComputing();
 		computing.Init(kicker, keeper, true);
 		StrTALDELORFixedPoint nonbuff;
-		computing.m_Ball.m_Velocity = CGNComputing.ComputeKickVelocity(F(12.0f), F(1.5f), new StrTALDELORFixedVector2(F(x), F(y)),
+		computing.m_Ball.m_Velocity = CGNComputing.ComputeKickVelocity(F(12.0f), F(1.5f), new StrTALDELORFixedVector2 { x = F(x), y = F(y) },
 			StrTALDELORFixedPoint.s_One, StrTALDELORFixedVector2.zero, false, false, out nonbuff);
 		if (defencetime >= 0.0f)
 		{

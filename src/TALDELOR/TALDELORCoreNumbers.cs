@@ -1,4 +1,3 @@
-using UnityEngine;
 using System;
 
 namespace TALDELOR
@@ -120,27 +119,9 @@ namespace TALDELOR
 			m_RawData = raw;
 		}
 
-		public int GetRawData()
-		{
-			return m_RawData;
-		}
-
 		public static explicit operator double( StrTALDELORFixedPoint value )
 		{
 			return (double)value.m_RawData / ( 1L << s_ShiftValue );
-		}
-
-		public static explicit operator float( StrTALDELORFixedPoint value )
-		{
-			return (float)(double)value;
-		}
-
-		/// <summary>
-		/// Truncated toward zero.
-		/// </summary>
-		public static explicit operator int( StrTALDELORFixedPoint value )
-		{
-			return (int)(double)value;
 		}
 
 		public static explicit operator StrTALDELORFixedPoint( double value )
@@ -161,11 +142,6 @@ namespace TALDELOR
 		public static StrTALDELORFixedPoint operator -( StrTALDELORFixedPoint a, StrTALDELORFixedPoint b )
 		{
 			return FromRaw( a.m_RawData - b.m_RawData );
-		}
-
-		public static StrTALDELORFixedPoint operator -( StrTALDELORFixedPoint a )
-		{
-			return FromRaw( -a.m_RawData );
 		}
 
 		public static StrTALDELORFixedPoint operator *( StrTALDELORFixedPoint a, StrTALDELORFixedPoint b )
@@ -229,35 +205,9 @@ namespace TALDELOR
 		public StrTALDELORFixedPoint	x;
 		public StrTALDELORFixedPoint	y;
 
-		public StrTALDELORFixedVector2( StrTALDELORFixedPoint x, StrTALDELORFixedPoint y )
-		{
-			this.x = x;
-			this.y = y;
-		}
-
 		public static StrTALDELORFixedVector2 zero
 		{
 			get { return new StrTALDELORFixedVector2(); }
-		}
-
-		public static explicit operator Vector2( StrTALDELORFixedVector2 v )
-		{
-			return new Vector2( (float)v.x, (float)v.y );
-		}
-
-		public static StrTALDELORFixedVector2 operator +( StrTALDELORFixedVector2 a, StrTALDELORFixedVector2 b )
-		{
-			return new StrTALDELORFixedVector2( a.x + b.x, a.y + b.y );
-		}
-
-		public static StrTALDELORFixedVector2 operator -( StrTALDELORFixedVector2 a, StrTALDELORFixedVector2 b )
-		{
-			return new StrTALDELORFixedVector2( a.x - b.x, a.y - b.y );
-		}
-
-		public static StrTALDELORFixedVector2 operator *( StrTALDELORFixedVector2 a, StrTALDELORFixedPoint s )
-		{
-			return new StrTALDELORFixedVector2( a.x * s, a.y * s );
 		}
 	}
 
@@ -267,36 +217,9 @@ namespace TALDELOR
 		public StrTALDELORFixedPoint	y;
 		public StrTALDELORFixedPoint	z;
 
-		public StrTALDELORFixedVector3( StrTALDELORFixedPoint x, StrTALDELORFixedPoint y, StrTALDELORFixedPoint z )
-		{
-			this.x = x;
-			this.y = y;
-			this.z = z;
-		}
-
 		public static StrTALDELORFixedVector3 zero
 		{
 			get { return new StrTALDELORFixedVector3(); }
-		}
-
-		public static explicit operator Vector3( StrTALDELORFixedVector3 v )
-		{
-			return new Vector3( (float)v.x, (float)v.y, (float)v.z );
-		}
-
-		public static StrTALDELORFixedVector3 operator +( StrTALDELORFixedVector3 a, StrTALDELORFixedVector3 b )
-		{
-			return new StrTALDELORFixedVector3( a.x + b.x, a.y + b.y, a.z + b.z );
-		}
-
-		public static StrTALDELORFixedVector3 operator -( StrTALDELORFixedVector3 a, StrTALDELORFixedVector3 b )
-		{
-			return new StrTALDELORFixedVector3( a.x - b.x, a.y - b.y, a.z - b.z );
-		}
-
-		public static StrTALDELORFixedVector3 operator *( StrTALDELORFixedVector3 a, StrTALDELORFixedPoint s )
-		{
-			return new StrTALDELORFixedVector3( a.x * s, a.y * s, a.z * s );
 		}
 	}
 }

@@ -43,11 +43,6 @@ namespace TALDELOR
 			}
 		}
 
-		/// <summary>
-		/// The number of ints of Import/ExportToIntArray.
-		/// </summary>
-		public const int		c_NumIntData = 5;
-
 		public CLHSAchievementManager	m_Owner;
 		public string					m_Name;
 		public string					m_Title;
@@ -189,12 +184,10 @@ namespace TALDELOR
 
 	public class CLHSAchievementManager
 	{
-		public string							m_Name;
 		public List< CLHSAchievementBase >		m_Achievements = new List< CLHSAchievementBase >();
 
 		public CLHSAchievementManager( string name )
 		{
-			m_Name = name;
 		}
 
 		public void Clear()

@@ -15,12 +15,10 @@ namespace TALDELOR
 	{
 		private static Dictionary< string, CLHS3DObjectTemplate >	s_Templates = new Dictionary< string, CLHS3DObjectTemplate >();
 
-		public string			m_Name;
 		public GameObject		m_Prefab;
 
-		private CLHS3DObjectTemplate( string name, GameObject prefab )
+		private CLHS3DObjectTemplate( GameObject prefab )
 		{
-			m_Name = name;
 			m_Prefab = prefab;
 		}
 
@@ -39,7 +37,7 @@ namespace TALDELOR
 				throw new CLHSThrowCommon( string.Format( "3D object {0} load failed.", name ) );
 			}
 
-			template = new CLHS3DObjectTemplate( name, prefab );
+			template = new CLHS3DObjectTemplate( prefab );
 			s_Templates[ name ] = template;
 			return template;
 		}
@@ -60,7 +58,6 @@ namespace TALDELOR
 			public GameObject		m_GameObject;
 		}
 
-		public CLHS3DObjectTemplate		m_Template = null;
 		public CResource				m_Resource = new CResource();
 
 		private CLHS3DObjectManager		m_Owner;
@@ -77,7 +74,6 @@ namespace TALDELOR
 		{
 			DestroyResource();
 
-			m_Template = template;
 			m_Resource.m_GameObject = (GameObject)UnityEngine.Object.Instantiate( template.m_Prefab );
 		}
 
@@ -87,7 +83,6 @@ namespace TALDELOR
 		public void Reset()
 		{
 			DestroyResource();
-			m_Template = null;
 
 			if( m_Owner != null )
 			{

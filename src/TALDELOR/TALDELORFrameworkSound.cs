@@ -218,16 +218,10 @@ namespace TALDELOR
 	//  Effects
 	// ========================================================================
 	/// <summary>
-	/// What kind of effect an effect is (its name).
+	/// What kind of effect an effect is.
 	/// </summary>
 	public class CLHSEffectTypeBase
 	{
-		public string	m_Name;
-
-		public CLHSEffectTypeBase( string name )
-		{
-			m_Name = name;
-		}
 	}
 
 	/// <summary>
@@ -236,7 +230,6 @@ namespace TALDELOR
 	/// </summary>
 	public class CLHSEffectBase
 	{
-		protected CLHSEffectTypeBase	m_Type;
 		protected CLHSEffectManager		m_Manager;
 
 		public bool		m_Enabled = true;
@@ -245,7 +238,6 @@ namespace TALDELOR
 
 		public CLHSEffectBase( CLHSEffectTypeBase type, CLHSEffectManager effman )
 		{
-			m_Type = type;
 			m_Manager = effman;
 			if( m_Manager != null )
 			{

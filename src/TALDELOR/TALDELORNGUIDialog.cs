@@ -121,10 +121,6 @@ namespace TALDELOR
 
 		public StrParam m_Parameter;
 		public CLHSUIComponent<UILabel> m_MessageLabel;
-		/// <summary>
-		/// What the caller gave along with the box.
-		/// </summary>
-		public object m_UserData;
 		private ResultFunc m_ResultFunc;
 		private bool m_Closed;
 
@@ -155,7 +151,6 @@ namespace TALDELOR
 			CLHSNGUIMessageBox box = new CLHSNGUIMessageBox();
 			box.m_Parameter = param;
 			box.m_ResultFunc = func;
-			box.m_UserData = userdata;
 			box.Build(parent, text);
 			if (param.m_Modal)
 			{

@@ -373,11 +373,6 @@ namespace TALDELOR
 			ResetLastConnectedInfos();
 		}
 
-		protected virtual void OnPhotonPlayerConnected( PhotonPlayer player )
-		{
-			SendMyData( player );
-		}
-
 		protected virtual void OnPhotonPlayerDisconnected( PhotonPlayer player )
 		{
 			CLHSNetworkPlayerBase left = GetActivePlayerWithNetworkID( player.ID );
@@ -487,49 +482,9 @@ namespace TALDELOR
 				}
 			}
 
-			public void OnConnectedToMaster()
-			{
-				if( Manager != null ) Manager.SelectRoom();
-			}
-
 			public void OnJoinedRoom()
 			{
 				if( Manager != null ) Manager.OnJoinedRoom();
-			}
-
-			public void OnPhotonRandomJoinFailed( object[] codeandmsg )
-			{
-				if( Manager != null ) Manager.OnPhotonRandomJoinFailed();
-			}
-
-			public void OnPhotonJoinRoomFailed( object[] codeandmsg )
-			{
-				if( Manager != null ) Manager.OnPhotonJoinRoomFailed();
-			}
-
-			public void OnPhotonPlayerConnected( PhotonPlayer player )
-			{
-				if( Manager != null ) Manager.OnPhotonPlayerConnected( player );
-			}
-
-			public void OnPhotonPlayerDisconnected( PhotonPlayer player )
-			{
-				if( Manager != null ) Manager.OnPhotonPlayerDisconnected( player );
-			}
-
-			public void OnFailedToConnectToPhoton( DisconnectCause cause )
-			{
-				if( Manager != null ) Manager.OnFailedToConnectToPhoton( cause );
-			}
-
-			public void OnConnectionFail( DisconnectCause cause )
-			{
-				if( Manager != null ) Manager.OnConnectionFail( cause );
-			}
-
-			public void OnCustomAuthenticationFailed( string msg )
-			{
-				if( Manager != null ) Manager.OnCustomAuthenticationFailed( msg );
 			}
 		}
 	}

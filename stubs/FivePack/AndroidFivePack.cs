@@ -5,16 +5,6 @@ public class AndroidFivePack
 {
 	public static readonly AndroidFivePack Instance = new AndroidFivePack();
 
-	private bool m_PayNext;
-
-	/// <summary>
-	/// For tests only: the next DoBilling answers paid (code 0). Nothing else makes it pay.
-	/// </summary>
-	public void PayNextBillingForTest()
-	{
-		m_PayNext = true;
-	}
-
 	public void Exit()
 	{
 		Debug.Log("AndroidFivePack: Exit");
@@ -26,8 +16,7 @@ public class AndroidFivePack
 	/// </summary>
 	public void DoBilling(int itemCode, string objectName, string methodName)
 	{
-		string result = m_PayNext ? "paid|0" : "unpaid: no carrier billing here|1";
-		m_PayNext = false;
+		string result = "unpaid: no carrier billing here|1";
 		GameObject receiver = GameObject.Find(objectName);
 		if (receiver != null)
 		{

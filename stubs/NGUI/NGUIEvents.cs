@@ -88,21 +88,9 @@ public class UIEventListener : MonoBehaviour
 {
 	public delegate void VoidDelegate(GameObject go);
 	public delegate void BoolDelegate(GameObject go, bool state);
-	public delegate void VectorDelegate(GameObject go, Vector2 delta);
 
 	public VoidDelegate onClick;
 	public BoolDelegate onPress;
-	public VectorDelegate onDrag;
-
-	public static UIEventListener Get(GameObject go)
-	{
-		UIEventListener listener = go.GetComponent<UIEventListener>();
-		if (listener == null)
-		{
-			listener = go.AddComponent<UIEventListener>();
-		}
-		return listener;
-	}
 
 	private void OnClick()
 	{
@@ -119,14 +107,6 @@ public class UIEventListener : MonoBehaviour
 			onPress(gameObject, isPressed);
 		}
 	}
-
-	private void OnDrag(Vector2 delta)
-	{
-		if (onDrag != null)
-		{
-			onDrag(gameObject, delta);
-		}
-	}
 }
 
 public class UICamera : MonoBehaviour
@@ -134,8 +114,6 @@ public class UICamera : MonoBehaviour
 	public class MouseOrTouch
 	{
 		public Vector2 pos;
-		public Vector2 delta;
-		public GameObject current;
 	}
 
 	/// <summary>
@@ -193,14 +171,13 @@ public class UIButton : MonoBehaviour
 
 /// <summary>
 /// A click flips the value; in a group (non-zero) turning one on turns the others off, and the last
-/// one on stays on unless optionCanBeNone. onChange runs on every change with current set.
+/// one on stays on. onChange runs on every change with current set.
 /// </summary>
 public class UIToggle : MonoBehaviour
 {
 	public static UIToggle current;
 
 	public int group;
-	public bool optionCanBeNone;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 	private bool m_Value;
 
@@ -233,7 +210,7 @@ public class UIToggle : MonoBehaviour
 
 	private void OnClick()
 	{
-		if (!enabled || (m_Value && group != 0 && !optionCanBeNone))
+		if (!enabled || (m_Value && group != 0))
 		{
 			return;
 		}

@@ -23,13 +23,11 @@ public static class NGUIHost
 	public static void Press(GameObject go, Vector2 pos)
 	{
 		UICamera.currentTouch.pos = pos;
-		UICamera.currentTouch.delta = Vector2.zero;
 		Send(go, "OnPress", true);
 	}
 
 	public static void Release(GameObject go, Vector2 pos)
 	{
-		UICamera.currentTouch.delta = pos - UICamera.currentTouch.pos;
 		UICamera.currentTouch.pos = pos;
 		Send(go, "OnPress", false);
 	}
@@ -37,7 +35,6 @@ public static class NGUIHost
 	public static void Drag(GameObject go, Vector2 delta)
 	{
 		UICamera.currentTouch.pos += delta;
-		UICamera.currentTouch.delta = delta;
 		Send(go, "OnDrag", delta);
 	}
 
@@ -66,7 +63,6 @@ public static class NGUIHost
 
 	private static void Send(GameObject go, string message, object arg)
 	{
-		UICamera.currentTouch.current = go;
 		if (arg == null)
 		{
 			go.SendMessage(message, SendMessageOptions.DontRequireReceiver);

@@ -1,28 +1,16 @@
-// Stand-in for NGUI's widgets and containers (UIRect, UIWidget, UILabel, UISprite, UITexture, UIPanel, UIAtlas, UIFont, UIRoot, UIAnchor): state only, nothing is drawn.
+// Stand-in for NGUI's widgets and containers (UIWidget, UILabel, UISprite, UITexture, UIPanel, UIAtlas, UIFont, UIRoot, UIAnchor): state only, nothing is drawn.
 using UnityEngine;
 
-public abstract class UIRect : MonoBehaviour
-{
-	public abstract float alpha { get; set; }
-}
-
-public class UIWidget : UIRect
+public class UIWidget : MonoBehaviour
 {
 	public Color color = Color.white;
 	public int width = 100;
 	public int height = 100;
-	public int depth;
 
-	public override float alpha
+	public float alpha
 	{
 		get { return color.a; }
 		set { color.a = value; }
-	}
-
-	public virtual Texture mainTexture
-	{
-		get { return null; }
-		set { }
 	}
 }
 
@@ -32,12 +20,6 @@ public class UILabel : UIWidget
 	public int fontSize = 16;
 	public Vector2 effectDistance = Vector2.one;
 	public UIFont bitmapFont;
-
-	public UIFont font
-	{
-		get { return bitmapFont; }
-		set { bitmapFont = value; }
-	}
 }
 
 public class UISprite : UIWidget
@@ -51,19 +33,18 @@ public class UITexture : UIWidget
 {
 	private Texture m_Texture;
 
-	public override Texture mainTexture
+	public Texture mainTexture
 	{
 		get { return m_Texture; }
 		set { m_Texture = value; }
 	}
 }
 
-public class UIPanel : UIRect
+public class UIPanel : MonoBehaviour
 {
 	private float m_Alpha = 1f;
-	public int depth;
 
-	public override float alpha
+	public float alpha
 	{
 		get { return m_Alpha; }
 		set { m_Alpha = Mathf.Clamp01(value); }
