@@ -1,6 +1,9 @@
 // Boot helper for the tests: starts the game with the start's scenes (play/Program.cs), up to the login panel or the character screen.
 using System;
+using System.Collections;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using TALDELOR;
 using UnityEngine;
 using Xunit;
@@ -26,6 +29,37 @@ public static class GameBoot
 	{
 		int count = 0;
 		Frames(() => count++ >= n);
+	}
+
+	/// <summary>
+	/// Starts the server stand-in on a free loopback port with its data in dir and points the game at it.
+	/// </summary>
+	public static CGameServer StartServer(string dir)
+	{
+		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		CGameServer server = new CGameServer(port, dir);
+		server.Start();
+		Environment.SetEnvironmentVariable(CLHSNetwork.c_ServerSetting, "http://127.0.0.1:" + port);
+		return server;
+	}
+
+	/// <summary>
+	/// Runs a coroutine of the game as its callers start it (on the master behaviour) to its end.
+	/// </summary>
+	public static void Run(IEnumerator coroutine)
+	{
+		bool done = false;
+		CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine(Track(coroutine, () => done = true));
+		Frames(() => done);
+	}
+
+	static IEnumerator Track(IEnumerator coroutine, Action ended)
+	{
+		yield return CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine(CLHSFrameworkBase.FrameworkCoroutine(coroutine));
+		ended();
 	}
 
 	/// <summary>

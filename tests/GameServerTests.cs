@@ -3,7 +3,6 @@
 using System;
 using System.Collections;
 using System.IO;
-using System.Net;
 using System.Net.Sockets;
 using TALDELOR;
 using UnityEngine;
@@ -32,13 +31,7 @@ public class GameServerTests : IDisposable
 			string setting = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "serverdata.json"));
 			File.WriteAllText(Path.Combine(dir, "serverdata.json"), setting.Replace("\"MinVersion\": 16777217", "\"MinVersion\": " + minversion));
 		}
-		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		m_Server = new CGameServer(port, dir);
-		m_Server.Start();
-		Environment.SetEnvironmentVariable(CLHSNetwork.c_ServerSetting, "http://127.0.0.1:" + port);
+		m_Server = GameBoot.StartServer(dir);
 	}
 
 	/// <summary>Starts the game on the device whose data is in folder device, up to its login panel.</summary>
@@ -53,19 +46,6 @@ public class GameServerTests : IDisposable
 		NGUIHost.Click(GameObject.Find("LoginPanel(Clone)/TouchPanel"));
 		GameBoot.Frames(() => CGNTeamManager_ClientStore.s_BasicInfoSended && CLHSNetwork.s_NumWWWCalls == 0);
 		GameBoot.Frames(30);
-	}
-
-	static void Run(IEnumerator coroutine)
-	{
-		bool done = false;
-		CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine(Track(coroutine, () => done = true));
-		GameBoot.Frames(() => done);
-	}
-
-	static IEnumerator Track(IEnumerator coroutine, Action ended)
-	{
-		yield return CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine(CLHSFrameworkBase.FrameworkCoroutine(coroutine));
-		ended();
 	}
 
 	static CGNSaveData Save
@@ -88,7 +68,7 @@ public class GameServerTests : IDisposable
 		// The device's save is broken: the next login sends none and takes the server's.
 		File.WriteAllText(Path.Combine(m_Dir, "device", "SAVE", "UserData.dat"), "broken");
 		CGNTeamManager_ClientStore.s_BasicInfoSended = false;
-		Run(((CGNTeamManagerBase)CLHSNetworkPlayerManagerBase.s_Singleton.m_Value).EnterStore());
+		GameBoot.Run(((CGNTeamManagerBase)CLHSNetworkPlayerManagerBase.s_Singleton.m_Value).EnterStore());
 
 		Assert.Equal(4321, (int)Save.m_Gold);
 	}
@@ -112,14 +92,14 @@ public class GameServerTests : IDisposable
 		Login();
 		CGNRankingManager ranking = CGNRankingManager.s_Singleton.m_Value;
 		ranking.m_GlobalTopRankingList.SetMyRankPoint(70000);
-		Run(ranking.SendMyRank(false, false));
+		GameBoot.Run(ranking.SendMyRank(false, false));
 		long leader = CLHSNetworkPlayerManagerBase.s_MyUserIndex;
 
 		Boot("newcomer");
 		Login();
 		ranking = CGNRankingManager.s_Singleton.m_Value;
-		Run(ranking.AddMyScore(5200, Save.GetLevel()));
-		Run(ranking.SendMyRank(true, false));
+		GameBoot.Run(ranking.AddMyScore(5200, Save.GetLevel()));
+		GameBoot.Run(ranking.SendMyRank(true, false));
 
 		Assert.Equal(leader, ranking.m_GlobalTopRankingList.m_RankingPlayers[0].m_Index);
 		// Below the leader and the 20 dummy users with more than 5200 points.
@@ -137,8 +117,8 @@ public class GameServerTests : IDisposable
 		CGNTeamManagerBase store = (CGNTeamManagerBase)CLHSNetworkPlayerManagerBase.s_Singleton.m_Value;
 		int gold = (int)Save.m_Gold;
 
-		Run(store.SendGlobalMailConfirm(1, false));
-		Run(store.SendGlobalMailConfirm(1, false));
+		GameBoot.Run(store.SendGlobalMailConfirm(1, false));
+		GameBoot.Run(store.SendGlobalMailConfirm(1, false));
 
 		Assert.Equal(gold + 100, (int)Save.m_Gold);
 	}

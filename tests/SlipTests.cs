@@ -3,7 +3,6 @@
 using System;
 using System.Collections;
 using System.IO;
-using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text.Json.Nodes;
@@ -48,29 +47,9 @@ public class SlipTests : IDisposable
 		return GameObject.Find("UI Root").transform.Find("CharPanel(Clone)/" + path).gameObject;
 	}
 
-	/// <summary>Starts the server stand-in on a free loopback port and points the game at it.</summary>
 	void StartServer()
 	{
-		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		m_Server = new CGameServer(port, Path.Combine(m_Dir, "server"));
-		m_Server.Start();
-		Environment.SetEnvironmentVariable(CLHSNetwork.c_ServerSetting, "http://127.0.0.1:" + port);
-	}
-
-	static void Run(IEnumerator coroutine)
-	{
-		bool done = false;
-		CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine(Track(coroutine, () => done = true));
-		GameBoot.Frames(() => done);
-	}
-
-	static IEnumerator Track(IEnumerator coroutine, Action ended)
-	{
-		yield return CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine(CLHSFrameworkBase.FrameworkCoroutine(coroutine));
-		ended();
+		m_Server = GameBoot.StartServer(Path.Combine(m_Dir, "server"));
 	}
 
 	[Fact]
@@ -141,7 +120,7 @@ public class SlipTests : IDisposable
 		Save.m_NickFont = "MyFont";
 		CGNSaveData.s_SocialProfileAllow = false;
 
-		Run(CGNRankingManager.s_Singleton.m_Value.SendMyRank(false, false));
+		GameBoot.Run(CGNRankingManager.s_Singleton.m_Value.SendMyRank(false, false));
 
 		string kept = Path.Combine(m_Dir, "server", "users", CLHSNetworkPlayerManagerBase.s_MyUserIndex + ".json");
 		JsonNode rank = JsonNode.Parse(File.ReadAllText(kept))["rank"];
