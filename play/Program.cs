@@ -1,7 +1,6 @@
 // The start: the host's part (scene objects, frame loop, commands from standard input).
 using System;
 using System.Globalization;
-using System.Text;
 using UnityEngine;
 
 /// <summary>

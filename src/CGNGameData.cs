@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using UnityEngine;
 using TALDELOR;
 
 public class CGNBuffBase

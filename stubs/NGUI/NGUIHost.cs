@@ -1,5 +1,4 @@
 // Stand-in for NGUI's input side (UICamera's touch dispatch): UI input for the start and tests, and what a player sees.
-using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
 using UnityEngine;
