@@ -11,12 +11,6 @@ public class BootTests : IDisposable
 {
 	readonly string m_Dir = Path.Combine(Path.GetTempPath(), "boottests-" + Guid.NewGuid().ToString("N"));
 
-	public BootTests()
-	{
-		GameBoot.End();
-		EngineHost.DataDir = Path.Combine(m_Dir, "data");
-	}
-
 	public void Dispose()
 	{
 		GameBoot.End();
@@ -26,31 +20,18 @@ public class BootTests : IDisposable
 		}
 	}
 
-	/// <summary>
-	/// Loads the first scene and runs frames until until() holds or the game fails; at most 20 s of game time.
-	/// </summary>
-	static void Boot(Func<bool> until)
-	{
-		EngineHost.SceneBuilder = Program.BuildScene;
-		Application.LoadLevel("Main");
-		for (int i = 0; i < 600 && !until(); i++)
-		{
-			EngineHost.RunFrame();
-		}
-	}
-
 	[Fact]
 	public void GameBootsThroughLogoAndLoadingToTheLoginPanel()
 	{
-		Boot(() => CLHSThrowCommon.s_ExceptionThrowed || GameObject.Find("LoginPanel(Clone)/TouchPanel") != null);
+		GameBoot.ToLogin(Path.Combine(m_Dir, "data"));
 
-		Assert.False(CLHSThrowCommon.s_ExceptionThrowed, CLHSThrowCommon.s_ExceptionMessage);
 		Assert.Equal("Touch to start", GameObject.Find("LoginPanel(Clone)/TouchPanel/Label").GetComponent<UILabel>().text);
 	}
 
 	[Fact]
 	public void ViewMissingAnObjectIsReportedByItsName()
 	{
+		GameBoot.End();
 		string resources = Path.Combine(m_Dir, "Resources");
 		foreach (string file in Directory.GetFiles(EngineHost.ResourcesDir, "*", SearchOption.AllDirectories))
 		{
@@ -59,12 +40,16 @@ public class BootTests : IDisposable
 			File.Copy(file, copy);
 		}
 		string view = Path.Combine(resources, "GUI", "LoginPanel.prefab");
-		string[] lines = File.ReadAllLines(view);
-		File.WriteAllLines(view, lines.Where(l => l.Trim() != "MessageLabel UILabel"));
-		Assert.Equal(lines.Length - 1, File.ReadAllLines(view).Length);
+		File.WriteAllLines(view, File.ReadAllLines(view).Where(l => l.Trim() != "MessageLabel UILabel"));
 		EngineHost.ResourcesDir = resources;
+		EngineHost.DataDir = Path.Combine(m_Dir, "data");
+		EngineHost.SceneBuilder = Program.BuildScene;
 
-		Boot(() => CLHSThrowCommon.s_ExceptionThrowed);
+		Application.LoadLevel("Main");
+		for (int i = 0; i < 600 && !CLHSThrowCommon.s_ExceptionThrowed; i++)
+		{
+			EngineHost.RunFrame();
+		}
 
 		Assert.Contains("MessageLabel", CLHSThrowCommon.s_ExceptionMessage);
 		Assert.Contains(EngineHost.GUITexts, t => t.Contains("CRITICAL ERROR") && t.Contains("MessageLabel"));

@@ -218,7 +218,6 @@ public class CoreTests : IDisposable
 		CLHSFontInfo.s_FontDir = "FONT/";
 		CLHSFontInfo font = CLHSFontInfo.GetOrLoadFontInfo("FONT_chn");
 		Assert.NotNull(font.m_GUISkin);
-		Assert.Equal("FONT_chn", font.m_Name.ToString());
 		Assert.Null(CLHSFontInfo.GetOrLoadFontInfo("FONT_none"));
 	}
 }

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using TALDELOR;
@@ -17,16 +16,10 @@ public class FrameworkTests
 		public override void ProcessEscape() { m_Escapes++; }
 	}
 
-	static void EmptyFrameworkStack()
-	{
-		while (CLHSFrameworkBase.GetLastFramework() != null)
-			CLHSFrameworkBase.RemoveFrameworksThatAndAfter(CLHSFrameworkBase.GetLastFramework());
-	}
-
 	[Fact]
 	public void RemovingAFrameworkDropsItAndTheOnesAfterAndEscapeGoesToTheLast()
 	{
-		EmptyFrameworkStack();
+		GameBoot.End();
 		TestFramework a = new TestFramework(), b = new TestFramework(), c = new TestFramework();
 		CLHSFrameworkBase.AddAndEnableFramework(a);
 		CLHSFrameworkBase.AddAndEnableFramework(b);
@@ -43,7 +36,7 @@ public class FrameworkTests
 		CLHSFrameworkBase.EscapeClicked();
 		Assert.Equal(1, b.m_Escapes);
 		Assert.Equal(0, a.m_Escapes + c.m_Escapes);
-		EmptyFrameworkStack();
+		GameBoot.End();
 	}
 
 	public class SceneFramework : CLHSFrameworkBase
@@ -72,8 +65,7 @@ public class FrameworkTests
 	[Fact]
 	public void LoadSceneLoadsTheLevelAndEndsInSceneIsLoaded()
 	{
-		UnityEngine.EngineHost.Reset();
-		EmptyFrameworkStack();
+		GameBoot.End();
 		string built = null;
 		UnityEngine.EngineHost.SceneBuilder = delegate (string name)
 		{
@@ -102,8 +94,7 @@ public class FrameworkTests
 		}
 		finally
 		{
-			EmptyFrameworkStack();
-			UnityEngine.EngineHost.Reset();
+			GameBoot.End();
 		}
 	}
 
@@ -190,7 +181,7 @@ public class FrameworkTests
 	public void MailsAreSavedAndLoaded()
 	{
 		string dir = Path.Combine(Path.GetTempPath(), "fwtest-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(Path.Combine(dir, "SAVE"));
+		Directory.CreateDirectory(dir);
 		string userdir = CLHSSerializerBase.s_UserDataDir;
 		CLHSSerializerBase.s_UserDataDir = dir + "/";
 		try
@@ -239,15 +230,6 @@ public class FrameworkTests
 		protected override void AutoOnOffReceived(CLHSNetworkPlayerBase otherplayer, bool onoff) { }
 	}
 
-	static int FreePort()
-	{
-		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-		l.Start();
-		int port = ((IPEndPoint)l.LocalEndpoint).Port;
-		l.Stop();
-		return port;
-	}
-
 	static void Run(IEnumerator coroutine)
 	{
 		DateTime end = DateTime.Now.AddSeconds(20);
@@ -262,7 +244,7 @@ public class FrameworkTests
 	[Fact]
 	public void WWWPostSendsTheFormToTheServerSettingAndReturnsTheReply()
 	{
-		int port = FreePort();
+		int port = GameBoot.FreePort();
 		string received = null;
 		using (HttpListener listener = new HttpListener())
 		{

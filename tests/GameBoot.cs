@@ -1,7 +1,6 @@
 // Boot helper for the tests: starts the game with the start's scenes (play/Program.cs), up to the login panel or the character screen.
 using System;
 using System.Collections;
-using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using TALDELOR;
@@ -31,15 +30,21 @@ public static class GameBoot
 		Frames(() => count++ >= n);
 	}
 
-	/// <summary>
-	/// Starts the server stand-in on a free loopback port with its data in dir and points the game at it.
-	/// </summary>
-	public static CGameServer StartServer(string dir)
+	public static int FreePort()
 	{
 		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 		probe.Start();
 		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
 		probe.Stop();
+		return port;
+	}
+
+	/// <summary>
+	/// Starts the server stand-in on a free loopback port with its data in dir and points the game at it.
+	/// </summary>
+	public static CGameServer StartServer(string dir)
+	{
+		int port = FreePort();
 		CGameServer server = new CGameServer(port, dir);
 		server.Start();
 		Environment.SetEnvironmentVariable(CLHSNetwork.c_ServerSetting, "http://127.0.0.1:" + port);

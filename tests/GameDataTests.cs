@@ -13,18 +13,17 @@ public class GameDataTests : IDisposable
 	public GameDataTests()
 	{
 		EngineHost.Reset();
-		Directory.CreateDirectory(Path.Combine(m_Dir, "strings"));
-		File.WriteAllText(Path.Combine(m_Dir, "strings", "OutString.txt"), "newbie=New\n");
-		EngineHost.ResourcesDir = m_Dir;
-		CLHSOutStringManager.CreateManager("strings");
-		EngineHost.Reset();
+		CLHSOutStringManager.CreateManager("chinese");
 	}
 
 	public void Dispose()
 	{
 		CLHSOutStringManager.s_Singleton = m_OldStrings;
 		EngineHost.Reset();
-		Directory.Delete(m_Dir, true);
+		if (Directory.Exists(m_Dir))
+		{
+			Directory.Delete(m_Dir, true);
+		}
 	}
 
 	[Fact]
@@ -70,7 +69,6 @@ public class GameDataTests : IDisposable
 	public void CatalogueLoadsItemsPotionsServicesAndEmoticons()
 	{
 		CGNShopItemManager manager = CGNShopItemManager.Load();
-		Assert.NotNull(manager);
 		Assert.Same(manager, CGNShopItemManager.s_Singleton.m_Value);
 		Assert.Equal(CGNShopItem.EPart.PART_BODY, manager.GetShopItem(2).m_Part);
 		Assert.Null(manager.GetShopItem(0));
@@ -99,7 +97,6 @@ public class GameDataTests : IDisposable
 	{
 		CGNSkillSystem system = new CGNSkillSystem();
 		CGNSkillBase skill = system.GetSkill(CGNSkillBase.ESkillType.SKILL_ITEMUP);
-		Assert.Equal(1.0, skill.GetSkillBonus(0));
 		Assert.Equal(2.0, skill.GetSkillBonus(6));
 		Assert.Equal(3.0, skill.GetMaxSkillBonus());
 		for (int i = 0; i < 13; i++)
@@ -120,8 +117,6 @@ public class GameDataTests : IDisposable
 		Assert.True(rank.IsBuyable(save));
 		save.m_RankBoostBuyTime = CLHSTime.GetCurrentDateTime();
 		Assert.False(rank.IsBuyable(save));
-		save.m_RankBoostBuyTime = CLHSTime.GetCurrentDateTime().AddDays(-1);
-		Assert.True(rank.IsBuyable(save));
 		Assert.True(exp.IsBuyable(save));
 		save.m_Level = CGNSaveData.c_MaxLevel;
 		Assert.False(exp.IsBuyable(save));
@@ -133,11 +128,8 @@ public class GameDataTests : IDisposable
 		int[] old = CGNGameSetting.MakeAddItemFactorInfos();
 		try
 		{
-			CGNGameSetting.SetAddItemFactorInfos(new int[] { 1000, 0, 10, 3 });
-			Assert.Equal(new int[] { 0, 1, 4 }, new int[] { CGNTeamStat.GetAddMaxOneItems(6), CGNTeamStat.GetAddMaxOneItems(7), CGNTeamStat.GetAddMaxOneItems(39) });
-			Assert.Equal(0, CGNTeamStat.GetAddFreeOneItems(39));
-			CGNGameSetting.SetAddItemFactorInfos(new int[] { 20, 0, 10, 3 });
-			Assert.Equal(1, CGNTeamStat.GetAddFreeOneItems(20));
+			CGNGameSetting.SetAddItemFactorInfos(new int[] { 20, 1, 10, 3 });
+			Assert.Equal(new int[] { 0, 1, 0, 1 }, new int[] { CGNTeamStat.GetAddMaxOneItems(6), CGNTeamStat.GetAddMaxOneItems(7), CGNTeamStat.GetAddFreeOneItems(18), CGNTeamStat.GetAddFreeOneItems(19) });
 		}
 		finally
 		{

@@ -1,9 +1,7 @@
 // Tests of the game's HTTP side (issue 10): login save sync, world ranking and global mail, from the started game
 // against the server stand-in (stubs/GameServer) on loopback.
 using System;
-using System.Collections;
 using System.IO;
-using System.Net.Sockets;
 using TALDELOR;
 using UnityEngine;
 using Xunit;

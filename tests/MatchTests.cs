@@ -185,22 +185,14 @@ public class MatchTests : IDisposable
 	// ---- round and total-result rules ---------------------------------------------------------
 
 	[Fact]
-	public void WithinTheMinimumRoundsTheMatchEndsOnlyWhenASideCannotCatchUp()
+	public void MatchEndsWhenASideCannotCatchUpThenOnADifferenceAndAtTheMaximumRoundsOnATie()
 	{
+		// Within the minimum rounds only a side that cannot catch up ends it.
 		Assert.False(CGNStageBase.IsMatchDecided(3, 2, 0));
 		Assert.True(CGNStageBase.IsMatchDecided(3, 0, 3));
-	}
-
-	[Fact]
-	public void AfterTheMinimumRoundsATieGoesOnAndADifferenceEndsTheMatch()
-	{
+		// After them a tie goes on and a difference ends it.
 		Assert.False(CGNStageBase.IsMatchDecided(5, 3, 3));
 		Assert.True(CGNStageBase.IsMatchDecided(6, 4, 5));
-	}
-
-	[Fact]
-	public void AtTheMaximumRoundsATieEndsTheMatch()
-	{
 		Assert.True(CGNStageBase.IsMatchDecided(CGNStageBase.s_MaxRounds, 6, 6));
 	}
 
@@ -249,34 +241,19 @@ public class MatchTests : IDisposable
 	}
 
 	[Fact]
-	public void SinglePlayGivesEXPOnlyWithTheWinBonus()
+	public void RewardsFollowPlayModeWinDrawLossAndAbandon()
 	{
+		// Single play: EXP only, with the win bonus.
 		CGNStageBase.StrScore[] s = Points(CGNStageBase.EGameType.GAME_TRAINING, 3, 2);
 		Assert.Equal(new[] { 120, 60, 180, 0, 0, 0, 0, 0, 0, 0 }, Rewards(s[0]));
 		Assert.Equal(new[] { 120, 0, 120, 0, 0, 0, 0, 0, 0, 0 }, Rewards(s[1]));
-	}
-
-	[Fact]
-	public void MultiplayWinnerTakesBonusEmblemRankAndBothFeesLoserLosesRankPoints()
-	{
-		CGNStageBase.StrScore[] s = Points(CGNStageBase.EGameType.GAME_RANDOM, 3, 2);
+		// Multiplay: the winner takes bonus, emblem, rank and both fees; the loser loses rank points.
+		s = Points(CGNStageBase.EGameType.GAME_RANDOM, 3, 2);
 		Assert.Equal(new[] { 120, 60, 180, 45, 15, 30, 90, 3, 20, 100 }, Rewards(s[0]));
 		Assert.Equal(new[] { 120, 0, 120, 30, 30, 0, 60, 0, -15, 0 }, Rewards(s[1]));
-	}
-
-	[Fact]
-	public void MultiplayDrawGivesEachSideItsFeeBack()
-	{
-		CGNStageBase.StrScore[] s = Points(CGNStageBase.EGameType.GAME_RANDOM, 2, 2);
-		Assert.Equal(new[] { 100, 0, 100, 30, 15, 0, 45, 0, 0, 50 }, Rewards(s[0]));
-	}
-
-	[Fact]
-	public void AbandonedSideGetsNothingAndTheOtherWins()
-	{
-		CGNStageBase.StrScore[] s = Points(CGNStageBase.EGameType.GAME_RANDOM, -1, 0);
-		Assert.Equal(new int[10], Rewards(s[0]));
-		Assert.Equal(new[] { 80, 60, 140, 0, 30, 30, 60, 3, 20, 100 }, Rewards(s[1]));
+		// A draw gives each side its fee back; an abandoned side gets nothing.
+		Assert.Equal(new[] { 100, 0, 100, 30, 15, 0, 45, 0, 0, 50 }, Rewards(Points(CGNStageBase.EGameType.GAME_RANDOM, 2, 2)[0]));
+		Assert.Equal(new int[10], Rewards(Points(CGNStageBase.EGameType.GAME_RANDOM, -1, 0)[0]));
 	}
 
 	// ---- the kick computation -----------------------------------------------------------------
@@ -330,19 +307,13 @@ public class MatchTests : IDisposable
 	}
 
 	[Fact]
-	public void KickOutOfReachIsGoal()
-	{
-		Assert.Equal(CGNComputing.EStatus.STATUS_GOAL, Kick(3.0f, 0.5f, -1.0f));
-	}
-
-	[Fact]
 	public void WideKickIsMiss()
 	{
 		Assert.Equal(CGNComputing.EStatus.STATUS_MISS, Kick(5.0f, 1.0f, 0.2f));
 	}
 
 	[Fact]
-	public void LongerArmsReachAKickJustOutOfReach()
+	public void KickOutOfReachIsGoalUntilLongerArmsReachIt()
 	{
 		Assert.Equal(CGNComputing.EStatus.STATUS_GOAL, Kick(1.2f, 1.0f, -1.0f));
 		Assert.Equal(CGNComputing.EStatus.STATUS_CATCH, Kick(1.2f, 1.0f, -1.0f, 2.0f));

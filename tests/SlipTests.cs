@@ -1,9 +1,7 @@
 // Tests of the plain slips mended in first-commit files (issue 11), and of the character screen's screens opened
 // from their buttons (issue 9); each through the started game.
 using System;
-using System.Collections;
 using System.IO;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Text.Json.Nodes;
 using TALDELOR;
