@@ -6,7 +6,6 @@ namespace UnityEngine
 {
 	public enum WrapMode
 	{
-		Default = 0,
 		Once = 1,
 		Loop = 2,
 	}

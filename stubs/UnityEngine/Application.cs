@@ -96,29 +96,17 @@ namespace UnityEngine
 		Menu = 319,
 	}
 
-	/// <summary>Keys and mouse as the host sets them (EngineHost.PressKey/SetMouse); no touches.</summary>
+	/// <summary>Keys as the host sets them (EngineHost.PressKey); no mouse or touches.</summary>
 	public static class Input
 	{
 		static HashSet<KeyCode> s_Pending = new HashSet<KeyCode>();
-		static HashSet<KeyCode> s_Down = new HashSet<KeyCode>();
 		static HashSet<KeyCode> s_Held = new HashSet<KeyCode>();
 		static HashSet<KeyCode> s_Up = new HashSet<KeyCode>();
 		static HashSet<KeyCode> s_Releasing = new HashSet<KeyCode>();
-		static Vector3 s_MousePosition;
-		static bool s_MouseWanted;
-		static bool s_MouseHeld;
-		static bool s_MouseDown;
-		static bool s_MouseUp;
 
 		internal static void PressKey(KeyCode key) { s_Pending.Add(key); }
 
-		internal static void SetMouse(Vector3 pos, bool down)
-		{
-			s_MousePosition = pos;
-			s_MouseWanted = down;
-		}
-
-		/// <summary>Keys pressed last frame go up, pending keys go down; mouse edges from the wanted state.</summary>
+		/// <summary>Keys pressed last frame go up, pending keys go down.</summary>
 		internal static void BeginFrame()
 		{
 			s_Up.Clear();
@@ -128,46 +116,25 @@ namespace UnityEngine
 				s_Up.Add(k);
 			}
 			s_Releasing.Clear();
-			s_Down.Clear();
 			foreach (KeyCode k in s_Pending)
 			{
-				s_Down.Add(k);
 				s_Held.Add(k);
 				s_Releasing.Add(k);
 			}
 			s_Pending.Clear();
-			s_MouseDown = s_MouseWanted && !s_MouseHeld;
-			s_MouseUp = !s_MouseWanted && s_MouseHeld;
-			s_MouseHeld = s_MouseWanted;
 		}
 
 		internal static void Reset()
 		{
 			s_Pending.Clear();
-			s_Down.Clear();
 			s_Held.Clear();
 			s_Up.Clear();
 			s_Releasing.Clear();
-			s_MousePosition = Vector3.zero;
-			s_MouseWanted = false;
-			s_MouseHeld = false;
-			s_MouseDown = false;
-			s_MouseUp = false;
 		}
 
 		public static bool GetKey(KeyCode key) { return s_Held.Contains(key); }
 
-		public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
-
 		public static bool GetKeyUp(KeyCode key) { return s_Up.Contains(key); }
-
-		public static Vector3 mousePosition { get { return s_MousePosition; } }
-
-		public static bool GetMouseButton(int button) { return button == 0 && s_MouseHeld; }
-
-		public static bool GetMouseButtonDown(int button) { return button == 0 && s_MouseDown; }
-
-		public static bool GetMouseButtonUp(int button) { return button == 0 && s_MouseUp; }
 	}
 
 	/// <summary>String settings kept in DataDir/playerprefs.txt (escaped key, tab, escaped value a line), written at each change.</summary>

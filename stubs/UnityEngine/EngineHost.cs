@@ -67,7 +67,6 @@ namespace UnityEngine
 		static List<Object> s_PendingDestroys = new List<Object>();
 		static Dictionary<string, int> s_LevelIndices = new Dictionary<string, int>();
 		static bool s_InFrame;
-		static bool s_InEndOfFrame;
 		static bool s_QuitCalled;
 		static string s_PendingLevel;
 		static AsyncOperation s_PendingLevelOperation;
@@ -76,7 +75,7 @@ namespace UnityEngine
 
 		/// <summary>
 		/// One frame: pending Start, FixedUpdate (per fixed step due), Update, coroutines, LateUpdate, OnRenderObject,
-		/// OnGUI, end-of-frame coroutines; then a requested quit (OnApplicationQuit) and a requested level load.
+		/// OnGUI; then a requested quit (OnApplicationQuit) and a requested level load.
 		/// </summary>
 		public static void RunFrame()
 		{
@@ -106,9 +105,6 @@ namespace UnityEngine
 				CallAll("OnRenderObject");
 				GUITexts.Clear();
 				CallAll("OnGUI");
-				s_InEndOfFrame = true;
-				RunEndOfFrame();
-				s_InEndOfFrame = false;
 				FlushDestroys();
 				if (QuitRequested && !s_QuitCalled)
 				{
@@ -119,7 +115,6 @@ namespace UnityEngine
 			finally
 			{
 				s_InFrame = false;
-				s_InEndOfFrame = false;
 			}
 			if (s_PendingLevel != null)
 			{
@@ -152,7 +147,6 @@ namespace UnityEngine
 			s_Time = 0;
 			s_LoadedLevelName = "";
 			s_InFrame = false;
-			s_InEndOfFrame = false;
 			s_QuitCalled = false;
 			s_PendingLevel = null;
 			s_PendingLevelOperation = null;
@@ -172,9 +166,6 @@ namespace UnityEngine
 			GUI.Reset();
 			QualitySettings.Reset();
 		}
-
-		/// <summary>Mouse position (pixels, origin bottom left) and button 0 state, seen by Input from the next frame.</summary>
-		public static void SetMouse(Vector3 pos, bool down) { Input.SetMouse(pos, down); }
 
 		/// <summary>The key goes down in the next frame and up in the frame after.</summary>
 		public static void PressKey(KeyCode key) { Input.PressKey(key); }
@@ -329,7 +320,7 @@ namespace UnityEngine
 					IEnumerator routine = Call(mb, "Start") as IEnumerator;
 					if (routine != null)
 					{
-						StartCoroutine(mb, routine, null);
+						StartCoroutine(mb, routine);
 					}
 				}
 			}
@@ -491,7 +482,7 @@ namespace UnityEngine
 
 		// ---- coroutines -------------------------------------------------------------
 
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null)
 			{
@@ -502,15 +493,14 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			return Begin(owner, routine, methodName);
+			return Begin(owner, routine);
 		}
 
-		static Coroutine Begin(MonoBehaviour owner, IEnumerator routine, string methodName)
+		static Coroutine Begin(MonoBehaviour owner, IEnumerator routine)
 		{
 			Coroutine co = new Coroutine();
 			co.m_Owner = owner;
 			co.m_Routine = routine;
-			co.m_MethodName = methodName;
 			s_Coroutines.Add(co);
 			Step(co);
 			return co;
@@ -541,15 +531,7 @@ namespace UnityEngine
 			object y = co.m_Routine.Current;
 			co.m_Wait = y;
 			co.m_ResumeFrame = s_Frame + 1;
-			if (y is WaitForSeconds)
-			{
-				co.m_ResumeTime = s_Time + ((WaitForSeconds)y).m_Seconds;
-			}
-			else if (y is WaitForEndOfFrame)
-			{
-				co.m_ResumeFrame = s_InEndOfFrame || !s_InFrame ? s_Frame + 1 : s_Frame;
-			}
-			else if (y is Coroutine)
+			if (y is Coroutine)
 			{
 				Coroutine child = (Coroutine)y;
 				if (child.m_Done)
@@ -563,7 +545,7 @@ namespace UnityEngine
 			}
 			else if (y is IEnumerator)
 			{
-				Coroutine child = Begin(co.m_Owner, (IEnumerator)y, null);
+				Coroutine child = Begin(co.m_Owner, (IEnumerator)y);
 				if (child.m_Done)
 				{
 					co.m_Wait = null;
@@ -604,22 +586,6 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner, string methodName, IEnumerator routine)
-		{
-			foreach (Coroutine co in s_Coroutines.ToArray())
-			{
-				if (co.m_Owner != (object)owner)
-				{
-					continue;
-				}
-				if ((methodName != null && co.m_MethodName != methodName) || (routine != null && co.m_Routine != routine))
-				{
-					continue;
-				}
-				Kill(co);
-			}
-		}
-
 		static void RunCoroutines()
 		{
 			foreach (Coroutine co in s_Coroutines.ToArray())
@@ -634,15 +600,11 @@ namespace UnityEngine
 					continue;
 				}
 				object w = co.m_Wait;
-				if (w is WaitForEndOfFrame || co.m_ResumeFrame > s_Frame)
+				if (co.m_ResumeFrame > s_Frame)
 				{
 					continue;
 				}
 				if (w is Coroutine && !((Coroutine)w).m_Done)
-				{
-					continue;
-				}
-				if (w is WaitForSeconds && s_Time + 0.0001 < co.m_ResumeTime)
 				{
 					continue;
 				}
@@ -655,22 +617,6 @@ namespace UnityEngine
 					continue;
 				}
 				Step(co);
-			}
-		}
-
-		static void RunEndOfFrame()
-		{
-			foreach (Coroutine co in s_Coroutines.ToArray())
-			{
-				if (!co.m_Done && co.m_Wait is WaitForEndOfFrame && co.m_ResumeFrame <= s_Frame)
-				{
-					if (co.m_Owner.m_Destroyed)
-					{
-						Kill(co);
-						continue;
-					}
-					Step(co);
-				}
 			}
 		}
 

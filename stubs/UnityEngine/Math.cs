@@ -8,7 +8,6 @@ namespace UnityEngine
 		public const float PI = (float)Math.PI;
 		internal const float Deg2Rad = PI / 180f;
 		internal const float Rad2Deg = 180f / PI;
-		internal const float Epsilon = float.Epsilon;
 
 		public static float Sin(float f) { return (float)Math.Sin(f); }
 		internal static float Cos(float f) { return (float)Math.Cos(f); }
@@ -17,14 +16,12 @@ namespace UnityEngine
 		internal static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
 		internal static float Sqrt(float f) { return (float)Math.Sqrt(f); }
 		public static float Abs(float f) { return Math.Abs(f); }
-		public static int Abs(int v) { return Math.Abs(v); }
 		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static int Max(int a, int b) { return a > b ? a : b; }
 		internal static float Floor(float f) { return (float)Math.Floor(f); }
 		public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
 		internal static float Sign(float f) { return f >= 0f ? 1f : -1f; }
 		internal static float Clamp(float value, float min, float max) { return value < min ? min : (value > max ? max : value); }
-		internal static int Clamp(int value, int min, int max) { return value < min ? min : (value > max ? max : value); }
 		public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
 		internal static float Repeat(float t, float length) { return t - Floor(t / length) * length; }
 	}
@@ -44,8 +41,6 @@ namespace UnityEngine
 		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
 		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
 		public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-
-		public override string ToString() { return string.Format("({0:F1}, {1:F1})", x, y); }
 	}
 
 	public struct Vector3
@@ -81,8 +76,6 @@ namespace UnityEngine
 		public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
 		public static Vector3 operator *(float d, Vector3 a) { return new Vector3(a.x * d, a.y * d, a.z * d); }
 		public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
-
-		public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1})", x, y, z); }
 	}
 
 	public struct Quaternion
@@ -155,7 +148,6 @@ namespace UnityEngine
 				}
 				return new Vector3(Mathf.Repeat(ex, 360f), Mathf.Repeat(ey, 360f), Mathf.Repeat(ez, 360f));
 			}
-			set { this = Euler(value); }
 		}
 
 		internal static Quaternion Inverse(Quaternion q)
@@ -163,8 +155,6 @@ namespace UnityEngine
 			float n = Dot(q, q);
 			return n > 0f ? new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n) : identity;
 		}
-
-		public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
 	}
 
 	public struct Matrix4x4
@@ -209,7 +199,6 @@ namespace UnityEngine
 
 		public override bool Equals(object other) { return other is Color && this == (Color)other; }
 		public override int GetHashCode() { return r.GetHashCode() ^ (g.GetHashCode() << 2) ^ (b.GetHashCode() >> 2) ^ (a.GetHashCode() >> 1); }
-		public override string ToString() { return string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a); }
 	}
 
 	public struct Rect
@@ -220,8 +209,6 @@ namespace UnityEngine
 		public float height;
 
 		public Rect(float left, float top, float width, float height) { x = left; y = top; this.width = width; this.height = height; }
-
-		public override string ToString() { return string.Format("(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height); }
 	}
 
 	/// <summary>Unity's random numbers: one generator, reseeded by the seed property.</summary>

@@ -29,8 +29,6 @@ namespace UnityEngine
 
 		static bool IsNull(Object o) { return (object)o == null || o.m_Destroyed; }
 
-		public static implicit operator bool(Object o) { return !IsNull(o); }
-
 		public static bool operator ==(Object a, Object b)
 		{
 			bool an = IsNull(a);
@@ -54,8 +52,6 @@ namespace UnityEngine
 		}
 
 		public override int GetHashCode() { return m_InstanceID; }
-
-		public override string ToString() { return m_Destroyed ? "null" : name + " (" + GetType().FullName + ")"; }
 
 		/// <summary>Destroys the object once the running phase of the frame (Update, coroutines, LateUpdate...) is over.</summary>
 		public static void Destroy(Object obj) { EngineHost.ScheduleDestroy(obj); }
@@ -267,25 +263,6 @@ namespace UnityEngine
 			}
 		}
 
-		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
-
-		Component GetComponentInParent(Type type)
-		{
-			for (Transform t = m_Transform; (object)t != null; t = t.m_Parent)
-			{
-				if (!t.m_GameObject.activeInHierarchy)
-				{
-					continue;
-				}
-				Component c = t.m_GameObject.GetComponent(type);
-				if ((object)c != null)
-				{
-					return c;
-				}
-			}
-			return null;
-		}
-
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 
 		/// <summary>Calls methodName on every MonoBehaviour of this (active) object.</summary>
@@ -295,25 +272,6 @@ namespace UnityEngine
 			{
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 			}
-		}
-
-		/// <summary>SendMessage to this object and all its descendants.</summary>
-		public void BroadcastMessage(string methodName, object parameter)
-		{
-			if (!Broadcast(methodName, parameter))
-			{
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-			}
-		}
-
-		bool Broadcast(string methodName, object parameter)
-		{
-			bool received = EngineHost.SendMessageTo(this, methodName, parameter);
-			foreach (Transform child in m_Transform.m_Children.ToArray())
-			{
-				received |= child.m_GameObject.Broadcast(methodName, parameter);
-			}
-			return received;
 		}
 
 		// Unity 4 shortcuts to the first component of each kind.
@@ -349,7 +307,6 @@ namespace UnityEngine
 		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-		public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
 
 		// Unity 4 shortcuts to the first component of each kind on the same object.
 		public Camera camera { get { return m_GameObject.camera; } }
@@ -390,25 +347,7 @@ namespace UnityEngine
 	{
 		internal bool m_Started;
 
-		public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.StartCoroutine(this, routine, null); }
-
-		/// <summary>Starts the coroutine method of that name; StopCoroutine(name) can stop it.</summary>
-		public Coroutine StartCoroutine(string methodName)
-		{
-			IEnumerator routine = EngineHost.Invoke(this, methodName, null) as IEnumerator;
-			if (routine == null)
-			{
-				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-				return null;
-			}
-			return EngineHost.StartCoroutine(this, routine, methodName);
-		}
-
-		public void StopCoroutine(string methodName) { EngineHost.StopCoroutines(this, methodName, null); }
-
-		public void StopCoroutine(IEnumerator routine) { EngineHost.StopCoroutines(this, null, routine); }
-
-		public void StopAllCoroutines() { EngineHost.StopCoroutines(this, null, null); }
+		public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.StartCoroutine(this, routine); }
 	}
 
 	public class YieldInstruction
@@ -420,23 +359,10 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour m_Owner;
 		internal IEnumerator m_Routine;
-		internal string m_MethodName;
 		internal object m_Wait;
 		internal int m_ResumeFrame;
-		internal double m_ResumeTime;
 		internal Coroutine m_Waiter;
 		internal bool m_Done;
-	}
-
-	public sealed class WaitForSeconds : YieldInstruction
-	{
-		internal float m_Seconds;
-
-		public WaitForSeconds(float seconds) { m_Seconds = seconds; }
-	}
-
-	public sealed class WaitForEndOfFrame : YieldInstruction
-	{
 	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]

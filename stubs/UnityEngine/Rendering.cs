@@ -141,15 +141,6 @@ namespace UnityEngine
 		Material sharedMaterial
 		{
 			get { return m_SharedMaterials.Length > 0 ? m_SharedMaterials[0] : null; }
-			set
-			{
-				if (m_SharedMaterials.Length == 0)
-				{
-					m_SharedMaterials = new Material[1];
-				}
-				m_SharedMaterials[0] = value;
-				m_Instanced = false;
-			}
 		}
 
 		public Material material
@@ -159,7 +150,6 @@ namespace UnityEngine
 				Instance();
 				return sharedMaterial;
 			}
-			set { sharedMaterial = value; }
 		}
 
 		void Instance()

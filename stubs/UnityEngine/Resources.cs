@@ -12,8 +12,6 @@ namespace UnityEngine
 
 		/// <summary>The file as UTF-8 (without a byte order mark).</summary>
 		public string text { get { return new UTF8Encoding(false).GetString(m_Bytes).TrimStart('\uFEFF'); } }
-
-		public byte[] bytes { get { return m_Bytes; } }
 	}
 
 	/// <summary>

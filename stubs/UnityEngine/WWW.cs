@@ -4,44 +4,20 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Http;
-using System.Net.Http.Headers;
 using System.Text;
 
 namespace UnityEngine
 {
-	/// <summary>Form fields for a POST: form-urlencoded, or multipart when binary data is added.</summary>
+	/// <summary>Form fields for a POST, form-urlencoded.</summary>
 	public class WWWForm
 	{
 		List<KeyValuePair<string, string>> m_Fields = new List<KeyValuePair<string, string>>();
-		List<KeyValuePair<string, ByteArrayContent>> m_Files = new List<KeyValuePair<string, ByteArrayContent>>();
-		List<string> m_FileNames = new List<string>();
 
 		public void AddField(string fieldName, string value) { m_Fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
 
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)
-		{
-			ByteArrayContent file = new ByteArrayContent(contents);
-			file.Headers.ContentType = new MediaTypeHeaderValue(mimeType ?? "application/octet-stream");
-			m_Files.Add(new KeyValuePair<string, ByteArrayContent>(fieldName, file));
-			m_FileNames.Add(fileName);
-		}
-
 		internal HttpContent ToContent()
 		{
-			if (m_Files.Count == 0)
-			{
-				return new FormUrlEncodedContent(m_Fields);
-			}
-			MultipartFormDataContent multipart = new MultipartFormDataContent();
-			foreach (KeyValuePair<string, string> f in m_Fields)
-			{
-				multipart.Add(new StringContent(f.Value), f.Key);
-			}
-			for (int i = 0; i < m_Files.Count; i++)
-			{
-				multipart.Add(m_Files[i].Value, m_Files[i].Key, m_FileNames[i]);
-			}
-			return multipart;
+			return new FormUrlEncodedContent(m_Fields);
 		}
 	}
 
@@ -106,8 +82,6 @@ namespace UnityEngine
 
 		/// <summary>Null when the request succeeded.</summary>
 		public string error { get { return m_Error; } }
-
-		public byte[] bytes { get { return m_Bytes; } }
 
 		public string text { get { return new UTF8Encoding(false).GetString(m_Bytes); } }
 
