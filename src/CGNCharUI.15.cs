@@ -337,6 +337,10 @@ public partial class CGNCharUI : IDisposable
 
 	public void PointClicked()
 	{
+		if (m_UpgradeCheck.m_Component.value == false)
+		{
+			m_UpgradeCheck.m_Component.value = true;
+		}
 		UpgradeActivated();
 	}
 	

@@ -557,6 +557,12 @@ public partial class CGNCharUI : IDisposable
 		m_RewardPanel.SetActive(true);
 		m_RewardGoldLabel.m_Component.text = gold.ToString();
 		
+		for(int i = 0 ; i < m_aRewardUIs.Length ; i ++)
+		{
+			m_aRewardUIs[i].m_RewardTitleLabel.m_Component.text = string.Empty;
+			m_aRewardUIs[i].m_NumRewardLabel.m_Component.text = string.Empty;
+		}
+		
 		int index = 0;
 		
 		if(items != null)

@@ -1,5 +1,5 @@
-// Tests of the plain slips mended in first-commit files (issue 11), and of the character screen's screens opened
-// from their buttons (issue 9); each through the started game.
+// Tests of the plain slips mended in first-commit files (issues 11 and 14), and of the character screen's screens
+// opened from their buttons (issue 9); each through the started game.
 using System;
 using System.IO;
 using System.Reflection;
@@ -60,6 +60,18 @@ public class SlipTests : IDisposable
 
 		GameBoot.Frames(() => GameObject.Find("LoginPanel(Clone)/TouchPanel") != null);
 		Assert.NotNull(GameObject.Find("LoginPanel(Clone)/TouchPanel"));
+	}
+
+	[Fact]
+	public void AMalePlayerKeepsHisPartsAtTheCharacterScreen()
+	{
+		GameBoot.ToCharScreen(Data);
+		Save.m_aPartItemIndices[0] = 2;
+
+		UI.MySaveDataChanged(CGNTeamManagerBase.EMode.MODE_CHARVIEW);
+
+		Assert.Equal(CGNSaveData.ESex.SEX_MALE, UI.m_CurrentSaveData.m_Sex);
+		Assert.Equal(2, UI.m_CurrentSaveData.m_aPartItemIndices[0]);
 	}
 
 	[Fact]

@@ -268,6 +268,9 @@ public class CGameServer
 						one[key] = Copy(memo[key]);
 					}
 				}
+				// The client reads both image URLs of every message.
+				one["URL1"] ??= string.Empty;
+				one["URL2"] ??= string.Empty;
 				globals.Add(one);
 			}
 		}
