@@ -368,6 +368,14 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 	{
 		m_Owner = owner;
 		s_Singleton.Set(this);
+		// The scene is loaded when a stage is created: its UI and the battle panel are there from
+		// then on, before SetupFromScene.
+		m_UIRoot = CLHSNGUIFuncs.FindUIRoot();
+		m_UICamera = GameObject.Find("UICamera");
+		if (m_UIRoot != null && m_UICamera != null)
+		{
+			m_BattlePanel = LoadView("GUI/BattlePanel");
+		}
 	}
 
 	public void Dispose()
@@ -431,6 +439,15 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 			m_Ball.Reset();
 		}
 		m_Ball = null;
+		// The views leave the UI root at once, so nothing searching from the root finds them
+		// before their deferred destroy.
+		foreach (GameObject view in new GameObject[] { m_BattlePanel, m_WaitingPanel, m_TotalResultGroup })
+		{
+			if (view != null)
+			{
+				view.transform.parent = null;
+			}
+		}
 		CLHSUtilFuncs.DestroyGameObject(ref m_BattlePanel);
 		CLHSUtilFuncs.DestroyGameObject(ref m_WaitingPanel);
 		CLHSUtilFuncs.DestroyGameObject(ref m_TotalResultGroup);
@@ -468,20 +485,18 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 	}
 
 	/// <summary>
-	/// Finds the scene's UI root and camera and builds the match's views: the battle panel with
-	/// the score boards, the waiting screen and the result screen. False when the scene lacks them.
+	/// Builds the match's views under the UI root and camera found when the stage was created: the
+	/// battle panel's parts with the score boards, the waiting screen and the result screen. False
+	/// when the scene lacks them.
 	/// </summary>
 	public bool SetupFromScene(bool saveloaded)
 	{
-		m_UIRoot = CLHSNGUIFuncs.FindUIRoot();
-		m_UICamera = GameObject.Find("UICamera");
 		if (m_UIRoot == null || m_UICamera == null)
 		{
 			return false;
 		}
 		m_Owner.m_MainCamera.enabled = true;
 
-		m_BattlePanel = LoadView("GUI/BattlePanel");
 		m_KickButton = CLHSUIComponent<UIButton>.CreateUIComponent(m_BattlePanel, "KickButton");
 		for (int i = 0; i < m_aItemButtons.Length; i++)
 		{
@@ -1106,7 +1121,11 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 		}
 
 		UpdateOutGameUI();
-		CheckEmoticonUI();
+		// The result screen checks the emoticons in UpdateOutGameUI.
+		if (m_Status != EStatus.STATUS_TOTALRESULT)
+		{
+			CheckEmoticonUI();
+		}
 		UpdateScreenChangeEffect(deltatime);
 
 		if (m_Status != EStatus.STATUS_TOTALRESULT)
@@ -1769,7 +1788,7 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 		m_RematchRequestGroup.SetActive(false);
 
 		CGNSaveData saveData = CGNGame.s_Singleton.m_Value.m_SaveData;
-		m_RematchDisabledByLackOfGold = (int)saveData.m_Gold < (int)CGNGameSetting.s_GameGold;
+		m_RematchDisabledByLackOfGold = (int)saveData.m_Gold < m_RematchGold;
 		m_RematchButton.m_GameObject.SetActive(IsMultiPlay());
 		m_RematchButton.m_Component.isEnabled = IsMultiPlay() && !m_RematchDisabledByLackOfGold;
 

@@ -170,6 +170,10 @@ public class CGNStageClientAddonSingle : CGNStageClient.CStageAddon
 			{
 				setting.m_WinRankFactor *= (int)savedata.m_RankBoostValue / 100.0;
 			}
+			// The player's skills, as the server had them (EQUIP_LIST); the item-up skill is in the
+			// team's stats (CGNTeam.SetupStats).
+			setting.m_EXPFactor *= savedata.m_SkillSystem.GetSkill(CGNSkillBase.ESkillType.SKILL_EXPUP).GetMySkillBonus(savedata);
+			setting.m_WinRankFactor *= savedata.m_SkillSystem.GetSkill(CGNSkillBase.ESkillType.SKILL_RANKUP).GetMySkillBonus(savedata);
 			if (m_Stage.m_GameType == CGNStageBase.EGameType.GAME_RANDOM)
 			{
 				setting.m_GameGold = (int)CGNGameSetting.s_GameGold;
@@ -554,6 +558,13 @@ public class CGNStageClientAddonSingle : CGNStageClient.CStageAddon
 			if (m_Stage.m_GameType == CGNStageBase.EGameType.GAME_RANDOM)
 			{
 				rematchgold = (int)CGNGameSetting.s_GameGold + (int)CGNGameSetting.s_GameGoldAddByRematch;
+				// Each random match tires the player by one; the alert comes when the level changes.
+				int fatigue = (int)savedata.m_Fatigue + 1;
+				if (CGNSaveData.GetFatigueLevel((int)savedata.m_Fatigue) != CGNSaveData.GetFatigueLevel(fatigue) && CGNCharUI.s_Singleton.m_Value != null)
+				{
+					CGNCharUI.s_Singleton.m_Value.SetFatigueAlert();
+				}
+				savedata.m_Fatigue = fatigue;
 			}
 
 			ChangeState(EState.STATE_TOTALRESULT);

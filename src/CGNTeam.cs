@@ -270,8 +270,8 @@ public class CGNTeam : CLHSNetworkPlayerBase
 	/// <summary>
 	/// The stats the stat bars show and the match plays with. Power gives kick power and keeper
 	/// elasticity, agility kick accuracy and keeper speed (their visual values); the worn items'
-	/// options add to them. Each match stat is its CGNGameSetting base grown by its factor per
-	/// point: base * (1 + pow)^value.
+	/// options, raised by the item-up skill, add to them. Each match stat is its CGNGameSetting
+	/// base grown by its factor per point: base * (1 + pow)^value.
 	/// </summary>
 	private void SetupStats(CGNSaveData savedata)
 	{
@@ -300,15 +300,16 @@ public class CGNTeam : CLHSNetworkPlayerBase
 			}
 		}
 
+		double itembonus = savedata.m_SkillSystem.GetSkill(CGNSkillBase.ESkillType.SKILL_ITEMUP).GetMySkillBonus(savedata);
 		CGNTeamStat.CStatData data = m_Stat.m_OriginalData;
 		data.m_KickPowerVData = CGNSaveData.GetVisualValueOfStat((int)savedata.m_PowerLevel);
-		data.m_KickPowerVDataAdd = power + kickspeed;
+		data.m_KickPowerVDataAdd = (int)((power + kickspeed) * itembonus);
 		data.m_KickAccuracyVData = CGNSaveData.GetVisualValueOfStat((int)savedata.m_AgilityLevel);
-		data.m_KickAccuracyVDataAdd = agility + kickaccuracy;
+		data.m_KickAccuracyVDataAdd = (int)((agility + kickaccuracy) * itembonus);
 		data.m_KeeperElasticityVData = CGNSaveData.GetVisualValueOfStat((int)savedata.m_PowerLevel);
-		data.m_KeeperElasticityVDataAdd = power + keeperscale;
+		data.m_KeeperElasticityVDataAdd = (int)((power + keeperscale) * itembonus);
 		data.m_KeeperSpeedVData = CGNSaveData.GetVisualValueOfStat((int)savedata.m_AgilityLevel);
-		data.m_KeeperSpeedVDataAdd = agility + keeperspeed;
+		data.m_KeeperSpeedVDataAdd = (int)((agility + keeperspeed) * itembonus);
 
 		double kickpower = data.m_KickPowerVData + data.m_KickPowerVDataAdd;
 		double kickacc = data.m_KickAccuracyVData + data.m_KickAccuracyVDataAdd;

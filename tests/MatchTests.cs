@@ -118,8 +118,8 @@ public class MatchTests : IDisposable
 	/// <summary>
 	/// Checks the match's end against its kicks: the server had the player's defences, the score is
 	/// his goals, the match was decided at its last round and not before, the result follows the
-	/// scores, and the save data got the EXP (in a random match also the gold, entry gold 30, and
-	/// the win/draw/loss) for his goals and catches.
+	/// scores, and the save data got the EXP with his level-3 EXP-up skill (x1.5) for his goals and
+	/// catches, in a random match also the gold (entry gold 30), the win/draw/loss and one fatigue.
 	/// </summary>
 	static void CheckResultAndRewards(CGNStageClient stage, int exp, int gold)
 	{
@@ -140,14 +140,15 @@ public class MatchTests : IDisposable
 		Assert.Equal(draw ? CGNStageBase.ETotalResult.DRAW : (win == myfirst ? CGNStageBase.ETotalResult.FIRSTWIN : CGNStageBase.ETotalResult.LASTWIN), stage.m_TotalResult);
 
 		CGNSaveData save = CGNGame.s_Singleton.m_Value.m_SaveData;
-		double expfactor = stage.m_GameSetting.m_EXPFactor, goldfactor = stage.m_GameSetting.m_GoldFactor;
+		double expfactor = (stage.m_GameSetting.m_CurrentDailyEvent == CGNGameSetting.EDailyEvent.EVENT_EXP2X ? 2 : 1) * 1.5;
+		double goldfactor = stage.m_GameSetting.m_GoldFactor;
 		exp += (int)((20 + 10 * (goals + catches)) * expfactor) + (win ? (int)(30 * expfactor) : 0);
 		Assert.Equal(exp, (int)save.m_EXP);
 		Assert.Equal(CGNSaveData.GetLevelFromEXP(exp), (int)save.m_Level);
 		if (stage.IsMultiPlay())
 		{
 			gold += (int)(10 * goals * goldfactor) + (int)(10 * catches * goldfactor) + (win ? (int)(20 * goldfactor) + 30 : (draw ? 0 : -30));
-			Assert.Equal(new[] { win ? 1 : 0, draw ? 1 : 0, win || draw ? 0 : 1, 1 }, new[] { (int)save.m_NumWin, (int)save.m_NumDraw, (int)save.m_NumLose, (int)save.m_NumMultiplayGames });
+			Assert.Equal(new[] { win ? 1 : 0, draw ? 1 : 0, win || draw ? 0 : 1, 1, 1 }, new[] { (int)save.m_NumWin, (int)save.m_NumDraw, (int)save.m_NumLose, (int)save.m_NumMultiplayGames, (int)save.m_Fatigue });
 		}
 		Assert.Equal(gold, (int)save.m_Gold);
 	}
@@ -160,6 +161,7 @@ public class MatchTests : IDisposable
 		CGNStageClient stage = StartMatch(type);
 		CGNSaveData save = CGNGame.s_Singleton.m_Value.m_SaveData;
 		int exp = (int)save.m_EXP, gold = (int)save.m_Gold;
+		save.m_SkillSystem.GetSkill(CGNSkillBase.ESkillType.SKILL_EXPUP).m_CurrentSkillLevel = 3;
 		PlayToResult(stage);
 		CheckResultAndRewards(stage, exp, gold);
 	}
