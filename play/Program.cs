@@ -134,6 +134,18 @@ public static class Program
 		{
 			throw new ArgumentException("no active object " + path);
 		}
+		// A touch outside the open modal message box lands on the box's cover, as on a device.
+		TALDELOR.CLHSNGUIModalWindowBase modal = TALDELOR.CLHSNGUIModalWindowBase.s_CurrentModalWindow;
+		if (modal != null && modal.m_WindowObject != null && modal.m_WindowObject.activeInHierarchy)
+		{
+			for (Transform t = go.transform; t != modal.m_WindowObject.transform; t = t.parent)
+			{
+				if (t == null)
+				{
+					throw new ArgumentException("an open message box covers " + path);
+				}
+			}
+		}
 		return go;
 	}
 

@@ -29,7 +29,7 @@ namespace TALDELOR
 		/// </summary>
 		public static CLHSNGUIModalWindowBase s_CurrentModalWindow = null;
 
-		protected GameObject m_WindowObject;
+		public GameObject m_WindowObject;
 		private bool m_Modal;
 		private CLHSNGUIModalWindowBase m_CoveredModalWindow;
 
