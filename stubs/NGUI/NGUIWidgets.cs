@@ -26,7 +26,13 @@ public class UISprite : UIWidget
 {
 	public string spriteName = string.Empty;
 	public UIAtlas atlas;
-	public float fillAmount = 1f;
+	private float m_FillAmount = 1f;
+
+	public float fillAmount
+	{
+		get { return m_FillAmount; }
+		set { m_FillAmount = Mathf.Clamp01(value); }
+	}
 }
 
 public class UITexture : UIWidget
