@@ -374,8 +374,10 @@ public class CGNBattleModeFramework : CLHSFrameworkBase
                 {
                     if (!m_Stage.SetupFromScene(m_SaveLoaded))
                     {
-                        // If scene setup fails, the counter is already zero, so the next update
-                        // steps a stage that never started.
+                        // If scene setup fails, the stage is dropped so later updates do not step a
+                        // stage that never started.
+                        m_Stage.Dispose();
+                        m_Stage = null;
                         return false;
                     }
 
