@@ -57,6 +57,8 @@ public partial class CGNCharUI : System.IDisposable
     public bool ShowMultiInviteUI()
     {
         CGNRankingManager rankmgr = CGNRankingManager.s_Singleton.m_Value;
+        if (rankmgr == null)
+            return false;
         List<CGNRankingPlayer> candidators = new List<CGNRankingPlayer>();
         for (int loop = 0; loop < rankmgr.m_FriendsRankingList.m_RankingPlayers.Count; loop++)
         {
