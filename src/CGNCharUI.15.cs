@@ -216,10 +216,10 @@ public partial class CGNCharUI : IDisposable
 		m_UpgradeOKButton.m_Component.isEnabled = updated;
 		m_UpgradeCancelButton.m_Component.isEnabled = updated;
 		
-		// A stat can be raised only while points remain and it would not reach 20 levels past the
-		// other stat.
-		m_PowerUpButton.m_Component.isEnabled = (statpoint > 0) && (int)m_CurrentSaveData.m_PowerLevel < (int)m_CurrentSaveData.m_AgilityLevel + 20;
-		m_AgilityUpButton.m_Component.isEnabled = (statpoint > 0) && (int)m_CurrentSaveData.m_AgilityLevel < (int)m_CurrentSaveData.m_PowerLevel + 20;
+		// A stat can be raised only while points remain, it is still below the level cap of 20 and
+		// it would not reach 20 levels past the other stat.
+		m_PowerUpButton.m_Component.isEnabled = (statpoint > 0) && (int)m_CurrentSaveData.m_PowerLevel < 20 && (int)m_CurrentSaveData.m_PowerLevel < (int)m_CurrentSaveData.m_AgilityLevel + 20;
+		m_AgilityUpButton.m_Component.isEnabled = (statpoint > 0) && (int)m_CurrentSaveData.m_AgilityLevel < 20 && (int)m_CurrentSaveData.m_AgilityLevel < (int)m_CurrentSaveData.m_PowerLevel + 20;
 
 		m_PowerEffect.gameObject.SetActive(m_PowerUpButton.m_Component.isEnabled);
 		m_AgilityEffect.gameObject.SetActive(m_AgilityUpButton.m_Component.isEnabled);

@@ -89,6 +89,21 @@ public class SlipTests : IDisposable
 	}
 
 	[Fact]
+	public void StatRaisesStopAtLevelTwentyWhilePointsRemain()
+	{
+		GameBoot.ToCharScreen(Data);
+		Save.m_AddStatPoint = 30;
+		Save.m_PowerLevel = 20;
+		UI.MySaveDataChanged(CGNTeamManagerBase.EMode.MODE_CHARVIEW);
+
+		NGUIHost.Toggle(GameObject.Find("UpgradeCheck"));
+		GameBoot.Frames(3);
+
+		Assert.False(Child("CharUpgradePanel(Clone)").transform.Find("PowerPlusButton").GetComponent<UIButton>().isEnabled);
+		Assert.True(Child("CharUpgradePanel(Clone)").transform.Find("AgilityPlusButton").GetComponent<UIButton>().isEnabled);
+	}
+
+	[Fact]
 	public void BackKeyClosesAnOpenPaymentDiscountPanel()
 	{
 		GameBoot.ToCharScreen(Data);
