@@ -391,8 +391,8 @@ public class CGNCharacter : IDisposable
         this.m_AnimNameHash_Dance = Animator.StringToHash("Base Layer.dance");
         this.m_AnimNameHash_Dance2 = Animator.StringToHash("Base Layer.dance2");
         this.m_AnimNameHash_Tired = Animator.StringToHash("Base Layer.Tired");
-        // The toe nodes may be null; Update reads their positions whenever the shadow is not in
-        // defending mode.
+        // The toe nodes may be null; Update reads their positions, when both are found, whenever
+        // the shadow is not in defending mode.
         this.m_RToeTransform = CLHSUtilFuncs.FindTransformRecursively(this.m_BodyGameObject.transform, "char02 R Toe0Nub");
         this.m_LToeTransform = CLHSUtilFuncs.FindTransformRecursively(this.m_BodyGameObject.transform, "char02 L Toe0Nub");
         this.m_Shadow = new CGNCharacterShadow();
@@ -612,7 +612,7 @@ public class CGNCharacter : IDisposable
             && (object) this == (object) client.m_Computing.m_CurrentKeeper
             && client.m_Computing.m_Status == CGNComputing.EStatus.STATUS_PLAYING
             && client.m_Computing.m_CurrentKeeper.m_Owner.IsDefenceSettable();
-        if (this.m_Shadow != null && !isDefending)
+        if (this.m_Shadow != null && !isDefending && this.m_RToeTransform != null && this.m_LToeTransform != null)
         {
             // The shadow sits halfway between the two toes.
             this.m_Shadow.SetPosition((this.m_RToeTransform.position + this.m_LToeTransform.position) / 2f);
