@@ -54,7 +54,7 @@ public class CGNKeeperIK : CLHSAvatarIK
 		}
 		else
 		{
-			widthWeight = 1.0f - targetPos.z * 2;
+			widthWeight = Mathf.Max(0.0f, 1.0f - targetPos.z * 2);
 		}
 
 		// too close fix
@@ -190,7 +190,7 @@ public class CGNKeeperIK : CLHSAvatarIK
 		{
 			Vector3 lookAt = m_HeadTarget.localPosition;
 			float lookAtWeight;
-			if(sc.m_Computing.m_Status == CGNComputing.EStatus.STATUS_PLAYING)
+			if(sc != null && sc.m_Computing.m_Status == CGNComputing.EStatus.STATUS_PLAYING)
 			{
 				if(lookAt.z < -0.5)
 				{
