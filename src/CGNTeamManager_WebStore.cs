@@ -1665,6 +1665,8 @@ public class CGNTeamManager_WebStore : CGNTeamManagerBase
 			yield break;
 		}
 
+		try
+		{
 		JsonReader reader = new JsonReader(resultGet);
 		Dictionary<string, object> data = (Dictionary<string, object>)reader.Deserialize();
 		if(data.ContainsKey("result") == false)
@@ -1756,7 +1758,14 @@ public class CGNTeamManager_WebStore : CGNTeamManagerBase
 				mail.m_MailID = System.Convert.ToInt64(memo[0].ToString());
 				mail.m_Date = CLHSUtilFuncs.GetDateTimeFromUnixTimestamp(memo[1].ToString());
 				mail.m_SenderUserIndex = System.Convert.ToInt64(memo[2].ToString());
-				mail.m_SenderNickname = m_AES.AESDecrypt256((string)memo[3]);
+				try
+				{
+					mail.m_SenderNickname = m_AES.AESDecrypt256((string)memo[3]);
+				}
+				catch
+				{
+					mail.m_SenderNickname = string.Empty;
+				}
 				mail.m_SenderNickFont = (string)memo[4];
 				string msg = (string)memo[5];
 				string[] strs = msg.Split(new char[] {','});
@@ -1801,6 +1810,11 @@ public class CGNTeamManager_WebStore : CGNTeamManagerBase
 			SetupCostData(data);
 			SetupGameData(data);
 			CGNCharUI.s_Singleton.m_Value.MySaveDataChanged(EMode.MODE_MSGLIST);
+		}
+		}
+		catch(System.Exception excep)
+		{
+			CLHSErrorManager.ShowMessage(CLHSErrorManager.EType.MSG_EXCEPTION, "Exception is invoked in GetMessageList: {0}", excep.ToString());
 		}
 	}
 
