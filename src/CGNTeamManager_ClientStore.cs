@@ -940,117 +940,131 @@ public partial class CGNTeamManager_ClientStore : CGNTeamManagerBase
             yield break;
         }
 
-        JsonReader reader = new JsonReader(resultGet);
-        Dictionary<string, object> data = (Dictionary<string, object>)reader.Deserialize();
+        try
+        {
+            JsonReader reader = new JsonReader(resultGet);
+            Dictionary<string, object> data = (Dictionary<string, object>)reader.Deserialize();
 
-        if (!data.ContainsKey("result"))
-        {
-            yield break;
-        }
-        int result = (int)data["result"];
-        if (0 != result)
-        {
-            if (CheckInvalidVersionAndCheck(result))
+            if (!data.ContainsKey("result"))
+            {
                 yield break;
-            // Do not have to show an error
-            yield break;
+            }
+            int result = (int)data["result"];
+            if (0 != result)
+            {
+                if (CheckInvalidVersionAndCheck(result))
+                    yield break;
+                // Do not have to show an error
+                yield break;
+            }
+            string decoded = m_AES.AESDecrypt256((string)data["encData"]);
+            reader = new JsonReader(decoded);
+            data = (Dictionary<string, object>)reader.Deserialize();
+
+            object[] notices = (object[])data["notice"];
+            object[] globalmemolist = (object[])data["gloablmemo"];
+            object[] memolist = (object[])data["memolist"];
+
+            CGNCharUI charui = CGNCharUI.s_Singleton.m_Value;
+
+            if (null != charui)
+            {
+                charui.m_Notices.Clear();
+                for (int i = 0; i < notices.Length; ++i)
+                {
+                    CGNCharUI.CNotice notice = new CGNCharUI.CNotice();
+                    object[] noticeone = (object[])notices[i];
+                    notice.m_NoticeID = (int)noticeone[0];
+                    notice.m_NoticeMessage = (string)noticeone[1];
+                    charui.m_Notices.Add(notice);
+                }
+                charui.NoticesIsRetrieved();
+
+                for (int i = 0; i < globalmemolist.Length; ++i)
+                {
+                    Dictionary<string, object> memo = (Dictionary<string, object>)globalmemolist[i];
+                    int mid = (int)memo["MID"];
+                    if (CLHSMail.IsRewarded(mid))
+                        continue;
+
+                    CLHSMail mail = new CLHSMail();
+                    mail.m_SenderUserIndex = 0;
+                    mail.m_MailID = mid;
+                    mail.m_Date = CLHSUtilFuncs.GetDateTimeFromUnixTimestamp(memo["CT"].ToString());
+                    string msg = (string)memo["TYPE"];
+                    string[] strs = msg.Split(',');
+                    mail.m_Message = strs[0];
+                    if (strs.Length > 1)
+                    {
+                        mail.m_Parameters = new string[strs.Length - 1];
+                        for (int j = 0; j < mail.m_Parameters.Length; ++j)
+                        {
+                            mail.m_Parameters[j] = strs[j + 1];
+                        }
+                    }
+                    else
+                    {
+                        mail.m_Parameters = null;
+                    }
+                    mail.m_Image1.m_URL = (string)memo["URL1"];
+                    mail.m_Image2.m_URL = (string)memo["URL2"];
+                    if (memo.ContainsKey("EXMSG"))
+                    {
+                        mail.m_CustomMessage = (string)memo["EXMSG"];
+                    }
+                    mail.CheckURLAndSpriteAtlas();
+                    CLHSMail.AddMail(mail);
+                }
+                charui.GlobalMailListRetrieved();
+
+                for (int i = 0; i < memolist.Length; ++i)
+                {
+                    object[] memo = (object[])memolist[i];
+                    CLHSMail mail = new CLHSMail();
+                    mail.m_MailID = System.Convert.ToInt64(memo[0].ToString());
+                    mail.m_Date = CLHSUtilFuncs.GetDateTimeFromUnixTimestamp(memo[1].ToString());
+                    mail.m_SenderUserIndex = System.Convert.ToInt64(memo[2].ToString());
+                    try
+                    {
+                        mail.m_SenderNickname = m_AES.AESDecrypt256((string)memo[3]);
+                    }
+                    catch
+                    {
+                        mail.m_SenderNickname = string.Empty;
+                    }
+                    mail.m_SenderNickFont = (string)memo[4];
+                    string msg = (string)memo[5];
+                    string[] strs = msg.Split(',');
+                    mail.m_Message = strs[0];
+                    if (strs.Length > 1)
+                    {
+                        mail.m_Parameters = new string[strs.Length - 1];
+                        for (int j = 0; j < mail.m_Parameters.Length; ++j)
+                        {
+                            mail.m_Parameters[j] = strs[j + 1];
+                        }
+                    }
+                    else
+                    {
+                        mail.m_Parameters = null;
+                    }
+                    mail.m_Image1.m_URL = (string)memo[6];
+                    mail.m_Image2.m_URL = (string)memo[7];
+                    if (memo.Length >= 9)
+                    {
+                        mail.m_CustomMessage = (string)memo[8];
+                    }
+                    mail.CheckURLAndSpriteAtlas();
+                    CLHSMail.AddMail(mail);
+                }
+                charui.MailListRetrieved();
+
+                charui.MySaveDataChanged(EMode.MODE_MSGLIST);
+            }
         }
-        string decoded = m_AES.AESDecrypt256((string)data["encData"]);
-        reader = new JsonReader(decoded);
-        data = (Dictionary<string, object>)reader.Deserialize();
-
-        object[] notices = (object[])data["notice"];
-        object[] globalmemolist = (object[])data["gloablmemo"];
-        object[] memolist = (object[])data["memolist"];
-
-        CGNCharUI charui = CGNCharUI.s_Singleton.m_Value;
-
-        if (null != charui)
+        catch (Exception excep)
         {
-            charui.m_Notices.Clear();
-            for (int i = 0; i < notices.Length; ++i)
-            {
-                CGNCharUI.CNotice notice = new CGNCharUI.CNotice();
-                object[] noticeone = (object[])notices[i];
-                notice.m_NoticeID = (int)noticeone[0];
-                notice.m_NoticeMessage = (string)noticeone[1];
-                charui.m_Notices.Add(notice);
-            }
-            charui.NoticesIsRetrieved();
-
-            for (int i = 0; i < globalmemolist.Length; ++i)
-            {
-                Dictionary<string, object> memo = (Dictionary<string, object>)globalmemolist[i];
-                int mid = (int)memo["MID"];
-                if (CLHSMail.IsRewarded(mid))
-                    continue;
-
-                CLHSMail mail = new CLHSMail();
-                mail.m_SenderUserIndex = 0;
-                mail.m_MailID = mid;
-                mail.m_Date = CLHSUtilFuncs.GetDateTimeFromUnixTimestamp(memo["CT"].ToString());
-                string msg = (string)memo["TYPE"];
-                string[] strs = msg.Split(',');
-                mail.m_Message = strs[0];
-                if (strs.Length > 1)
-                {
-                    mail.m_Parameters = new string[strs.Length - 1];
-                    for (int j = 0; j < mail.m_Parameters.Length; ++j)
-                    {
-                        mail.m_Parameters[j] = strs[j + 1];
-                    }
-                }
-                else
-                {
-                    mail.m_Parameters = null;
-                }
-                mail.m_Image1.m_URL = (string)memo["URL1"];
-                mail.m_Image2.m_URL = (string)memo["URL2"];
-                if (memo.ContainsKey("EXMSG"))
-                {
-                    mail.m_CustomMessage = (string)memo["EXMSG"];
-                }
-                mail.CheckURLAndSpriteAtlas();
-                CLHSMail.AddMail(mail);
-            }
-            charui.GlobalMailListRetrieved();
-
-            for (int i = 0; i < memolist.Length; ++i)
-            {
-                object[] memo = (object[])memolist[i];
-                CLHSMail mail = new CLHSMail();
-                mail.m_MailID = System.Convert.ToInt64(memo[0].ToString());
-                mail.m_Date = CLHSUtilFuncs.GetDateTimeFromUnixTimestamp(memo[1].ToString());
-                mail.m_SenderUserIndex = System.Convert.ToInt64(memo[2].ToString());
-                mail.m_SenderNickname = m_AES.AESDecrypt256((string)memo[3]);
-                mail.m_SenderNickFont = (string)memo[4];
-                string msg = (string)memo[5];
-                string[] strs = msg.Split(',');
-                mail.m_Message = strs[0];
-                if (strs.Length > 1)
-                {
-                    mail.m_Parameters = new string[strs.Length - 1];
-                    for (int j = 0; j < mail.m_Parameters.Length; ++j)
-                    {
-                        mail.m_Parameters[j] = strs[j + 1];
-                    }
-                }
-                else
-                {
-                    mail.m_Parameters = null;
-                }
-                mail.m_Image1.m_URL = (string)memo[6];
-                mail.m_Image2.m_URL = (string)memo[7];
-                if (memo.Length >= 9)
-                {
-                    mail.m_CustomMessage = (string)memo[8];
-                }
-                mail.CheckURLAndSpriteAtlas();
-                CLHSMail.AddMail(mail);
-            }
-            charui.MailListRetrieved();
-
-            charui.MySaveDataChanged(EMode.MODE_MSGLIST);
+            CLHSErrorManager.ShowMessage(CLHSErrorManager.EType.MSG_EXCEPTION, "Exception is invoked in GetMessageList: {0}", excep.ToString());
         }
     }
 
