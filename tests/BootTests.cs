@@ -1,4 +1,4 @@
-// Tests of the start (issue 9): the game boots from the first scene to the character screen, and a view
+// Tests of the start: the game boots from the first scene to the character screen, and a view
 // missing an object the code looks up is reported by that object's name.
 using System;
 using System.IO;

@@ -1,4 +1,4 @@
-// Tests of the TALDELOR core (issue 3): save files, encrypted ints, fixed point, the game clock's day rules.
+// Tests of the TALDELOR core: save files, encrypted ints, fixed point, the game clock's day rules.
 using System;
 using System.IO;
 using TALDELOR;

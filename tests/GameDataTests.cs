@@ -1,4 +1,4 @@
-// Tests of the game data and rules (issue 6): shop items and catalogue, skills, boosters, item uses.
+// Tests of the game data and rules: shop items and catalogue, skills, boosters, item uses.
 using System;
 using System.IO;
 using TALDELOR;

@@ -1,4 +1,4 @@
-// Tests of the game's HTTP side (issue 10): login save sync, world ranking and global mail, from the started game
+// Tests of the game's HTTP side: login save sync, world ranking and global mail, from the started game
 // against the server stand-in (stubs/GameServer) on loopback.
 using System;
 using System.IO;

@@ -1,4 +1,4 @@
-// Tests of the match (issue 7): the kick computation, whole matches through the stage and the
+// Tests of the match: the kick computation, whole matches through the stage and the
 // single-play addon, the round and total-result rules, abandon.
 using System;
 using System.IO;

@@ -1,5 +1,5 @@
-// Tests of the plain slips mended in first-commit files (issues 11 and 14), and of the character screen's screens
-// opened from their buttons (issue 9); each through the started game.
+// Tests of the plain slips mended in first-commit files, and of the character screen's screens opened from their
+// buttons; each through the started game.
 using System;
 using System.IO;
 using System.Reflection;

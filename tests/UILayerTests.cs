@@ -1,4 +1,4 @@
-// Tests of the TALDELOR UI layer over NGUI (issue 5): finding view objects, message boxes, list views, string-table labels.
+// Tests of the TALDELOR UI layer over NGUI: finding view objects, message boxes, list views, string-table labels.
 using System;
 using System.Collections.Generic;
 using System.IO;
