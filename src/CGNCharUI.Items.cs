@@ -27,7 +27,7 @@ public partial class CGNCharUI : System.IDisposable
 		//특수문자 제한
 		string invalidstring = null;
 		var charlist = str.ToCharArray();
-		for (int i = 0; i < (int)charlist.Length; i++)
+		for (int i = 0; i < charlist.Length; i++)
 		{
 			char c = charlist[i];
 			// Only ASCII characters from 1 to 127 are checked. Non-ASCII characters always pass,
@@ -41,13 +41,13 @@ public partial class CGNCharUI : System.IDisposable
 		}
 
 		// 너무 짧거나 너무 길 경우 경고하고 함수를 종료
-		if ((int)charlist.Length < 2)
+		if (charlist.Length < 2)
 		{
 			invalidstring = "nickname_tooshort";
 		}
 		// Length counts UTF-16 chars. These checks run after the character scan, so their key
 		// replaces "nickname_invalid".
-		if ((int)charlist.Length > 15)
+		if (charlist.Length > 15)
 		{
 			invalidstring = "nickname_toolong";
 		}

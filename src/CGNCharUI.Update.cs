@@ -76,7 +76,7 @@ public partial class CGNCharUI : IDisposable
             strparam.m_Modal = true;
             strparam.m_ConfirmButton = true;
             strparam.m_ConvertToOutString = true;
-            m_CharUIMessageBox = TALDELOR.CLHSNGUIMessageBox.ShowMessage("userdatarecovered", strparam, (TALDELOR.CLHSNGUIMessageBox.ResultFunc)UserdataRecoveredResultFunc);
+            m_CharUIMessageBox = TALDELOR.CLHSNGUIMessageBox.ShowMessage("userdatarecovered", strparam, UserdataRecoveredResultFunc);
             return;
         }
 
@@ -114,7 +114,7 @@ public partial class CGNCharUI : IDisposable
                 strparam.m_Modal = true;
                 strparam.m_ConfirmButton = true;
                 strparam.m_ConvertToOutString = true;
-                m_CharUIMessageBox = TALDELOR.CLHSNGUIMessageBox.ShowMessage(text, strparam, (TALDELOR.CLHSNGUIMessageBox.ResultFunc)FatigeAlertResultFunc);
+                m_CharUIMessageBox = TALDELOR.CLHSNGUIMessageBox.ShowMessage(text, strparam, FatigeAlertResultFunc);
                 return;
             }
         }
@@ -601,7 +601,7 @@ public partial class CGNCharUI : IDisposable
                             strparam.m_Modal = true;
                             strparam.m_ConfirmButton = true;
                             strparam.m_ConvertToOutString = true;
-                            m_CharUIMessageBox = TALDELOR.CLHSNGUIMessageBox.ShowMessage("guide_freegold", strparam, (TALDELOR.CLHSNGUIMessageBox.ResultFunc)GameSelectBillingResult);
+                            m_CharUIMessageBox = TALDELOR.CLHSNGUIMessageBox.ShowMessage("guide_freegold", strparam, GameSelectBillingResult);
                         }
                     }
                     else if (m_Owner.m_NumLotteriesWhenCharUIShow > 0)
@@ -681,7 +681,7 @@ public partial class CGNCharUI : IDisposable
             strParam.m_Modal = true;
             strParam.m_ConfirmButton = true;
             strParam.m_ConvertToOutString = true;
-            m_CharUIMessageBox = TALDELOR.CLHSNGUIMessageBox.ShowMessage(m_Owner.m_ShowDailyBonusMessageWhenCharUIShow, strParam, (TALDELOR.CLHSNGUIMessageBox.ResultFunc)DailyBonusMessageFunc);
+            m_CharUIMessageBox = TALDELOR.CLHSNGUIMessageBox.ShowMessage(m_Owner.m_ShowDailyBonusMessageWhenCharUIShow, strParam, DailyBonusMessageFunc);
 
             m_Owner.m_ShowDailyBonusMessageWhenCharUIShow = null;
 

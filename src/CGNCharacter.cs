@@ -609,7 +609,7 @@ public class CGNCharacter : IDisposable
         // can set defence. The shadow and blinking are then left alone.
         bool isDefending = client != null
             && client.m_Computing != null
-            && (object) this == (object) client.m_Computing.m_CurrentKeeper
+            && this == client.m_Computing.m_CurrentKeeper
             && client.m_Computing.m_Status == CGNComputing.EStatus.STATUS_PLAYING
             && client.m_Computing.m_CurrentKeeper.m_Owner.IsDefenceSettable();
         if (this.m_Shadow != null && !isDefending && this.m_RToeTransform != null && this.m_LToeTransform != null)

@@ -145,7 +145,7 @@ public class CGNRankingManager : IDisposable
 
         public bool Load()
         {
-            if (!CLHSLoadProcessor.Load(s_FileHeader, m_Name, (ILHSSerializable)this, true, CGNSaveData.s_SaveDataAESKey, true))
+            if (!CLHSLoadProcessor.Load(s_FileHeader, m_Name, this, true, CGNSaveData.s_SaveDataAESKey, true))
             {
                 return false;
             }
@@ -156,7 +156,7 @@ public class CGNRankingManager : IDisposable
 
         public bool Save()
         {
-            if (!CLHSSaveProcessor.Save(s_FileHeader, 1, m_Name, (ILHSSerializable)this, true, CGNSaveData.s_SaveDataAESKey, true))
+            if (!CLHSSaveProcessor.Save(s_FileHeader, 1, m_Name, this, true, CGNSaveData.s_SaveDataAESKey, true))
             {
                 return false;
             }

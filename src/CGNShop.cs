@@ -163,7 +163,7 @@ public class CGNShopItem : CGNShopBuyable
 	/// </summary>
 	public static int EncodePartEquip(short itemid, short variation)
 	{
-		return (int)((ushort)itemid + (variation << 16));
+		return (ushort)itemid + (variation << 16);
 	}
 
 	public static void DecodePartEquip(out short itemid, out short variation, int code)

@@ -746,7 +746,7 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 		m_LastKeeper = m_LastKickTeam.m_Keeper;
 
 		CGNTeam myteam = m_Addon.GetMyTeam();
-		m_MyKeeper = ((object)myteam == (object)m_LastKickTeam) ? m_LastKeeper : m_FirstKeeper;
+		m_MyKeeper = (myteam == m_LastKickTeam) ? m_LastKeeper : m_FirstKeeper;
 
 		m_FirstKickTeam.InitControl();
 		m_LastKickTeam.InitControl();
@@ -899,7 +899,7 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 			CLHSSoundObject sound = null;
 			CLHSSoundObject.PlaySound(ref sound, m_Owner.m_SoundManager, "sound/game/powerkick", CGNSaveData.s_EffectVolume, false, false);
 		}
-		if (m_TimerSound != null && (object)m_Computing.m_CurrentKeeper == (object)m_MyKeeper)
+		if (m_TimerSound != null && m_Computing.m_CurrentKeeper == m_MyKeeper)
 		{
 			m_TimerSound.Play();
 		}
@@ -988,7 +988,7 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 		UpdateScoreBoards();
 
 		bool goal = IsGoal(roundResult.m_ServerResult1);
-		bool mykick = (object)m_Computing.m_CurrentKicker == (object)m_MyKeeper;
+		bool mykick = m_Computing.m_CurrentKicker == m_MyKeeper;
 		// The player did well when his kick went in or when his keeper kept it out.
 		bool success = (mykick == goal);
 
@@ -1064,11 +1064,11 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 	public bool IsReachedMaxUsableItems(CGNTeamStat teamstat)
 	{
 		int level = 1;
-		if (m_FirstKickTeam != null && (object)m_FirstKickTeam.m_Stat == (object)teamstat)
+		if (m_FirstKickTeam != null && m_FirstKickTeam.m_Stat == teamstat)
 		{
 			level = m_FirstKickTeam.m_Level;
 		}
-		else if (m_LastKickTeam != null && (object)m_LastKickTeam.m_Stat == (object)teamstat)
+		else if (m_LastKickTeam != null && m_LastKickTeam.m_Stat == teamstat)
 		{
 			level = m_LastKickTeam.m_Level;
 		}
@@ -1238,7 +1238,7 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 		keeper.UpdateKeeper3DObject();
 		UpdateBallObject();
 
-		bool mykick = (object)kicker == (object)m_MyKeeper;
+		bool mykick = kicker == m_MyKeeper;
 		m_KickerTargetView.SetActive(mykick);
 		m_KickButton.m_Component.isEnabled = mykick;
 		SetupNumItemsUI();
@@ -1443,14 +1443,14 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 	private bool IsMyKickWaiting()
 	{
 		return m_Status == EStatus.STATUS_START && m_KickPhase == EKickPhase.KICK_WAITKICK && !m_KickSent &&
-			m_MyKeeper != null && (object)m_Computing.m_CurrentKicker == (object)m_MyKeeper &&
+			m_MyKeeper != null && m_Computing.m_CurrentKicker == m_MyKeeper &&
 			m_MyKeeper.m_Owner.m_ControlEnabled && !m_MyKeeper.m_Owner.m_AIEnabled;
 	}
 
 	private bool IsMyDefenceSettable()
 	{
 		return m_Status == EStatus.STATUS_START && m_KickPhase == EKickPhase.KICK_FLYING &&
-			m_MyKeeper != null && (object)m_Computing.m_CurrentKeeper == (object)m_MyKeeper &&
+			m_MyKeeper != null && m_Computing.m_CurrentKeeper == m_MyKeeper &&
 			m_MyKeeper.m_Owner.IsDefenceSettable();
 	}
 
@@ -1519,7 +1519,7 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 		{
 			return;
 		}
-		if (m_Computing.m_CurrentKicker == null || (object)m_Computing.m_CurrentKicker.m_Owner != (object)team)
+		if (m_Computing.m_CurrentKicker == null || m_Computing.m_CurrentKicker.m_Owner != team)
 		{
 			return;
 		}
@@ -1623,7 +1623,7 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 			}
 			CGNKeeper keeper = team.m_Keeper;
 			keeper.m_Animator.SetBool(keeper.m_AnimParamID_TeamSetting, true);
-			keeper.m_Animator.SetInteger(keeper.m_AnimParamID_MeOrEnemy, ((object)keeper == (object)m_MyKeeper || (m_MyKeeper == null && (object)team == (object)m_Addon.GetMyTeam())) ? 0 : 1);
+			keeper.m_Animator.SetInteger(keeper.m_AnimParamID_MeOrEnemy, (keeper == m_MyKeeper || (m_MyKeeper == null && team == m_Addon.GetMyTeam())) ? 0 : 1);
 		}
 	}
 
@@ -1755,7 +1755,7 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 		}
 		else
 		{
-			x = ((object)keeper == (object)m_FirstKeeper) ? 0.0f : 0.7f;
+			x = (keeper == m_FirstKeeper) ? 0.0f : 0.7f;
 		}
 		keeper.m_BodyGameObject.transform.position = new Vector3(x, -0.6f, -60.0f);
 		keeper.m_BodyGameObject.transform.rotation = Quaternion.Euler(0.0f, 180.0f, 0.0f);
@@ -1773,7 +1773,7 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 		m_TotalResultTime = 0.0f;
 		m_EXPTime = -1.0f;
 
-		StrScore myscore = ((object)m_FirstKeeper == (object)m_MyKeeper) ? m_TotalFirstScore : m_TotalLastScore;
+		StrScore myscore = (m_FirstKeeper == m_MyKeeper) ? m_TotalFirstScore : m_TotalLastScore;
 		m_RankPoint.Setup(myscore.m_RankingPoint, 0.3f);
 		m_TotalEXP.Setup(myscore.m_TotalEXP, 0.6f);
 		m_TouchGoalGold.Setup(myscore.m_TouchGoalGold, 0.9f);

@@ -97,7 +97,7 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 
 		// Reference comparison: only the side the local keeper plays on gets the reward fields.
 		// The other side keeps whatever values it already had.
-		if ((object)m_FirstKeeper == (object)m_MyKeeper)
+		if (m_FirstKeeper == m_MyKeeper)
 		{
 			m_TotalFirstScore.m_BaseEXP = basicexp;
 			m_TotalFirstScore.m_TouchGoalGold = touchgoalgold;
@@ -255,7 +255,7 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 		
 		CGNStageBase.StrScore myscore, yourscore;
 		
-		if ((object)m_FirstKeeper == (object)m_MyKeeper)
+		if (m_FirstKeeper == m_MyKeeper)
 		{
 			myscore = m_TotalFirstScore;
 			yourscore = m_TotalLastScore;
@@ -277,8 +277,8 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 			one.CheckResetReached();
 		}
 		
-		if (((object)m_FirstKeeper == (object)m_MyKeeper && m_TotalFirstScore.m_TotalScore > m_TotalLastScore.m_TotalScore) ||
-		    ((object)m_LastKeeper == (object)m_MyKeeper && m_TotalFirstScore.m_TotalScore < m_TotalLastScore.m_TotalScore))
+		if ((m_FirstKeeper == m_MyKeeper && m_TotalFirstScore.m_TotalScore > m_TotalLastScore.m_TotalScore) ||
+		    (m_LastKeeper == m_MyKeeper && m_TotalFirstScore.m_TotalScore < m_TotalLastScore.m_TotalScore))
 		{
 			CLHSAchievementBase achievementBase = achievement.GetAchievement("randperfgame");
 			// Records whether this achievement had been reached before, so the discount UI only
@@ -422,12 +422,12 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 		// Code 1 is a rematch request. Any other code declines.
 		if (code == 1)
 		{
-			if ((object)team == (object)m_MyKeeper.m_Owner)
+			if (team == m_MyKeeper.m_Owner)
 			{
 				// The winner skips the power-up offer. The loser or a draw is asked first, and the
 				// request is sent later from the dialog callback.
-				bool bypass = (m_TotalResult == ETotalResult.FIRSTWIN && (object)m_MyKeeper == (object)m_FirstKeeper) ||
-					(m_TotalResult == ETotalResult.LASTWIN && (object)m_MyKeeper == (object)m_LastKeeper);
+				bool bypass = (m_TotalResult == ETotalResult.FIRSTWIN && m_MyKeeper == m_FirstKeeper) ||
+					(m_TotalResult == ETotalResult.LASTWIN && m_MyKeeper == m_LastKeeper);
 				if (!bypass)
 				{
 					CLHSNGUIMessageBox.StrParam param = new CLHSNGUIMessageBox.StrParam();
@@ -458,7 +458,7 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 		}
 		else
 		{
-			if ((object)team == (object)m_MyKeeper.m_Owner)
+			if (team == m_MyKeeper.m_Owner)
 			{
 				m_RematchRequestGroup.SetActive(false);
 			}
@@ -474,7 +474,7 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 			return;
 		}
 		
-		CGNTeam ridiculeteam = ((object)m_MyKeeper.m_Owner == (object)m_FirstKickTeam) ? m_LastKickTeam : m_FirstKickTeam;
+		CGNTeam ridiculeteam = (m_MyKeeper.m_Owner == m_FirstKickTeam) ? m_LastKickTeam : m_FirstKickTeam;
 		if (ridiculeteam == null)
 		{
 			return;
@@ -491,7 +491,7 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 
 	public void RematchReceived(CGNTeam sentteam, int code)
 	{
-		CGNTeam oppositeteam = ((object)sentteam == (object)m_FirstKickTeam) ? m_LastKickTeam : m_FirstKickTeam;
+		CGNTeam oppositeteam = (sentteam == m_FirstKickTeam) ? m_LastKickTeam : m_FirstKickTeam;
 		
 		oppositeteam.m_RematchReceived = true;
 		// Gives the team that receives the request 10 seconds to answer.
@@ -499,7 +499,7 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 		
 		if (code == 1)
 		{
-			if ((object)sentteam != (object)m_MyKeeper.m_Owner)
+			if (sentteam != m_MyKeeper.m_Owner)
 			{
 				m_RematchRequestGroup.SetActive(true);
 				
@@ -521,7 +521,7 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 	
 	public void RematchTimeout(CGNTeam team)
 	{
-		if ((object)team == (object)m_MyKeeper.m_Owner)
+		if (team == m_MyKeeper.m_Owner)
 		{
 			if (!m_RematchDisabledByLackOfGold)
 			{
@@ -644,13 +644,13 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 		team.m_Stat.m_EmoticonSent = true;
 
 		float panvalue = 0.0f;
-		if ((object)team == (object)m_FirstKickTeam)
+		if (team == m_FirstKickTeam)
 		{
 			// Pans the emoticon sound left for the first kicker and right for the last.
 			panvalue = -0.5f;
 			m_FirstTeamEmoticonUI.SetEmoticon(code);
 		}
-		else if ((object)team == (object)m_LastKickTeam)
+		else if (team == m_LastKickTeam)
 		{
 			panvalue = 0.5f;
 			m_LastTeamEmoticonUI.SetEmoticon(code);
@@ -735,7 +735,7 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 		CGNTeam myteam = m_MyKeeper.m_Owner;
 		// Only the local player's items in multiplayer, beyond the free allowance, are charged.
 		// Charging uses stock first, then gold, then a billing prompt.
-		if ((object)teamstat == (object)myteam.m_Stat &&
+		if (teamstat == myteam.m_Stat &&
 		    IsMultiPlay() &&
 		    teamstat.m_UsedItems.Count >= m_GameSetting.m_NumFreeItems + teamstat.m_AddFreeOneItemUses)
 		{
@@ -767,7 +767,7 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 		
 		base.UseOneTimeItem(teamstat, itemid, round, inroundindex);
 
-		if ((object)teamstat == (object)myteam.m_Stat)
+		if (teamstat == myteam.m_Stat)
 		{
 			string str = null;
 			if (m_GameSetting.m_NumMaxItems > 0 && IsReachedMaxUsableItems(teamstat))
@@ -786,7 +786,7 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 			m_GuideMessageLabel.m_Component.text = str;
 		}
 
-		if ((object)teamstat != (object)m_MyKeeper.m_Owner.m_Stat)
+		if (teamstat != m_MyKeeper.m_Owner.m_Stat)
 		{
 			CLHSSoundObject soundobj = null;
 			CLHSSoundObject.PlaySound(ref soundobj, m_Owner.m_SoundManager, "sound/game/button/main_item",
@@ -796,12 +796,12 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 		CGNBuffBase.EType btype = CGNShopItem.GetOneTimeItemBuffType(itemid);
 		if (btype != CGNBuffBase.EType.NONE)
 		{
-			if ((object)teamstat == (object)m_FirstKickTeam.m_Stat)
+			if (teamstat == m_FirstKickTeam.m_Stat)
 			{
 				// Buff types start at 1, so the slot is btype - 1.
 				m_FirstScoreBoard.m_aBuffJustStarted[(int)btype - 1] = true;
 			}
-			else if ((object)teamstat == (object)m_LastKickTeam.m_Stat)
+			else if (teamstat == m_LastKickTeam.m_Stat)
 			{
 				m_LastScoreBoard.m_aBuffJustStarted[(int)btype - 1] = true;
 			}
@@ -819,11 +819,11 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 
 		CGNTeam teamptr = null;
 		
-		if ((object)m_FirstKickTeam.m_Stat == (object)teamstat)
+		if (m_FirstKickTeam.m_Stat == teamstat)
 		{
 			teamptr = m_FirstKickTeam;
 		}
-		else if ((object)m_LastKickTeam.m_Stat == (object)teamstat)
+		else if (m_LastKickTeam.m_Stat == teamstat)
 		{
 			teamptr = m_LastKickTeam;
 		}

@@ -235,7 +235,7 @@ public class CGNStageClientAddonSingle : CGNStageClient.CStageAddon
 		/// </summary>
 		public void KickWaitStarted(CGNTeam team)
 		{
-			if (m_State == EState.STATE_WAITKICK && (object)team == (object)GetKickTeam())
+			if (m_State == EState.STATE_WAITKICK && team == GetKickTeam())
 			{
 				m_StateTime = 0.0f;
 			}
@@ -275,7 +275,7 @@ public class CGNStageClientAddonSingle : CGNStageClient.CStageAddon
 		/// </summary>
 		public void Kick(CGNTeam team)
 		{
-			if (m_State != EState.STATE_WAITKICK || (object)team != (object)GetKickTeam())
+			if (m_State != EState.STATE_WAITKICK || team != GetKickTeam())
 			{
 				return;
 			}
@@ -325,7 +325,7 @@ public class CGNStageClientAddonSingle : CGNStageClient.CStageAddon
 		/// </summary>
 		public void Defence(CGNTeam team)
 		{
-			if (m_State != EState.STATE_KICKED || m_DefenceSet || (object)team != (object)GetKeeperTeam() || team.m_Keeper == null)
+			if (m_State != EState.STATE_KICKED || m_DefenceSet || team != GetKeeperTeam() || team.m_Keeper == null)
 			{
 				return;
 			}
@@ -446,7 +446,7 @@ public class CGNStageClientAddonSingle : CGNStageClient.CStageAddon
 				return;
 			}
 			bool kickitem = (btype == CGNBuffBase.EType.BUFF_KICKBOOSTER || btype == CGNBuffBase.EType.BUFF_KICKACCURACY);
-			if ((object)team != (object)(kickitem ? GetKickTeam() : GetKeeperTeam()))
+			if (team != (kickitem ? GetKickTeam() : GetKeeperTeam()))
 			{
 				return;
 			}
@@ -492,7 +492,7 @@ public class CGNStageClientAddonSingle : CGNStageClient.CStageAddon
 			}
 
 			CGNTeam myteam = m_Addon.GetMyTeam();
-			bool myfirst = (object)myteam == (object)m_FirstTeam;
+			bool myfirst = myteam == m_FirstTeam;
 			m_Rules.m_TotalFirstScore.m_TotalScore = 0;
 			m_Rules.m_TotalLastScore.m_TotalScore = 0;
 			if (abandon)
@@ -588,7 +588,7 @@ public class CGNStageClientAddonSingle : CGNStageClient.CStageAddon
 				return;
 			}
 			CGNTeam other = m_Addon.GetOtherTeam(team);
-			bool otherfirst = (object)other == (object)m_FirstTeam;
+			bool otherfirst = other == m_FirstTeam;
 			bool otherwon = (otherfirst && m_Rules.m_TotalResult == CGNStageBase.ETotalResult.FIRSTWIN) ||
 				(!otherfirst && m_Rules.m_TotalResult == CGNStageBase.ETotalResult.LASTWIN);
 			string message = string.Empty;
@@ -794,7 +794,7 @@ public class CGNStageClientAddonSingle : CGNStageClient.CStageAddon
 	{
 		for (int i = 0; i < m_Teams.Count; i++)
 		{
-			if ((object)m_Teams[i] != (object)team)
+			if (m_Teams[i] != team)
 			{
 				return m_Teams[i];
 			}

@@ -345,11 +345,11 @@ public class CGNTeam : CLHSNetworkPlayerBase
 		m_Keeper = new CGNKeeper(this);
 		if (computing != null && oldkeeper != null)
 		{
-			if ((object)computing.m_CurrentKicker == (object)oldkeeper)
+			if (computing.m_CurrentKicker == oldkeeper)
 			{
 				computing.m_CurrentKicker = m_Keeper;
 			}
-			if ((object)computing.m_CurrentKeeper == (object)oldkeeper)
+			if (computing.m_CurrentKeeper == oldkeeper)
 			{
 				computing.m_CurrentKeeper = m_Keeper;
 			}

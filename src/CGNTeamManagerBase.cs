@@ -947,7 +947,7 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
                     }
                     if (u_idx == s_MyUserIndex)
                     {
-                        CGNTeam myteam = (CGNTeam)stageclient.m_MyKeeper.m_Owner;
+                        CGNTeam myteam = stageclient.m_MyKeeper.m_Owner;
                         CGNSaveData savedata = CGNGame.s_Singleton.m_Value.m_SaveData;
                         // Only uses past the free allowance (stage free items plus the team's
                         // extra free uses) cost a stored item. With 2 free, 1 extra and 5 used,

@@ -398,13 +398,13 @@ public class CGNTeamManager_WebStore : CGNTeamManagerBase
 			int numinvite = (int)userdata[36];
 			int numinviteconnect = (int)userdata[37];
 			CGNCharUI.s_Singleton.m_Value.SetNumFriendInviteAndConnect(numinvite, numinviteconnect);
-			savedata.m_GameCounter = (int)(userdata[38] != null ? (int)userdata[38] : 0);
+			savedata.m_GameCounter = userdata[38] != null ? (int)userdata[38] : 0;
 			bool timebonus = (int)userdata[39] > 0 ? true : false;
 			string customnn = (string)userdata[40];
 			savedata.m_EXPBoostCounter = (int)(userdata[41] != null ? userdata[41] : 0);
 			savedata.m_EXPBoostValue = (int)(userdata[42] != null ? userdata[42] : 0);
 			savedata.m_EXPBoostBuyTime = userdata[43] != null ? CLHSUtilFuncs.GetDateTimeFromUnixTimestamp(userdata[43].ToString()) : DateTime.MinValue;
-			savedata.m_RankBoostCounter = (int)(userdata[44] != null ? (int)userdata[44] : 0);
+			savedata.m_RankBoostCounter = userdata[44] != null ? (int)userdata[44] : 0;
 			savedata.m_RankBoostValue = (int)(userdata[45] != null ? userdata[45] : 0);
 			savedata.m_RankBoostBuyTime = userdata[46] != null ? CLHSUtilFuncs.GetDateTimeFromUnixTimestamp(userdata[46].ToString()) : DateTime.MinValue;
 			savedata.m_Fatigue = (int)(userdata[47] != null ? userdata[47] : 0);
@@ -1473,7 +1473,7 @@ public class CGNTeamManager_WebStore : CGNTeamManagerBase
 			{
 				// 결과: 정상적으로 처리한 건
 				int gold = (int)data["GD"];
-				CGNGame.s_Singleton.m_Value.m_SaveData.m_Gold = (int)gold;
+				CGNGame.s_Singleton.m_Value.m_SaveData.m_Gold = gold;
 
 				int numinvite = (int)data["IVC"];
 				int numinviteconnect = (int)data["IVJ"];
@@ -1559,7 +1559,7 @@ public class CGNTeamManager_WebStore : CGNTeamManagerBase
 			{
 				// 결과: 정상적으로 처리한 건
 				int gold = (int)data["GD"];
-				CGNGame.s_Singleton.m_Value.m_SaveData.m_Gold = (int)gold;
+				CGNGame.s_Singleton.m_Value.m_SaveData.m_Gold = gold;
 	
 				if(CGNCharUI.s_Singleton.m_Value != null)
 				{
@@ -1614,7 +1614,7 @@ public class CGNTeamManager_WebStore : CGNTeamManagerBase
 			if(result == 0)
 			{
 				int gold = (int)data["GD"];
-				CGNGame.s_Singleton.m_Value.m_SaveData.m_Gold = (int)gold;
+				CGNGame.s_Singleton.m_Value.m_SaveData.m_Gold = gold;
 	
 				// 결과: 정상적으로 처리한 건
 				if(CGNCharUI.s_Singleton.m_Value != null)
