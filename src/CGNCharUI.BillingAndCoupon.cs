@@ -119,7 +119,7 @@ public partial class CGNCharUI : IDisposable
 		CGNCommon.ChangeLangAtlas(m_GoldExchangePanel);
 		CLHSNGUIFuncs.ChangeAllStringsWithOutStrings(m_GoldExchangePanel);
 		CLHSNGUIFuncs.AddRenderQueueForAllParticles(m_GoldExchangePanel, 1000);
-		m_aGoldExchangeOnePanels[0] = new CGoldExchangeOnePanel(); m_aGoldExchangeOnePanels[0].Setup(m_GoldExchangePanel, "Selection1Panel", 1000, c_SkillLotteryRank5Gold);
+		m_aGoldExchangeOnePanels[0] = new CGoldExchangeOnePanel(); m_aGoldExchangeOnePanels[0].Setup(m_GoldExchangePanel, "Selection1Panel", 1000, 10);
 		m_aGoldExchangeOnePanels[1] = new CGoldExchangeOnePanel(); m_aGoldExchangeOnePanels[1].Setup(m_GoldExchangePanel, "Selection2Panel", 3150, 30);
 		m_aGoldExchangeOnePanels[2] = new CGoldExchangeOnePanel(); m_aGoldExchangeOnePanels[2].Setup(m_GoldExchangePanel, "Selection3Panel", 11000, 100);
 		m_GoldExchangePanel.SetActive(false);

@@ -227,7 +227,7 @@ public partial class CGNCharUI : System.IDisposable
 		m_aPotionDiscountOnePanels[1] = new CPotionDiscountOnePanel();
 		m_aPotionDiscountOnePanels[1].Setup(3, m_PotionDiscountPanel, "Selection3Panel");
 		m_aPotionDiscountOnePanels[2] = new CPotionDiscountOnePanel();
-		m_aPotionDiscountOnePanels[2].Setup(c_SkillLotteryRank5Gold, m_PotionDiscountPanel, "Selection10Panel");
+		m_aPotionDiscountOnePanels[2].Setup(10, m_PotionDiscountPanel, "Selection10Panel");
 		
 		UpdatePotionDiscountUICosts();
 		m_PotionDiscountPanel.SetActive(false);
@@ -346,17 +346,17 @@ public partial class CGNCharUI : System.IDisposable
 			// The count is right-aligned to width 2, so a count of 3 shows as "x 3".
 			panel.m_NumLabel.m_Component.text = string.Format("x{0,2}", panel.m_NumSets);
 			int price = oldprice;
-			// The largest tier is tested first, so a count at or above c_SkillLotteryRank5Gold
+			// The largest tier is tested first, so a count at or above 10
 			// gets the 5 ratio, counts of 3 or more get 7 and the rest get 8, each over
-			// c_SkillLotteryRank5Gold. The multiply comes before the divide and the integer result
+			// 10. The multiply comes before the divide and the integer result
 			// truncates. With a set price of 120 and 3 sets, the old price is 360 and the new
-			// price is 360 * 7 / c_SkillLotteryRank5Gold.
-			if(panel.m_NumSets >= c_SkillLotteryRank5Gold ) {
-				price = price * 5 / c_SkillLotteryRank5Gold;
+			// price is 360 * 7 / 10.
+			if(panel.m_NumSets >= 10 ) {
+				price = price * 5 / 10;
 				}else if(panel.m_NumSets >= 3){
-				price = price * 7 / c_SkillLotteryRank5Gold;
+				price = price * 7 / 10;
 				}else{
-				price = price * 8 / c_SkillLotteryRank5Gold;
+				price = price * 8 / 10;
 				}
 			
 			panel.m_OldGoldLabel.m_Component.text = oldprice.ToString();

@@ -155,7 +155,7 @@ public partial class CGNCharUI : System.IDisposable
 	{
 		CGNTeamManagerBase teammanager = (CGNTeamManagerBase)CLHSNetworkPlayerManagerBase.s_Singleton.m_Value;
 		CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine(
-			CLHSFrameworkBase.FrameworkCoroutine(teammanager.BuyDiscountedPotions(CGNCharUI.c_SkillLotteryRank5Gold)));
+			CLHSFrameworkBase.FrameworkCoroutine(teammanager.BuyDiscountedPotions(10)));
 	}
 
 	public void PotionDiscountPanelCloseClicked()
@@ -478,11 +478,11 @@ public partial class CGNCharUI : System.IDisposable
 			m_MaleCheck.m_Component.value = true;
 		}
 		int backnumber = 0;
-		// An empty tens label stands for a number below c_SkillLotteryRank5Gold, so its tens part
+		// An empty tens label stands for a number below 10, so its tens part
 		// counts as 0.
 		if (!string.IsNullOrEmpty(m_BackNumber10Label.m_Component.text))
 		{
-			backnumber = int.Parse(m_BackNumber10Label.m_Component.text) * c_SkillLotteryRank5Gold;
+			backnumber = int.Parse(m_BackNumber10Label.m_Component.text) * 10;
 		}
 		backnumber += int.Parse(m_BackNumber1Label.m_Component.text);
 		// The labels are rebuilt only when they no longer match the saved number.
@@ -516,7 +516,7 @@ public partial class CGNCharUI : System.IDisposable
 	private void UpdateBackNumber()
 	{		
 		// The number is kept in the range 0 to 100. 100 shows as "0" "0", and numbers below
-		// c_SkillLotteryRank5Gold show an empty tens label.
+		// 10 show an empty tens label.
 		if (m_CurrentSaveData.m_BackNumber < 0)
 		{
 			m_CurrentSaveData.m_BackNumber = 0;				
@@ -532,9 +532,9 @@ public partial class CGNCharUI : System.IDisposable
 		}
 		else
 		{
-			m_BackNumber1Label.m_Component.text = (m_CurrentSaveData.m_BackNumber % c_SkillLotteryRank5Gold).ToString("");
-			m_BackNumber10Label.m_Component.text = (m_CurrentSaveData.m_BackNumber >= c_SkillLotteryRank5Gold) ? 
-				(m_CurrentSaveData.m_BackNumber / c_SkillLotteryRank5Gold).ToString("") : string.Empty;
+			m_BackNumber1Label.m_Component.text = (m_CurrentSaveData.m_BackNumber % 10).ToString("");
+			m_BackNumber10Label.m_Component.text = (m_CurrentSaveData.m_BackNumber >= 10) ? 
+				(m_CurrentSaveData.m_BackNumber / 10).ToString("") : string.Empty;
 		}
 
 		m_MyCharacter.SetBackNumber(m_CurrentSaveData.m_BackNumber);
@@ -628,36 +628,36 @@ public partial class CGNCharUI : System.IDisposable
 	public void BackNumber10Clicked(int offset)
 	{
 		// The back number is edited as a tens digit and a ones digit, split by
-		// c_SkillLotteryRank5Gold. Only the tens digit changes here and the ones digit is kept.
+		// 10. Only the tens digit changes here and the ones digit is kept.
 		// Below 0 it wraps to 9.
-		int newnumber = m_CurrentSaveData.m_BackNumber / c_SkillLotteryRank5Gold;
+		int newnumber = m_CurrentSaveData.m_BackNumber / 10;
 		newnumber += offset;
 		if (newnumber < 0)
 		{
 			newnumber = 9;
 		}
-		if (newnumber >= c_SkillLotteryRank5Gold)
+		if (newnumber >= 10)
 		{
 			newnumber = 0;
 		}
-		m_CurrentSaveData.m_BackNumber = newnumber * c_SkillLotteryRank5Gold + m_CurrentSaveData.m_BackNumber % c_SkillLotteryRank5Gold;
+		m_CurrentSaveData.m_BackNumber = newnumber * 10 + m_CurrentSaveData.m_BackNumber % 10;
 		UpdateBackNumber();
 	}
 
 	public void BackNumber1Clicked(int offset)
 	{
 		// Only the ones digit changes here and the tens digit is kept. Below 0 it wraps to 9.
-		int newnumber = m_CurrentSaveData.m_BackNumber % c_SkillLotteryRank5Gold;
+		int newnumber = m_CurrentSaveData.m_BackNumber % 10;
 		newnumber += offset;
 		if (newnumber < 0)
 		{
 			newnumber = 9;
 		}
-		if (newnumber >= c_SkillLotteryRank5Gold)
+		if (newnumber >= 10)
 		{
 			newnumber = 0;
 		}
-		m_CurrentSaveData.m_BackNumber = m_CurrentSaveData.m_BackNumber / c_SkillLotteryRank5Gold * c_SkillLotteryRank5Gold + newnumber;
+		m_CurrentSaveData.m_BackNumber = m_CurrentSaveData.m_BackNumber / 10 * 10 + newnumber;
 		UpdateBackNumber();
 	}
 

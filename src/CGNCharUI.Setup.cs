@@ -53,7 +53,7 @@ public partial class CGNCharUI : System.IDisposable
         m_aSkillLotteryResultDetailStrings = new string[6];
         m_aSkillLotteryResults = new StrSkillLotteryResult[100];
         
-        m_aMultiInviteUIs = new CMultiInviteFriendOneUI[c_SkillLotteryRank5Gold];
+        m_aMultiInviteUIs = new CMultiInviteFriendOneUI[10];
         
         m_ReversingFriends = new List<CGNRankingPlayer>();
         m_aReversingFriendUIs = new CReversingFriendOneUI[8];

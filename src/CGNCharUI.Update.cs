@@ -309,12 +309,12 @@ public partial class CGNCharUI : IDisposable
             // stat point
             int statpoint = GetCurrentStatPoint();
             m_StatPointLabel.m_Component.text = statpoint.ToString();
-            // Tutorial panels are skipped for dummy-bot users and only apply below the
-            // c_SkillLotteryRank5Gold level. Each tutorial shows at most once, because its static
+            // Tutorial panels are skipped for dummy-bot users and only apply below level 10.
+            // Each tutorial shows at most once, because its static
             // flag is set when it appears.
             if (TALDELOR.CLHSCommonDatum.GetPlatformFromUserID(m_CurrentSaveData.m_UserID) != TALDELOR.CLHSCommonDatum.EPlatform.PF_DUMMYBOT)
             {
-                if ((int)m_CurrentSaveData.m_Level < c_SkillLotteryRank5Gold)
+                if ((int)m_CurrentSaveData.m_Level < 10)
                 {
                     if (m_UpgradePanel.activeInHierarchy == true
                         && CGNSaveData.s_Tutorial_UpgradeShown == false
