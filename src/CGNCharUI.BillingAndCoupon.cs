@@ -597,7 +597,7 @@ public partial class CGNCharUI : IDisposable
 			if(!allsame)
 			{
 				for(int i = 0 ; i < 4 ; i ++)
-					SetupItemRewardUI(ref index, 30000+i, oneitems[i]);
+					SetupItemRewardUI(ref index, CGNShopItem.c_OneTimeItemBase + i, oneitems[i]);
 			}
 			else if(oneitems[0] != 0)
 			{

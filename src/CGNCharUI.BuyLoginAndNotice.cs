@@ -34,7 +34,7 @@ public partial class CGNCharUI : IDisposable
         m_CurrentSaveData.m_Gold = baseSaveData.m_Gold = gold;
 
         // first, add to MyItems
-        if (shopItem.m_ID < 30000)
+        if (shopItem.m_ID < CGNShopItem.c_OneTimeItemBase)
         {
             // The duration enum is turned into a day count and packed into the item entry together
             // with the ID.
@@ -49,7 +49,7 @@ public partial class CGNCharUI : IDisposable
         {
             // The slot is the ID minus 30000, and the bought quantity is added to it. For example,
             // buying 3 of item 30002 adds 3 to slot 2.
-            baseSaveData.m_aOneTimeItems[shopItem.m_ID - 30000] += num;
+            baseSaveData.m_aOneTimeItems[shopItem.m_ID - CGNShopItem.c_OneTimeItemBase] += num;
 
             // This branch has no MySaveDataChanged call, so the working copy has to be refreshed
             // from the base save data by hand. It must happen before the UI and potion counts are

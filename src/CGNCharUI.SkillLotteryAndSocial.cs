@@ -83,16 +83,16 @@ public partial class CGNCharUI : IDisposable {
 				m_SkillLotteryResultRankLabel.m_Component.text = "4";
 				string potionstr = string.Empty;
 				switch (result.m_PotionItemCode) {
-				case 30000:
+				case CGNShopItem.c_OneTimeItemBase:
 					potionstr = "kick_booster";
 					break;
-				case 30001:
+				case CGNShopItem.c_OneTimeItemBase + 1:
 					potionstr = "kick_accuracy";
 					break;
-				case 30002:
+				case CGNShopItem.c_OneTimeItemBase + 2:
 					potionstr = "catch_booster";
 					break;
-				case 30003:
+				case CGNShopItem.c_OneTimeItemBase + 3:
 					potionstr = "catch_bighand";
 					break;
 				}
@@ -242,7 +242,7 @@ public partial class CGNCharUI : IDisposable {
 				// The index in getpotions is the item-code offset: slot 0 is 30000 and slot 3 is
 				// 30003. These are the same codes the potion switch in ShowSkillLotteryResult maps
 				// to sprite names.
-				int itemcode = 30000 + i;
+				int itemcode = CGNShopItem.c_OneTimeItemBase + i;
 				bool found = false;
 				for (int j = 0; j < m_NumSkillLotteryResults; j++) {
 					if (m_aSkillLotteryResults[j].m_PotionItemCode == itemcode) {

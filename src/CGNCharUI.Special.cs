@@ -67,7 +67,7 @@ public partial class CGNCharUI : IDisposable {
         // in the save data and to (CGNShopItem.EOneTime)b.
         for (int b = 0; b < 4; b++)
         {
-            CGNShopItem p = a.GetShopItem(30000 + b);
+            CGNShopItem p = a.GetShopItem(CGNShopItem.c_OneTimeItemBase + b);
             // Items are laid out 58 apart: x = -87, -29, 29, 87.
             m_aPotionOneUIs[b] = new CSpecialOneUI(this, m_PotionOneTemplate, m_PotionPanel.m_GameObject, p.m_Title, p.m_IconSpriteName, p.m_Detail,
                 -87f + 58f * (float)b, 0f, p.m_aGolds[0], false);
@@ -144,7 +144,7 @@ public partial class CGNCharUI : IDisposable {
         //Items
         for (int b = 0; b < m_aPotionOneUIs.Length; b++)
         {
-            CGNShopItem p = a.GetShopItem(30000 + b);
+            CGNShopItem p = a.GetShopItem(CGNShopItem.c_OneTimeItemBase + b);
             if (p == null) { continue; }
 
             // This writes the current cost and sale flag into the shared shop item objects, so
@@ -227,7 +227,7 @@ public partial class CGNCharUI : IDisposable {
 
         for (int b = 0; b < m_aPotionOneUIs.Length; b++)
         {
-            CGNShopItem q = a.GetShopItem(30000 + b);
+            CGNShopItem q = a.GetShopItem(CGNShopItem.c_OneTimeItemBase + b);
             _UpdateSpecialUIEventSprite(q.m_IsEvent, m_aPotionOneUIs[b].m_EventSprite);
         }
 
@@ -363,7 +363,7 @@ public partial class CGNCharUI : IDisposable {
             if (!m_aPotionOneUIs[c].m_CheckBox.m_Component.value) { continue; }
 
             // The first checked entry wins. The loop returns after filling the detail area.
-            m_CurrentOneTimeItem = a.GetShopItem(30000 + c);
+            m_CurrentOneTimeItem = a.GetShopItem(CGNShopItem.c_OneTimeItemBase + c);
             m_DetailSpecialLabel.m_Component.text = b.GetOutString(m_CurrentOneTimeItem.m_Detail);
             m_CurrentService = null;
             m_SelectedSpecialGroup.SetActive(true);

@@ -812,7 +812,7 @@ public class CGNAchievementMultiPlay100 : CGNAchievementMultiPlayBase
     }
     protected override void _GiveAllAwards()
     {
-        int itemBase = 30000;
+        int itemBase = CGNShopItem.c_OneTimeItemBase;
         ((CGNAchievementManager)m_Owner).OnReward(100 * m_CurrentData.m_RemainedAwardCount,
             3000 * m_CurrentData.m_RemainedAwardCount,
             itemBase, m_CurrentData.m_RemainedAwardCount,
@@ -857,7 +857,7 @@ public class CGNAchievementRandomPerfectGame : CGNAchievementBase
     }
     protected override void _GiveAllAwards()
     {
-        const int itemBase = 30000;
+        const int itemBase = CGNShopItem.c_OneTimeItemBase;
         ((CGNAchievementManager)m_Owner).OnReward(0,
             0,
             itemBase, m_CurrentData.m_RemainedAwardCount,
@@ -927,7 +927,7 @@ public class CGNAchievementRandomSerialWin10 : CGNAchievementRandomSerialWinBase
     }
     protected override void _GiveAllAwards()
     {
-        int itemBase = 30000;
+        int itemBase = CGNShopItem.c_OneTimeItemBase;
         ((CGNAchievementManager)m_Owner).OnReward(200 * m_CurrentData.m_RemainedAwardCount,
             5000 * m_CurrentData.m_RemainedAwardCount,
             itemBase, m_CurrentData.m_RemainedAwardCount * 2,

@@ -740,7 +740,7 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 		    teamstat.m_UsedItems.Count >= m_GameSetting.m_NumFreeItems + teamstat.m_AddFreeOneItemUses)
 		{
 			// One-time item ids start at 30000, which is the offset into the stock array.
-			if ((int)saveData.m_aOneTimeItems[itemid - 30000] <= 0)
+			if ((int)saveData.m_aOneTimeItems[itemid - CGNShopItem.c_OneTimeItemBase] <= 0)
 			{
 				if ((int)saveData.m_Gold >= CGNGame.s_Cost_OnetimeItemGold)
 				{
@@ -761,7 +761,7 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 			}
 			else
 			{
-				saveData.m_aOneTimeItems[itemid - 30000]--;
+				saveData.m_aOneTimeItems[itemid - CGNShopItem.c_OneTimeItemBase]--;
 			}
 		}
 		

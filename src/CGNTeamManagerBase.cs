@@ -957,7 +957,7 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
                             // One-time item codes are offset by 30000 in m_UsedItems; subtracting
                             // it gives the slot in m_aOneTimeItems, so code 30002 decrements slot
                             // 2. Codes outside 30000..30003 would index out of range.
-                            savedata.m_aOneTimeItems[myteam.m_Stat.m_UsedItems[i] - 30000]--;
+                            savedata.m_aOneTimeItems[myteam.m_Stat.m_UsedItems[i] - CGNShopItem.c_OneTimeItemBase]--;
                         }
                     }
                 }

@@ -34,7 +34,7 @@ public class GNBattleModeNGUIEvent : MonoBehaviour
         }
 
         // The four item buttons use fixed item IDs 30000 to 30003 in order.
-        stage.m_Addon.ProcessCommand_UseOneTimeItem(stage.m_MyKeeper.m_Owner, 30000);
+        stage.m_Addon.ProcessCommand_UseOneTimeItem(stage.m_MyKeeper.m_Owner, CGNShopItem.c_OneTimeItemBase);
     }
 
     public void OnItem2Click()
@@ -46,7 +46,7 @@ public class GNBattleModeNGUIEvent : MonoBehaviour
             return;
         }
 
-        stage.m_Addon.ProcessCommand_UseOneTimeItem(stage.m_MyKeeper.m_Owner, 30001);
+        stage.m_Addon.ProcessCommand_UseOneTimeItem(stage.m_MyKeeper.m_Owner, CGNShopItem.c_OneTimeItemBase + 1);
     }
 
     public void OnItem3Click()
@@ -58,7 +58,7 @@ public class GNBattleModeNGUIEvent : MonoBehaviour
             return;
         }
 
-        stage.m_Addon.ProcessCommand_UseOneTimeItem(stage.m_MyKeeper.m_Owner, 30002);
+        stage.m_Addon.ProcessCommand_UseOneTimeItem(stage.m_MyKeeper.m_Owner, CGNShopItem.c_OneTimeItemBase + 2);
     }
 
     public void OnItem4Click()
@@ -70,7 +70,7 @@ public class GNBattleModeNGUIEvent : MonoBehaviour
             return;
         }
 
-        stage.m_Addon.ProcessCommand_UseOneTimeItem(stage.m_MyKeeper.m_Owner, 30003);
+        stage.m_Addon.ProcessCommand_UseOneTimeItem(stage.m_MyKeeper.m_Owner, CGNShopItem.c_OneTimeItemBase + 3);
     }
 
     public void OnEmoticonClick()
