@@ -318,12 +318,12 @@ public partial class CGNCharUI : System.IDisposable
 
 		// Level 12 is the cap used here and in the max line, so from level 12 on the next line is
 		// left blank and GetSkillBonus is never asked for level 13.
-		if(level >= 12){
+		if(level >= CGNSkillBase.c_MaxSkillLevel){
 			m_SkillNextInfoLabel.m_Component.text = string.Empty;
 		} else {
 			m_SkillNextInfoLabel.m_Component.text = MakeSkillInfoString("skillinfo_next", level+1, skill.GetSkillBonus(level+1) );
 		}
-		m_SkillMaxInfoLabel.m_Component.text = MakeSkillInfoString("skillinfo_max", 12, skill.GetMaxSkillBonus());
+		m_SkillMaxInfoLabel.m_Component.text = MakeSkillInfoString("skillinfo_max", CGNSkillBase.c_MaxSkillLevel, skill.GetMaxSkillBonus());
 	}
 
 	public void SkillLotteryClicked()

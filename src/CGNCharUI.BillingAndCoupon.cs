@@ -585,7 +585,7 @@ public partial class CGNCharUI : IDisposable
 		if(oneitems != null)
 		{
 			bool allsame = true;
-			for(int i = 1 ; i < 4 ; i ++)
+			for(int i = 1 ; i < CGNShopItem.c_NumOneTimeItems ; i ++)
 			{
 				if(oneitems[i] != oneitems[0])
 				{
@@ -596,7 +596,7 @@ public partial class CGNCharUI : IDisposable
 			
 			if(!allsame)
 			{
-				for(int i = 0 ; i < 4 ; i ++)
+				for(int i = 0 ; i < CGNShopItem.c_NumOneTimeItems ; i ++)
 					SetupItemRewardUI(ref index, CGNShopItem.c_OneTimeItemBase + i, oneitems[i]);
 			}
 			else if(oneitems[0] != 0)

@@ -38,7 +38,7 @@ public partial class CGNCharUI : System.IDisposable
                     CGNRankingPlayer my = rankmgr.GetMyPlayerFromFriendList();
                     if (my != null)
                     {
-                        SetupFriendsUI(my.m_RankingIndex / 25);
+                        SetupFriendsUI(my.m_RankingIndex / CFriendListUI.c_NumShowingFriends);
                     }
                 }
             }

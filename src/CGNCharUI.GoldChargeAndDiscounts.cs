@@ -336,7 +336,7 @@ public partial class CGNCharUI : System.IDisposable
 		CGNShopItemManager shopmanager = CGNShopItemManager.s_Singleton.m_Value;
 		// The set price is the first gold price of the four shop items 30000 to 30003 added
 		// together. Each panel multiplies it by its set count.
-		for(int i = 0; i < 4; i++) {
+		for(int i = 0; i < CGNShopItem.c_NumOneTimeItems; i++) {
 			gold += shopmanager.GetShopItem(CGNShopItem.c_OneTimeItemBase + i).m_aGolds[0];
 		}
 		for(int i = 0; i < m_aPotionDiscountOnePanels.Length; i++)

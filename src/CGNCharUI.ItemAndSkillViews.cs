@@ -431,7 +431,7 @@ public CPrivacyUI(GameObject masterpanel, string panelname) {
 				m_UnlockPanel.m_GameObject.SetActive(false);
 				int lv = skill.GetSkillLevel(m_Owner.m_CurrentSaveData);
 				// Levels 12 and above display the master-level string instead of a number.
-				m_LevelLabel.m_Component.text = lv < 12 ? lv.ToString() : CGNSkillBase.s_MasterLevelString;
+				m_LevelLabel.m_Component.text = lv < CGNSkillBase.c_MaxSkillLevel ? lv.ToString() : CGNSkillBase.s_MasterLevelString;
 				string brief = CLHSOutStringManager.s_Singleton.GetOutString(m_BriefString);
 				if (brief == null)
 				{

@@ -178,7 +178,7 @@ public partial class CGNCharUI : System.IDisposable
 		int numParts = 0;
 		// More than one part template means the item covers several parts. m_aPartTemplateNames
 		// needs at least five entries.
-		for (int i = 0; i < 5; i++)
+		for (int i = 0; i < CGNShopItem.c_NumParts; i++)
 		{
 			if (!string.IsNullOrEmpty(item.m_aPartTemplateNames[i]))
 				numParts++;
@@ -248,7 +248,7 @@ public partial class CGNCharUI : System.IDisposable
 		m_RevertButton.m_Component.isEnabled = false;
 
 		// The lists must exist before InitShopItemList and InitFromItemListSaveData fill them.
-		for (int i = 0; i < 5; i++)
+		for (int i = 0; i < CGNShopItem.c_NumParts; i++)
 		{
 			if (m_aaMyItems[i] == null)
 				m_aaMyItems[i] = new List<CMyItem>();
@@ -281,7 +281,7 @@ public partial class CGNCharUI : System.IDisposable
 		param.m_BGTextureName = "Common/black";
 		// List UI i serves part i + 1. The UIs must exist before InitShopItemList calls
 		// SetupWithList.
-		for (int i = 0; i < 5; i++)
+		for (int i = 0; i < CGNShopItem.c_NumParts; i++)
 		{
 			m_aShopItemListUIs[i] = new CShopItemListUI(this, string.Format("ShopItems{0}", i + 1), "GUI/CharShopItemOnePanel", m_UICamera.GetComponent<UICamera>(), param);
 			m_aShopItemListUIs[i].SetActive(false);
@@ -331,7 +331,7 @@ public partial class CGNCharUI : System.IDisposable
 
 	private void InitShopItemList()
 	{
-		for (int i = 0; i < 5; i++)
+		for (int i = 0; i < CGNShopItem.c_NumParts; i++)
 		{
 			m_aaShopItems[i].Clear();
 		}
@@ -343,7 +343,7 @@ public partial class CGNCharUI : System.IDisposable
 			if (item == null)
 				continue;
 			// Items with a minimum level above 39 never appear in the shop.
-			if (item.m_MinLevel > 39)
+			if (item.m_MinLevel > CGNSaveData.c_MaxLevel)
 				continue;
 			// The atlas is loaded before the attribute check, so items filtered below still get
 			// m_UIAtlas set.
@@ -359,7 +359,7 @@ public partial class CGNCharUI : System.IDisposable
 			// k - 1.
 			if ((int)item.m_Part == 0)
 			{//allinone
-				for (int j = 0; j < 5; j++)
+				for (int j = 0; j < CGNShopItem.c_NumParts; j++)
 				{
 					if (item.IsSexEquipable(m_MyCharacter.m_Sex))
 					{
@@ -374,7 +374,7 @@ public partial class CGNCharUI : System.IDisposable
 					m_aaShopItems[(int)item.m_Part - 1].Add(item);
 			}
 		}
-		for (int i = 0; i < 5; i++)
+		for (int i = 0; i < CGNShopItem.c_NumParts; i++)
 		{
 			// Shop lists sort by minimum level, then by Tier * 1000 + ID. For example, tier 1 with
 			// ID 900 gives 1900 and tier 2 with ID 15 gives 2015, so lower tiers come first only
@@ -393,7 +393,7 @@ public partial class CGNCharUI : System.IDisposable
 	private void InitFromItemListSaveData()
 	{
 		var manager = CGNShopItemManager.s_Singleton.m_Value;
-		for (int i = 0; i < 5; i++)
+		for (int i = 0; i < CGNShopItem.c_NumParts; i++)
 		{
 			// A part index of 0 is stored as 1, the default item.
 			if (m_CurrentSaveData.m_aPartItemIndices[i] == 0)
@@ -417,7 +417,7 @@ public partial class CGNCharUI : System.IDisposable
 			myitem.m_Duration = duration;
 			if ((int)item.m_Part == 0)
 			{//allinone
-				for (int j = 0; j < 5; j++)
+				for (int j = 0; j < CGNShopItem.c_NumParts; j++)
 				{
 					if (item.IsSexEquipable(m_MyCharacter.m_Sex))
 					{
@@ -432,7 +432,7 @@ public partial class CGNCharUI : System.IDisposable
 					m_aaMyItems[(int)item.m_Part - 1].Add(myitem);
 			}
 		}
-		for (int i = 0; i < 5; i++)
+		for (int i = 0; i < CGNShopItem.c_NumParts; i++)
 		{
 			// Same ordering as the shop lists: minimum level first, then Tier * 1000 + ID.
 			m_aaMyItems[i].Sort(delegate(CMyItem item1, CMyItem item2){
@@ -456,7 +456,7 @@ public partial class CGNCharUI : System.IDisposable
 		m_BuyGuideLabel = null;
 		m_RevertButton = null;
 		// List UIs are disposed before their parent GameObjects are destroyed.
-		for (int i = 0; i < 5; i++)
+		for (int i = 0; i < CGNShopItem.c_NumParts; i++)
 		{
 			if (m_aShopItemListUIs[i] != null)
 				m_aShopItemListUIs[i].Dispose();
@@ -501,7 +501,7 @@ public partial class CGNCharUI : System.IDisposable
 		}
 		var mainsave = CGNGame.s_Singleton.m_Value.m_SaveData;
 		bool needsend = false;
-		for (int i = 0; i < 5; i++)
+		for (int i = 0; i < CGNShopItem.c_NumParts; i++)
 		{
 			bool overriden = false;
 			// If any part reports an override, all five parts are copied back from the main save
@@ -511,7 +511,7 @@ public partial class CGNCharUI : System.IDisposable
 				mainsave.m_aPartItemIndices[i], mainsave.m_aPartItemVariations[i]);
 			if (overriden)
 			{
-				for (int j = 0; j < 5; j++)
+				for (int j = 0; j < CGNShopItem.c_NumParts; j++)
 				{
 					m_CurrentSaveData.m_aPartItemIndices[j] = mainsave.m_aPartItemIndices[j];
 					m_CurrentSaveData.m_aPartItemVariations[j] = mainsave.m_aPartItemVariations[j];
@@ -545,7 +545,7 @@ public partial class CGNCharUI : System.IDisposable
 	/// </summary>
 	public void TakeOffItem(int itemid)
 	{
-		for (int i = 0; i < 5; i++)
+		for (int i = 0; i < CGNShopItem.c_NumParts; i++)
 		{
 			if (m_CurrentSaveData.m_aPartItemIndices[i] == itemid)
 				m_CurrentSaveData.m_aPartItemIndices[i] = 1;
@@ -560,7 +560,7 @@ public partial class CGNCharUI : System.IDisposable
 			return;
 		// Every part with a template name gets this item, so all-in-one items fill several parts
 		// at once.
-		for (int i = 0; i < 5; i++)
+		for (int i = 0; i < CGNShopItem.c_NumParts; i++)
 		{
 			if (!string.IsNullOrEmpty(item.m_aPartTemplateNames[i]))
 			{
@@ -642,7 +642,7 @@ public partial class CGNCharUI : System.IDisposable
 	{
 		m_ItemsViewPanel.SetActive(true);
 		m_ItemListMasterObject.SetActive(true);
-		for (int i = 0; i < 5; i++)
+		for (int i = 0; i < CGNShopItem.c_NumParts; i++)
 		{
 			m_aShopItemListUIs[i].SetActive(false);
 		}
@@ -655,7 +655,7 @@ public partial class CGNCharUI : System.IDisposable
 	{
 		m_ItemsViewPanel.SetActive(true);
 		m_ItemListMasterObject.SetActive(true);
-		for (int i = 0; i < 5; i++)
+		for (int i = 0; i < CGNShopItem.c_NumParts; i++)
 		{
 			m_aMyItemListUIs[i].SetActive(false);
 		}
@@ -707,7 +707,7 @@ public partial class CGNCharUI : System.IDisposable
 			return;
 		if (m_WindowType == EWindowType.WINDOW_EQUIP)
 		{
-			for (int i = 0; i < 5; i++)
+			for (int i = 0; i < CGNShopItem.c_NumParts; i++)
 			{
 				m_aMyItemListUIs[i].SetActive(false);
 			}
@@ -717,7 +717,7 @@ public partial class CGNCharUI : System.IDisposable
 		}
 		else if (m_WindowType == EWindowType.WINDOW_STORE)
 		{
-			for (int i = 0; i < 5; i++)
+			for (int i = 0; i < CGNShopItem.c_NumParts; i++)
 			{
 				m_aShopItemListUIs[i].SetActive(false);
 			}

@@ -28,11 +28,11 @@ public partial class CGNCharUI : System.IDisposable
         m_aEquipDiscountOnePanels = new CEquipDiscountOnePanel[3];
         m_aEquipDiscountItems = new int[3];
         
-        m_aaMyItems         = new List<CMyItem>[5];
-        m_aaShopItems       = new List<CGNShopItem>[5];
+        m_aaMyItems         = new List<CMyItem>[CGNShopItem.c_NumParts];
+        m_aaShopItems       = new List<CGNShopItem>[CGNShopItem.c_NumParts];
         
-    	m_aShopItemListUIs  = new CShopItemListUI[5];
-    	m_aMyItemListUIs    = new CMyItemListUI[5];
+    	m_aShopItemListUIs  = new CShopItemListUI[CGNShopItem.c_NumParts];
+    	m_aMyItemListUIs    = new CMyItemListUI[CGNShopItem.c_NumParts];
     	
     	m_Notices = new List<CNotice>();
     	m_CurrentNoticeIndex = -1;
@@ -58,7 +58,7 @@ public partial class CGNCharUI : System.IDisposable
         m_ReversingFriends = new List<CGNRankingPlayer>();
         m_aReversingFriendUIs = new CReversingFriendOneUI[8];
         
-        m_aPotionOneUIs = new CSpecialOneUI[4];
+        m_aPotionOneUIs = new CSpecialOneUI[CGNShopItem.c_NumOneTimeItems];
         m_aServiceOneUIs = new CSpecialOneUI[4];
         m_aBuyCountalbeServiceButtons = new CBuyCountableServiceButton[3];
         

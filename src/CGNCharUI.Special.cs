@@ -65,7 +65,7 @@ public partial class CGNCharUI : IDisposable {
 
         // Four one-time items with shop IDs 30000 to 30003. Item b also maps to m_aOneTimeItems[b]
         // in the save data and to (CGNShopItem.EOneTime)b.
-        for (int b = 0; b < 4; b++)
+        for (int b = 0; b < CGNShopItem.c_NumOneTimeItems; b++)
         {
             CGNShopItem p = a.GetShopItem(CGNShopItem.c_OneTimeItemBase + b);
             // Items are laid out 58 apart: x = -87, -29, 29, 87.

@@ -65,7 +65,7 @@ public partial class CGNCharUI : IDisposable
             {
                 // For the EXP booster at level 39 or above, the max-level message replaces the
                 // generic expired one.
-                if (service.m_ServiceType == CGNShopService.EService.SERVICE_EXPBOOSTER && m_Owner.m_CurrentSaveData.m_Level >= 39)
+                if (service.m_ServiceType == CGNShopService.EService.SERVICE_EXPBOOSTER && m_Owner.m_CurrentSaveData.m_Level >= CGNSaveData.c_MaxLevel)
                     rstr = strmng.GetOutString("expboost_cannot_use_maxlevel");
                 else
                     rstr = strmng.GetOutString("special_expired_today");

@@ -201,7 +201,7 @@ public partial class CGNCharUI : IDisposable {
 
             // male default
             if (m_CurrentSaveData.m_Sex == CGNSaveData.ESex.SEX_NONE) {
-                for (int i = 0; i < 5; i++) {
+                for (int i = 0; i < CGNShopItem.c_NumParts; i++) {
                     m_CurrentSaveData.m_aPartItemIndices[i] = 1;
                     m_CurrentSaveData.m_aPartItemVariations[i] = (i == 1) ? 1 : 0;
                 }

@@ -120,7 +120,7 @@ public partial class CGNCharUI : IDisposable
 	{
 		// Level 39 is treated as the cap, the same cap the detail label uses, so the bar shows
 		// empty.
-		if(level >= 39)
+		if(level >= CGNSaveData.c_MaxLevel)
 		{
 			spr.m_Component.fillAmount = 0.0f;
 			return;
@@ -166,7 +166,7 @@ public partial class CGNCharUI : IDisposable
 		{
 			detailstr = @"defaultupgradedetail";
 		}
-		else if((int)m_CurrentSaveData.m_Level >= 39)
+		else if((int)m_CurrentSaveData.m_Level >= CGNSaveData.c_MaxLevel)
         {
 			detailstr = @"itismaxlevel";
 		}
@@ -189,10 +189,10 @@ public partial class CGNCharUI : IDisposable
 		// Pending stat levels are clamped to 1..20 before anything reads them. GetCurrentStatPoint
 		// assumes a floor of 1.
 		if((int)m_CurrentSaveData.m_PowerLevel < 1) m_CurrentSaveData.m_PowerLevel = (StrTALDELOREncryptedInt)1;
-		if((int)m_CurrentSaveData.m_PowerLevel > 20) m_CurrentSaveData.m_PowerLevel = (StrTALDELOREncryptedInt)20;
+		if((int)m_CurrentSaveData.m_PowerLevel > CGNSaveData.c_MaxPower) m_CurrentSaveData.m_PowerLevel = (StrTALDELOREncryptedInt)CGNSaveData.c_MaxPower;
 
 		if((int)m_CurrentSaveData.m_AgilityLevel < 1) m_CurrentSaveData.m_AgilityLevel = (StrTALDELOREncryptedInt)1;
-		if((int)m_CurrentSaveData.m_AgilityLevel > 20) m_CurrentSaveData.m_AgilityLevel = (StrTALDELOREncryptedInt)20;
+		if((int)m_CurrentSaveData.m_AgilityLevel > CGNSaveData.c_MaxAgility) m_CurrentSaveData.m_AgilityLevel = (StrTALDELOREncryptedInt)CGNSaveData.c_MaxAgility;
 
 		// Outside the upgrade window only the level and clamp fixes run. Labels, buttons and
 		// effects keep their last state.
@@ -218,8 +218,8 @@ public partial class CGNCharUI : IDisposable
 		
 		// A stat can be raised only while points remain, it is still below the level cap of 20 and
 		// it would not reach 20 levels past the other stat.
-		m_PowerUpButton.m_Component.isEnabled = (statpoint > 0) && (int)m_CurrentSaveData.m_PowerLevel < 20 && (int)m_CurrentSaveData.m_PowerLevel < (int)m_CurrentSaveData.m_AgilityLevel + 20;
-		m_AgilityUpButton.m_Component.isEnabled = (statpoint > 0) && (int)m_CurrentSaveData.m_AgilityLevel < 20 && (int)m_CurrentSaveData.m_AgilityLevel < (int)m_CurrentSaveData.m_PowerLevel + 20;
+		m_PowerUpButton.m_Component.isEnabled = (statpoint > 0) && (int)m_CurrentSaveData.m_PowerLevel < CGNSaveData.c_MaxPower && (int)m_CurrentSaveData.m_PowerLevel < (int)m_CurrentSaveData.m_AgilityLevel + CGNSaveData.c_MaxStatDiff;
+		m_AgilityUpButton.m_Component.isEnabled = (statpoint > 0) && (int)m_CurrentSaveData.m_AgilityLevel < CGNSaveData.c_MaxAgility && (int)m_CurrentSaveData.m_AgilityLevel < (int)m_CurrentSaveData.m_PowerLevel + CGNSaveData.c_MaxStatDiff;
 
 		m_PowerEffect.gameObject.SetActive(m_PowerUpButton.m_Component.isEnabled);
 		m_AgilityEffect.gameObject.SetActive(m_AgilityUpButton.m_Component.isEnabled);

@@ -83,7 +83,7 @@ public class CGNCharacter : IDisposable
     {
         CGNShopItemManager manager = CGNShopItemManager.s_Singleton.m_Value;
         List<CGNShopItem> list = new List<CGNShopItem>();
-        for (int part = 0; part < 5; part++)
+        for (int part = 0; part < CGNShopItem.c_NumParts; part++)
         {
             list.Clear();
             for (int index = 0; index < manager.m_ShopItems.Count; index++)
@@ -141,7 +141,7 @@ public class CGNCharacter : IDisposable
         // there is overwritten.
         if (bodyItem != null && bodyItem.m_ID != 1)
         {
-            for (int part = 0; part < 5; part++)
+            for (int part = 0; part < CGNShopItem.c_NumParts; part++)
             {
                 if (part == 0)
                 {

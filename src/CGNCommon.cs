@@ -98,7 +98,7 @@ public class CGNCommon
 			
 			float baseVal     = CGNSaveData.GetVisualValueOfStat(20);
 			float biggerLevel = 20f;
-			float skillval    = CGNSaveData.GetVisualValueOfStat(20) * (float)(skill.GetSkillBonus(12) - 1);
+			float skillval    = CGNSaveData.GetVisualValueOfStat(20) * (float)(skill.GetSkillBonus(CGNSkillBase.c_MaxSkillLevel) - 1);
 			// Bar full scale is fixed per call: base stat value at 20, plus 20, plus the item-up
 			// skill bonus at 12 minus one times that base. The fill is not clamped here.
 			float maxVal      = baseVal + biggerLevel + skillval;

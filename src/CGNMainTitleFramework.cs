@@ -693,7 +693,7 @@ public abstract class CGNAchievementBase : CLHSAchievementBase
     /// Always four slots, one for each reward item slot in RewardFunc; subclasses fill the
     /// per-award count of each.
     /// </summary>
-    public int[] m_aRewardOneItems = new int[4];
+    public int[] m_aRewardOneItems = new int[CGNShopItem.c_NumOneTimeItems];
 
     public CGNAchievementBase(CLHSAchievementManager aman, string name, string title)
         : base(aman, name, title)

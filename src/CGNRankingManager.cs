@@ -518,9 +518,9 @@ public class CGNRankingManager : IDisposable
             // Set index to a invalid status
             long index = (long)uint.MaxValue + 1 + i;
             int level = i * 2 + 1;
-            if (level > 39)
+            if (level > CGNSaveData.c_MaxLevel)
             {
-                level = 39;
+                level = CGNSaveData.c_MaxLevel;
             }
             CGNRankingPlayer player = new CGNRankingPlayer(m_GlobalTopRankingList, index, string.Empty);
             player.m_Index = index;

@@ -29,8 +29,8 @@ public class CGNSaveData : TALDELOR.ILHSSerializable, IDisposable
     public int m_BackNumber = 99;
     public DateTime m_LastGameTime;
     //장비아이템
-    public int[] m_aPartItemIndices = new int[5];
-    public int[] m_aPartItemVariations = new int[5];
+    public int[] m_aPartItemIndices = new int[CGNShopItem.c_NumParts];
+    public int[] m_aPartItemVariations = new int[CGNShopItem.c_NumParts];
 
     //기본정보
 	public StrTALDELOREncryptedInt m_Emblem = (StrTALDELOREncryptedInt)0;		//엠블렘
@@ -55,7 +55,7 @@ public class CGNSaveData : TALDELOR.ILHSSerializable, IDisposable
     public const int c_EXPBoostFlag = 0;
 	public const int c_RankBoostFlag = 1;
 	public const int c_InviteRewardedFlag = 2;
-    public StrTALDELOREncryptedInt[] m_aOneTimeItems = new StrTALDELOREncryptedInt[4];
+    public StrTALDELOREncryptedInt[] m_aOneTimeItems = new StrTALDELOREncryptedInt[CGNShopItem.c_NumOneTimeItems];
 
 	public StrTALDELOREncryptedInt m_NumSerialWins;
 	public StrTALDELOREncryptedInt m_NumSerialLoses;
@@ -508,7 +508,7 @@ public class CGNSaveData : TALDELOR.ILHSSerializable, IDisposable
 		m_PowerLevel = 1;
 		m_AgilityLevel = 1;
         //장비시스템
-        for (int i = 0; i < 5; ++i)
+        for (int i = 0; i < CGNShopItem.c_NumParts; ++i)
         {
 			m_aPartItemIndices[i] = 0;
 			m_aPartItemVariations[i] = (i == 1) ? 1 : 0; ;
@@ -517,7 +517,7 @@ public class CGNSaveData : TALDELOR.ILHSSerializable, IDisposable
         //아이템시스템
         m_MyItems.Clear();
         m_MyItems.Add(EncodeMyItem(1, -1));
-        for (int i = 0; i < 4; ++i)
+        for (int i = 0; i < CGNShopItem.c_NumOneTimeItems; ++i)
         {
 			m_aOneTimeItems[i] = 2;
         }
@@ -713,7 +713,7 @@ public class CGNSaveData : TALDELOR.ILHSSerializable, IDisposable
     public bool IsSame(CGNSaveData other)
     {
         bool bPartItemsSame = true;
-        for (int i = 0; i < 5; ++i)
+        for (int i = 0; i < CGNShopItem.c_NumParts; ++i)
         {
             if (!IsItemSame(m_aPartItemIndices[i], other.m_aPartItemIndices[i]))
             {
@@ -721,7 +721,7 @@ public class CGNSaveData : TALDELOR.ILHSSerializable, IDisposable
             }
         }
         bool bPartVariationsSame = true;
-        for (int i = 0; i < 5; ++i)
+        for (int i = 0; i < CGNShopItem.c_NumParts; ++i)
         {
             if (m_aPartItemVariations[i] != other.m_aPartItemVariations[i])
             {
@@ -729,7 +729,7 @@ public class CGNSaveData : TALDELOR.ILHSSerializable, IDisposable
             }
         }
         bool bOneTimeItemsSame = true;
-        for (int i = 0; i < 4; ++i)
+        for (int i = 0; i < CGNShopItem.c_NumOneTimeItems; ++i)
         {
             if ((int)m_aOneTimeItems[i] != (int)other.m_aOneTimeItems[i])
             {
@@ -849,12 +849,12 @@ public class CGNSaveData : TALDELOR.ILHSSerializable, IDisposable
 		m_RankBoostValue = other.m_RankBoostValue;
         m_RankBoostBuyTime = other.m_RankBoostBuyTime;
 
-        for (int i = 0; i < 5; ++i)
+        for (int i = 0; i < CGNShopItem.c_NumParts; ++i)
         {
             m_aPartItemIndices[i] = other.m_aPartItemIndices[i];
             m_aPartItemVariations[i] = other.m_aPartItemVariations[i];
         }
-        for (int i = 0; i < 4; ++i)
+        for (int i = 0; i < CGNShopItem.c_NumOneTimeItems; ++i)
         {
             m_aOneTimeItems[i] = other.m_aOneTimeItems[i];
         }
@@ -877,7 +877,7 @@ public class CGNSaveData : TALDELOR.ILHSSerializable, IDisposable
     }
     public void CopyPartsDataFrom(CGNSaveData other)
     {
-        for (int i = 0; i < 5; ++i)
+        for (int i = 0; i < CGNShopItem.c_NumParts; ++i)
         {
             m_aPartItemIndices[i] = other.m_aPartItemIndices[i];
             m_aPartItemVariations[i] = other.m_aPartItemVariations[i];
@@ -889,7 +889,7 @@ public class CGNSaveData : TALDELOR.ILHSSerializable, IDisposable
 		m_Gold = other.m_Gold;                                   //골드
 		m_EXP = other.m_EXP;                                     //경험치
 
-        for (int i = 0; i < 4; ++i)
+        for (int i = 0; i < CGNShopItem.c_NumOneTimeItems; ++i)
         {
             m_aOneTimeItems[i] = other.m_aOneTimeItems[i];
         }
@@ -901,7 +901,7 @@ public class CGNSaveData : TALDELOR.ILHSSerializable, IDisposable
     }
     public void CopyOneTimeItemsFrom(CGNSaveData other)
     {
-        for (int i = 0; i < 4; ++i)
+        for (int i = 0; i < CGNShopItem.c_NumOneTimeItems; ++i)
         {
             m_aOneTimeItems[i] = other.m_aOneTimeItems[i];
         }

@@ -700,7 +700,7 @@ public partial class CGNTeamManager_ClientStore : CGNTeamManagerBase
             }
             yield break;
         }
-        if (power + 20 < agility || power > agility + 20)
+        if (power + CGNSaveData.c_MaxStatDiff < agility || power > agility + CGNSaveData.c_MaxStatDiff)
         {
             if (CGNCharUI.s_Singleton.m_Value != null)
             {
