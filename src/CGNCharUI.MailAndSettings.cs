@@ -618,7 +618,7 @@ public partial class CGNCharUI : System.IDisposable
 			m_MySocialIDLabel.m_Component.text = m_Kakao.m_RawSocialID;
 		}
 
-		m_VersionLabel.m_Component.text = "1.08";
+		m_VersionLabel.m_Component.text = CGNGame.c_Version;
 
 		m_AllowSocialProfileCheck.m_Component.value = CGNSaveData.s_SocialProfileAllow;
 	}

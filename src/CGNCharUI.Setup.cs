@@ -38,14 +38,14 @@ public partial class CGNCharUI : System.IDisposable
     	m_CurrentNoticeIndex = -1;
     	m_CurrentMailIndex = -1;
     	
-    	m_aSerialLoginOnePanels = new CSerialLoginOnePanel[7];
+    	m_aSerialLoginOnePanels = new CSerialLoginOnePanel[(int)CGNSerialDateData.EEnterGoldSlot.SLOT_NUM];
     	
     	// These are panel positions for the seven serial-login slots: four on the top row and
     	// three on the row below.
     	m_aSerialOnePositions   = new Vector2[]{
     	new Vector2(-140, 80), new Vector2(-47, 80), new Vector2(47, 80), new Vector2(140, 80), new Vector2(-115, -30), new Vector2(0, -30), new Vector2(115, -30) };
 
-        m_aSkillUIs = new CSkillUI[3];
+        m_aSkillUIs = new CSkillUI[CGNSkillSystem.c_NumSkills];
         
         m_aSkillLotteryButtonEffects = new GameObject[3];
         m_aSkillLotteryRankUIs = new CSkillLotteryRankOneUI[5];

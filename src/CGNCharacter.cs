@@ -126,8 +126,8 @@ public class CGNCharacter : IDisposable
                 if (part == 1)
                 {
                     // Only part 1 gets a random variation, in the range 0 to 3, which matches the
-                    // four default head textures and c_NumSkinColors.
-                    variation = s_WearRandom.Next(0, 4);
+                    // four default head textures.
+                    variation = s_WearRandom.Next(0, c_NumSkinColors);
                 }
                 equipcodes[part] = CGNShopItem.EncodePartEquip((short) item.m_ID, (short) variation);
             }

@@ -96,7 +96,7 @@ public class CGNKeeperIK : CLHSAvatarIK
 				Vector3 c = Vector3.Cross(fdir, v);
 				c.Normalize();
 				// Acos returns radians, and AngleAxis takes degrees.
-				Quaternion q = Quaternion.AngleAxis(((float)System.Math.Acos(-dotz)) * 180/3.1415927f, c);
+				Quaternion q = Quaternion.AngleAxis(((float)System.Math.Acos(-dotz)) * 180/Mathf.PI, c);
 				Matrix4x4 convertMat = Matrix4x4.TRS(Vector3.zero, q, Vector3.one);
 				Vector3 w = convertMat.MultiplyVector(fdir);
 

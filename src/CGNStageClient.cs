@@ -481,12 +481,12 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 		}
 		
 		Dictionary<byte, object> sendPacket = new Dictionary<byte, object>();
-		// Key 13 carries the index of the opponent's user. The packet is sent with code 37.
-		sendPacket[13] = ridiculeteam.m_UserIndex;
+		// The first int parameter carries the index of the opponent's user.
+		sendPacket[(byte)CGNPacket.EPacketParam.PARAM_INT1] = ridiculeteam.m_UserIndex;
 		
 		m_RidiculeComplaintButton.m_Component.isEnabled = false;
 		
-		CLHSNetworkPlayerManagerBase.SendPacket(m_MyKeeper.m_Owner, 37, sendPacket);
+		CLHSNetworkPlayerManagerBase.SendPacket(m_MyKeeper.m_Owner, (int)CGNPacket.EC2SPacket.PACKET_RIDICULE_COMPLAINT, sendPacket);
 	}
 
 	public void RematchReceived(CGNTeam sentteam, int code)
