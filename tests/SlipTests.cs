@@ -1,5 +1,5 @@
-// Tests of the plain slips mended in first-commit files, and of the character screen's screens opened from their
-// buttons; each through the started game.
+// Tests of single rules through the started game (return to login, stat limits, item use label, back key, ranking
+// lists, rewards), and of the character screen's screens opened from their buttons.
 using System;
 using System.IO;
 using System.Reflection;

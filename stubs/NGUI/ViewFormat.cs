@@ -1,4 +1,4 @@
-// Stand-in for NGUI prefabs: builds a GameObject hierarchy from the view format of DESIGN.md (Resources/**/*.prefab).
+// Stand-in for NGUI prefabs: builds a GameObject hierarchy from the view format the README describes (Resources/**/*.prefab).
 using System;
 using System.Collections.Generic;
 using System.Text;
