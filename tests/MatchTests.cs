@@ -97,7 +97,7 @@ public class MatchTests : IDisposable
 				NGUIHost.Press(touch, new Vector2(Screen.width * 0.5f, 0.0f));
 				NGUIHost.Release(touch, new Vector2(Screen.width * (stage.m_CurrentInfo.m_CurrentRound % 2 == 0 ? 0.72f : 0.3f), Screen.height * 0.2f));
 			}
-			else if ((object)computing.m_CurrentKeeper == (object)stage.m_MyKeeper && computing.m_Status == CGNComputing.EStatus.STATUS_PLAYING &&
+			else if (computing.m_CurrentKeeper == stage.m_MyKeeper && computing.m_Status == CGNComputing.EStatus.STATUS_PLAYING &&
 				(double)computing.m_TotalComputingTime > 0.2 && !stage.m_KeeperTargetView.activeSelf)
 			{
 				// The screen spans 1.5 goal widths and twice the goal's height.
@@ -123,7 +123,7 @@ public class MatchTests : IDisposable
 	/// </summary>
 	static void CheckResultAndRewards(CGNStageClient stage, int exp, int gold)
 	{
-		bool myfirst = (object)stage.m_MyKeeper == (object)stage.m_FirstKeeper;
+		bool myfirst = stage.m_MyKeeper == stage.m_FirstKeeper;
 		int mine = myfirst ? 0 : 1, goals = 0, catches = 0, othergoals = 0, goal = 0, othergoal = 0;
 		int rounds = stage.m_CurrentInfo.m_CurrentRound;
 		for (int r = 0; r < rounds; r++)
@@ -177,7 +177,7 @@ public class MatchTests : IDisposable
 			Frame();
 		}
 		((CGNStageClientAddonSingle)stage.m_Addon).m_VirtualServer.ProcessTotalResult(true);
-		bool myfirst = (object)stage.m_MyKeeper == (object)stage.m_FirstKeeper;
+		bool myfirst = stage.m_MyKeeper == stage.m_FirstKeeper;
 		Assert.Equal(-1, (myfirst ? stage.m_TotalFirstScore : stage.m_TotalLastScore).m_TotalScore);
 		Assert.Equal(myfirst ? CGNStageBase.ETotalResult.LASTWIN : CGNStageBase.ETotalResult.FIRSTWIN, stage.m_TotalResult);
 		Assert.Equal(CGNStageBase.EStatus.STATUS_TOTALRESULT, stage.m_Status);
