@@ -672,7 +672,7 @@ public partial class CGNCharUI : IDisposable
 			CLHSOutStringManager outstrmng = CLHSOutStringManager.s_Singleton;
 		  
 			string msg = string.Format("{0}", outstrmng.GetOutString("postmsg_coupon"));
-			string file = CGNKakao.m_CouponPostingImageFilename;
+			string file = CGNKakao.s_CouponPostingImageFilename;
 			string param = "msgid=coupon";
 			
 			// On success, CouponPostingSuccess redeems the coupon with the posting flag true. On

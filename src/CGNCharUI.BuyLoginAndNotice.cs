@@ -132,9 +132,9 @@ public partial class CGNCharUI : IDisposable
     {
         // The buy request runs as a coroutine on the framework's master behaviour. The answer
         // arrives later through ProcessBuyResult.
-        CGNTeamManagerBase ciux = (CGNTeamManagerBase)CLHSNetworkPlayerManagerBase.s_Singleton.m_Value;
+        CGNTeamManagerBase teammanager = (CGNTeamManagerBase)CLHSNetworkPlayerManagerBase.s_Singleton.m_Value;
         // The quantity is always 1 for purchases started from this screen.
-        CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine(CLHSFrameworkBase.FrameworkCoroutine(ciux.BuyItem((short)item.m_ID, 1, duration)));
+        CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine(CLHSFrameworkBase.FrameworkCoroutine(teammanager.BuyItem((short)item.m_ID, 1, duration)));
     }
 
 	public void Buy7DClicked()

@@ -135,39 +135,39 @@ public partial class CGNCharUI : System.IDisposable
 	public void CMMBillingSuccess(CLHSFivePackBillingBase.CBillingInfo billinfo)
 	{
 		// Cast before any code is matched. It is only dereferenced inside a matching branch.
-		CGNTeamManagerBase mainbehaviour = (CGNTeamManagerBase)CLHSNetworkPlayerManagerBase.s_Singleton.m_Value;
+		CGNTeamManagerBase teammanager = (CGNTeamManagerBase)CLHSNetworkPlayerManagerBase.s_Singleton.m_Value;
 		if (billinfo.m_Name == GNFivePackBilling.s_DBillCode_200Gold)
 		{
 			// CGNCharUI is not a MonoBehaviour, so reward coroutines are hosted on the framework
 			// master behaviour. Gold packs grant the m_Emblem of the panel that owns the matching
 			// code. Codes not listed here are ignored.
-			CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine( CLHSFrameworkBase.FrameworkCoroutine( mainbehaviour.GoldCharge(m_aGoldChargeDirectOnePanels[0].m_Emblem) ) );
+			CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine( CLHSFrameworkBase.FrameworkCoroutine( teammanager.GoldCharge(m_aGoldChargeDirectOnePanels[0].m_Emblem) ) );
 		}
 		else if (billinfo.m_Name == GNFivePackBilling.s_DBillCode_630Gold)
 		{
-			CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine( CLHSFrameworkBase.FrameworkCoroutine( mainbehaviour.GoldCharge(m_aGoldChargeDirectOnePanels[1].m_Emblem) ) );
+			CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine( CLHSFrameworkBase.FrameworkCoroutine( teammanager.GoldCharge(m_aGoldChargeDirectOnePanels[1].m_Emblem) ) );
 		}
 		else if (billinfo.m_Name == GNFivePackBilling.s_DBillCode_1100Gold)
 		{
-			CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine( CLHSFrameworkBase.FrameworkCoroutine( mainbehaviour.GoldCharge(m_aGoldChargeDirectOnePanels[2].m_Emblem) ) );
+			CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine( CLHSFrameworkBase.FrameworkCoroutine( teammanager.GoldCharge(m_aGoldChargeDirectOnePanels[2].m_Emblem) ) );
 		}
 		else if (billinfo.m_Name == GNFivePackBilling.s_DBillCode_1440Gold)
 		{
-			CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine( CLHSFrameworkBase.FrameworkCoroutine( mainbehaviour.GoldCharge(m_GoldChargeDirectDailyBonusPanel.m_Emblem) ) );
+			CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine( CLHSFrameworkBase.FrameworkCoroutine( teammanager.GoldCharge(m_GoldChargeDirectDailyBonusPanel.m_Emblem) ) );
 		}
 		// booster pack purchase
 		else if (billinfo.m_Name == GNFivePackBilling.s_DBillCode_RankBoost2)
 		{
 			// Rank boost codes 2, 3 and 5 map to booster levels 1, 2 and 3.
-			CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine( CLHSFrameworkBase.FrameworkCoroutine( mainbehaviour.BuySpecialBoost(CGNShopService.EService.SERVICE_RANKBOOSTER, 1) ) );
+			CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine( CLHSFrameworkBase.FrameworkCoroutine( teammanager.BuySpecialBoost(CGNShopService.EService.SERVICE_RANKBOOSTER, 1) ) );
 		}
 		else if (billinfo.m_Name == GNFivePackBilling.s_DBillCode_RankBoost3)
 		{
-			CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine( CLHSFrameworkBase.FrameworkCoroutine( mainbehaviour.BuySpecialBoost(CGNShopService.EService.SERVICE_RANKBOOSTER, 2) ) );
+			CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine( CLHSFrameworkBase.FrameworkCoroutine( teammanager.BuySpecialBoost(CGNShopService.EService.SERVICE_RANKBOOSTER, 2) ) );
 		}
 		else if (billinfo.m_Name == GNFivePackBilling.s_DBillCode_RankBoost5)
 		{
-			CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine( CLHSFrameworkBase.FrameworkCoroutine( mainbehaviour.BuySpecialBoost(CGNShopService.EService.SERVICE_RANKBOOSTER, 3) ) );
+			CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine( CLHSFrameworkBase.FrameworkCoroutine( teammanager.BuySpecialBoost(CGNShopService.EService.SERVICE_RANKBOOSTER, 3) ) );
 		}
 	}
 

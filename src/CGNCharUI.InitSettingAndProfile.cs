@@ -364,7 +364,7 @@ public partial class CGNCharUI : System.IDisposable
 
 		m_ProfileCancelButton = CLHSUIComponent<UIButton>.CreateUIComponent(m_ProfilePanel, "CancelButton");
 
-		GameObject selppic = CLHSUtilFuncs.FindTransformRecursively(m_ProfilePanel.transform, "SelectionPanel").gameObject;
+		GameObject selectionpanel = CLHSUtilFuncs.FindTransformRecursively(m_ProfilePanel.transform, "SelectionPanel").gameObject;
 		GameObject buttonpic = CLHSUtilFuncs.FindTransformRecursively(m_ProfilePanel.transform, "PicButton").gameObject;
 		// There are 30 portrait buttons in 6 rows of 30/6 = 5 columns, spaced 30 units apart and
 		// centred on the selection panel. For i = 7: x = 2 and y = 1, which gives the position (0,
@@ -376,7 +376,7 @@ public partial class CGNCharUI : System.IDisposable
             int x = i % (m_aPortraitButtons.Length / 6);
             int y = i / (m_aPortraitButtons.Length / 6);
             newportrait.transform.localPosition = new Vector3(30 * (x - 2), -(30 * (y - 3) + 15), 0);
-			CLHSUtilFuncs.AttachToParentWithoutTransformChange(selppic, newportrait);
+			CLHSUtilFuncs.AttachToParentWithoutTransformChange(selectionpanel, newportrait);
             m_aPortraitButtons[i] = newportrait.GetComponent<UIButton>();
             m_aPortraitButtons[i].normalSprite = string.Format("pic_{0:D2}", (i + 1));
         }

@@ -42,10 +42,10 @@ public partial class CGNCharUI : IDisposable {
 				GameObject gobj = m_Panel.m_Resource.m_GameObject;
 				// Child names must match the prefab exactly, including "EquipedGroup". A missing
 				// group stays null, and UpdateUIColor skips it.
-				Transform done = CLHSUtilFuncs.FindTransformRecursively(m_Panel.m_Resource.m_GameObject.transform, "BuyGroup");
-				m_BuyGroup = (done != null) ? done.gameObject : null;
-				Transform found = CLHSUtilFuncs.FindTransformRecursively(m_Panel.m_Resource.m_GameObject.transform, "OwnedGroup");
-				m_OwnedGroup = (found != null) ? found.gameObject : null;
+				Transform buygroup = CLHSUtilFuncs.FindTransformRecursively(m_Panel.m_Resource.m_GameObject.transform, "BuyGroup");
+				m_BuyGroup = (buygroup != null) ? buygroup.gameObject : null;
+				Transform ownedgroup = CLHSUtilFuncs.FindTransformRecursively(m_Panel.m_Resource.m_GameObject.transform, "OwnedGroup");
+				m_OwnedGroup = (ownedgroup != null) ? ownedgroup.gameObject : null;
 				Transform equipped = CLHSUtilFuncs.FindTransformRecursively(m_Panel.m_Resource.m_GameObject.transform, "EquipedGroup");
 				m_EquippedGroup = (equipped != null) ? equipped.gameObject : null;
 				m_ItemIcon = CLHSUIComponent<UISprite>.CreateUIComponent(gobj, "ItemIcon");
@@ -654,8 +654,8 @@ public CPrivacyUI(GameObject masterpanel, string panelname) {
 	}
 
 	public partial class CGNKakao : CLHSKakaoBase {
-		public static string m_CouponPostingImageFilename;
-		public static string m_GlobalMailPostingImageFilename;
+		public static string s_CouponPostingImageFilename;
+		public static string s_GlobalMailPostingImageFilename;
 		public static string s_ExecURL;
 		
 		private CGNCharUI m_Owner;

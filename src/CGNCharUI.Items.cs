@@ -75,10 +75,10 @@ public partial class CGNCharUI : System.IDisposable
 		if (m_CurrentSaveData.m_NickName != m_CustomNicknameInput.m_Component.value)
 		{
 			CGNTeamManagerBase tm = (CGNTeamManagerBase)CLHSNetworkPlayerManagerBase.s_Singleton.m_Value;
-			var c = m_CustomNicknameInput.m_Component.value;
+			var nickname = m_CustomNicknameInput.m_Component.value;
 			// The nickname is sent together with a font name.
 			CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine(CLHSFrameworkBase.FrameworkCoroutine( 
-				tm.SetCustomNickname(c, string.IsNullOrEmpty(c) ? m_CurrentSaveData.m_NickFont : CLHSNGUIFuncs.s_CurrentGUIFont.m_Name.ToString() )));//폰트포함
+				tm.SetCustomNickname(nickname, string.IsNullOrEmpty(nickname) ? m_CurrentSaveData.m_NickFont : CLHSNGUIFuncs.s_CurrentGUIFont.m_Name.ToString() )));//폰트포함
 		}
 	}
 	public void RidiculeInputSubmitted(string str)
@@ -154,13 +154,13 @@ public partial class CGNCharUI : System.IDisposable
 	public static void GetUIItemName(out string title, out string specstr, out string detailstr, CGNShopItem item)
 	{
 		var outmanager = CLHSOutStringManager.s_Singleton;
-		var okey = new CLHSIndexedString("power");
-		var akey = new CLHSIndexedString("agility");
-		var kskey = new CLHSIndexedString("kickspeed");
-		var kakey = new CLHSIndexedString("kickaccuracy");
-		var kskey2 = new CLHSIndexedString("keeperscale");
-		var kakey2 = new CLHSIndexedString("keeperspeed");
-		var aallkey = new CLHSIndexedString("allstat");
+		var powerkey = new CLHSIndexedString("power");
+		var agilitykey = new CLHSIndexedString("agility");
+		var kickspeedkey = new CLHSIndexedString("kickspeed");
+		var kickaccuracykey = new CLHSIndexedString("kickaccuracy");
+		var keeperscalekey = new CLHSIndexedString("keeperscale");
+		var keeperspeedkey = new CLHSIndexedString("keeperspeed");
+		var allstatkey = new CLHSIndexedString("allstat");
 		title = CLHSOutStringManager.s_Singleton.GetOutString(item.m_Title);
 		if (item.m_Prefix != 0)
 			title = string.Format("{0} {1}", outmanager.GetOutString(CGNShopBuyable.s_aPrefixs[item.m_Prefix - 1]), title);
@@ -195,7 +195,7 @@ public partial class CGNCharUI : System.IDisposable
 		if (item.m_aOptions[0].m_Type == CGNShopItem.EOption.OPTION_POWER && item.m_aOptions[1].m_Type == CGNShopItem.EOption.OPTION_AGILITY &&
 			item.m_aOptions[0].m_Value == item.m_aOptions[1].m_Value)
 		{
-			sb2.AppendFormat("{0} {1}   ", outmanager.GetOutString(aallkey), item.m_aOptions[0].m_Value);
+			sb2.AppendFormat("{0} {1}   ", outmanager.GetOutString(allstatkey), item.m_aOptions[0].m_Value);
 		}
 		else
 		{
@@ -206,22 +206,22 @@ public partial class CGNCharUI : System.IDisposable
 				switch (item.m_aOptions[i].m_Type)
 				{
 					case CGNShopItem.EOption.OPTION_POWER:
-						sb2.AppendFormat("{0} {1}   ", outmanager.GetOutString(okey), val);
+						sb2.AppendFormat("{0} {1}   ", outmanager.GetOutString(powerkey), val);
 						break;
 					case CGNShopItem.EOption.OPTION_AGILITY:
-						sb2.AppendFormat("{0} {1}   ", outmanager.GetOutString(akey), val);
+						sb2.AppendFormat("{0} {1}   ", outmanager.GetOutString(agilitykey), val);
 						break;
 					case CGNShopItem.EOption.OPTION_KICKSPEED:
-						sb2.AppendFormat("{0} {1}   ", outmanager.GetOutString(kskey), val);
+						sb2.AppendFormat("{0} {1}   ", outmanager.GetOutString(kickspeedkey), val);
 						break;
 					case CGNShopItem.EOption.OPTION_KICKACCURACY:
-						sb2.AppendFormat("{0} {1}   ", outmanager.GetOutString(kakey), val);
+						sb2.AppendFormat("{0} {1}   ", outmanager.GetOutString(kickaccuracykey), val);
 						break;
 					case CGNShopItem.EOption.OPTION_KEEPERSCALE:
-						sb2.AppendFormat("{0} {1}   ", outmanager.GetOutString(kskey2), val);
+						sb2.AppendFormat("{0} {1}   ", outmanager.GetOutString(keeperscalekey), val);
 						break;
 					case CGNShopItem.EOption.OPTION_KEEPERSPEED:
-						sb2.AppendFormat("{0} {1}   ", outmanager.GetOutString(kakey2), val);
+						sb2.AppendFormat("{0} {1}   ", outmanager.GetOutString(keeperspeedkey), val);
 						break;
 				}
 			}

@@ -31,11 +31,11 @@ public partial class CGNCharUI : IDisposable {
             // The static path is overwritten by every new instance. The bundled images are copied
             // out so they exist as real files.
             s_AchievementPostingImageFilename = CLHSSerializerBase.s_TempDataDir + "post_achievement.jpg";
-            m_CouponPostingImageFilename = CLHSSerializerBase.s_TempDataDir + "post_coupon.jpg";
-            m_GlobalMailPostingImageFilename = CLHSSerializerBase.s_TempDataDir + "post_event.jpg";
+            s_CouponPostingImageFilename = CLHSSerializerBase.s_TempDataDir + "post_coupon.jpg";
+            s_GlobalMailPostingImageFilename = CLHSSerializerBase.s_TempDataDir + "post_event.jpg";
             CLHSUtilFuncs.CopyGameData2File("IMAGE/post_achievement.jpg", s_AchievementPostingImageFilename);
-            CLHSUtilFuncs.CopyGameData2File("IMAGE/post_coupon.jpg", m_CouponPostingImageFilename);
-            CLHSUtilFuncs.CopyGameData2File("IMAGE/post_event.jpg", m_GlobalMailPostingImageFilename);
+            CLHSUtilFuncs.CopyGameData2File("IMAGE/post_coupon.jpg", s_CouponPostingImageFilename);
+            CLHSUtilFuncs.CopyGameData2File("IMAGE/post_event.jpg", s_GlobalMailPostingImageFilename);
             // m_Owner is assigned last. The callbacks above dereference it, so they must not run
             // before construction ends.
             m_Owner = owner;
@@ -328,15 +328,15 @@ public partial class CGNCharUI : IDisposable {
         public override void ChangeSelectedIndex(int index) {
             // The previous row is captured before the base call changes m_SelectedIndex, so its
             // background can be reset afterwards.
-            CFriendOneUI one = (CFriendOneUI) GetContent(m_SelectedIndex);
+            CFriendOneUI previousui = (CFriendOneUI) GetContent(m_SelectedIndex);
             base.ChangeSelectedIndex(index);
-            if(one != null) one.UpdateUIColor();
-            CFriendOneUI One = (CFriendOneUI) GetContent(m_SelectedIndex);
-            if(One != null) {
-                One.UpdateUIColor();
-                m_Owner.m_GiftButton.m_Component.isEnabled = m_Owner.IsGiftable(One.m_Friend);
-                One.m_InviteButton.m_Component.isEnabled = m_Owner.IsInvitable(One.m_Friend);
-                m_Owner.m_FriendPlayButton.m_Component.isEnabled = m_Owner.IsPlayableFriend(One.m_Friend);
+            if(previousui != null) previousui.UpdateUIColor();
+            CFriendOneUI selectedui = (CFriendOneUI) GetContent(m_SelectedIndex);
+            if(selectedui != null) {
+                selectedui.UpdateUIColor();
+                m_Owner.m_GiftButton.m_Component.isEnabled = m_Owner.IsGiftable(selectedui.m_Friend);
+                selectedui.m_InviteButton.m_Component.isEnabled = m_Owner.IsInvitable(selectedui.m_Friend);
+                m_Owner.m_FriendPlayButton.m_Component.isEnabled = m_Owner.IsPlayableFriend(selectedui.m_Friend);
             }
             else {
                 m_Owner.m_GiftButton.m_Component.isEnabled = false;

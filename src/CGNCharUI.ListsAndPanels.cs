@@ -146,16 +146,16 @@ public partial class CGNCharUI : IDisposable{
 			CItemOneUI takenoof = null;
 			// Part types start at 1, so the part type is shifted down by one to index the save
 			// data. A part type of 0 would read index -1 and throw.
-			int takeoffix = m_Owner.m_CurrentSaveData.m_aPartItemIndices[(int)m_Owner.m_PartType-1];
-			takenoof = FindItemUI(takeoffix);
+			int takeoffitemid = m_Owner.m_CurrentSaveData.m_aPartItemIndices[(int)m_Owner.m_PartType-1];
+			takenoof = FindItemUI(takeoffitemid);
 			// Tapping the item already worn on this part changes nothing and returns false, so
 			// UIClicked skips EquipCurrentParts.
 			if(takenoof == newitem){
 				return false;
 			}
-			// takeoffix is read from the save data before TakeOffItem and WearItem run. The old
+			// takeoffitemid is read from the save data before TakeOffItem and WearItem run. The old
 			// row is repainted only after both calls, so its colour matches the new state.
-			m_Owner.TakeOffItem(takeoffix);
+			m_Owner.TakeOffItem(takeoffitemid);
 			m_Owner.WearItem(newitem.m_Item.m_ID);
 			if(takenoof != null){
 				takenoof.UpdateUIColor();

@@ -223,7 +223,7 @@ public partial class CGNCharUI : System.IDisposable
 		ShowMailUI();
 	}
 
-	public void MainPreviousClicked(GameObject gobj)
+	public void MailPreviousClicked(GameObject gobj)
 	{
 		if (m_CurrentMailIndex <= 0)
 			return;
@@ -256,7 +256,7 @@ public partial class CGNCharUI : System.IDisposable
 			CLHSOutStringManager osm = CLHSOutStringManager.s_Singleton;
 
 			string msg = string.Format("{0}:\r\n{1}", osm.GetOutString("postmsg_globalmail"), m_MailLabel.m_Component.text);
-			string imgFileName = CGNKakao.m_GlobalMailPostingImageFilename;
+			string imgFileName = CGNKakao.s_GlobalMailPostingImageFilename;
 
 			m_Kakao.RequestPost(msg, imgFileName, "msgid=globalmail",
 			                    new KakaoResponseHandler.delegatePostStoryComplete(GlobalMailPostingSuccess),

@@ -281,12 +281,12 @@ public partial class CGNCharUI : IDisposable {
 		// arrives as one sum, so it is turned back into a card count by dividing by the rank-5
 		// unit. Example: total 10, three skills, two potions and gold equal to 2 units leave 10 -
 		// 3 - 2 - 2 = 3 misses, shown as one "x 3" entry.
-		int numdraws = total - (getskills != null ? getskills.Length : 0) - totalpotions - getgold / c_SkillLotteryRank5Gold;
-		if (numdraws > 0) {
+		int nummisses = total - (getskills != null ? getskills.Length : 0) - totalpotions - getgold / c_SkillLotteryRank5Gold;
+		if (nummisses > 0) {
 			m_aSkillLotteryResults[m_NumSkillLotteryResults].m_SkillCode = 0;
 			m_aSkillLotteryResults[m_NumSkillLotteryResults].m_PotionItemCode = 0;
 			m_aSkillLotteryResults[m_NumSkillLotteryResults].m_Gold = 0;
-			m_aSkillLotteryResults[m_NumSkillLotteryResults].m_Num = numdraws;
+			m_aSkillLotteryResults[m_NumSkillLotteryResults].m_Num = nummisses;
 			m_NumSkillLotteryResults++;
 		}
 

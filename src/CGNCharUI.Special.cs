@@ -10,7 +10,7 @@ public partial class CGNCharUI : IDisposable {
     {
         // The shop item manager singleton is the shared source for every item and service shown on
         // this panel.
-        CGNShopItemManager a = CGNShopItemManager.s_Singleton.m_Value;
+        CGNShopItemManager shopmanager = CGNShopItemManager.s_Singleton.m_Value;
 
         GameObject assetobj = CLHSUtilFuncs.LoadResource<GameObject>("GUI/CharSpecialPanel");
 
@@ -67,22 +67,22 @@ public partial class CGNCharUI : IDisposable {
         // in the save data and to (CGNShopItem.EOneTime)b.
         for (int b = 0; b < CGNShopItem.c_NumOneTimeItems; b++)
         {
-            CGNShopItem p = a.GetShopItem(CGNShopItem.c_OneTimeItemBase + b);
+            CGNShopItem item = shopmanager.GetShopItem(CGNShopItem.c_OneTimeItemBase + b);
             // Items are laid out 58 apart: x = -87, -29, 29, 87.
-            m_aPotionOneUIs[b] = new CSpecialOneUI(this, m_PotionOneTemplate, m_PotionPanel.m_GameObject, p.m_Title, p.m_IconSpriteName, p.m_Detail,
-                -87f + 58f * (float)b, 0f, p.m_aGolds[0], false);
+            m_aPotionOneUIs[b] = new CSpecialOneUI(this, m_PotionOneTemplate, m_PotionPanel.m_GameObject, item.m_Title, item.m_IconSpriteName, item.m_Detail,
+                -87f + 58f * (float)b, 0f, item.m_aGolds[0], false);
         }
 
         for (int b = 0; b < 4; b++)
         {
-            CGNShopService p = a.GetShopService(b);
+            CGNShopService service = shopmanager.GetShopService(b);
 
             // Services are placed at x = -145, -87, 29, 87. The +58 for b > 1 skips the -29 slot,
             // leaving a gap between the first two entries and the last two.
             float buttonx = -87f + 58 * (float)b - 58.0f; if (b > 1) { buttonx += 58.0f; }
-            m_aServiceOneUIs[b] = new CSpecialOneUI(this, m_ServiceOneTemplate, m_ServicePanel.m_GameObject, p.m_Title, p.m_IconSpriteName, p.m_Detail,
-                buttonx, 0.0f, p.m_aGolds[0], false);
-            m_aServiceOneUIs[b].SetService(p);
+            m_aServiceOneUIs[b] = new CSpecialOneUI(this, m_ServiceOneTemplate, m_ServicePanel.m_GameObject, service.m_Title, service.m_IconSpriteName, service.m_Detail,
+                buttonx, 0.0f, service.m_aGolds[0], false);
+            m_aServiceOneUIs[b].SetService(service);
         }
 
         //DummyOdd
@@ -139,56 +139,56 @@ public partial class CGNCharUI : IDisposable {
 
     private void UpdateSpecialCosts()
     {
-        CGNShopItemManager a = CGNShopItemManager.s_Singleton.m_Value;
+        CGNShopItemManager shopmanager = CGNShopItemManager.s_Singleton.m_Value;
 
         //Items
         for (int b = 0; b < m_aPotionOneUIs.Length; b++)
         {
-            CGNShopItem p = a.GetShopItem(CGNShopItem.c_OneTimeItemBase + b);
-            if (p == null) { continue; }
+            CGNShopItem item = shopmanager.GetShopItem(CGNShopItem.c_OneTimeItemBase + b);
+            if (item == null) { continue; }
 
             // This writes the current cost and sale flag into the shared shop item objects, so
             // every reader of the manager sees them, not just this panel.
-            p.m_aGolds[0] = CGNGame.s_Cost_OnetimeItemGold;
-            p.m_IsEvent = CGNGame.s_Event_OnetimeItem;
+            item.m_aGolds[0] = CGNGame.s_Cost_OnetimeItemGold;
+            item.m_IsEvent = CGNGame.s_Event_OnetimeItem;
             if (m_aPotionOneUIs[b] != null) {
-                m_aPotionOneUIs[b].m_ValueLabel.m_Component.text = p.m_aGolds[0].ToString();
+                m_aPotionOneUIs[b].m_ValueLabel.m_Component.text = item.m_aGolds[0].ToString();
             }
         }
 
         //Service
         for (int b = 0; b < m_aServiceOneUIs.Length; b++)
         {
-            CGNShopService q = a.GetShopService(b);
+            CGNShopService service = shopmanager.GetShopService(b);
 
-            bool aa = false;
+            bool anyonsale = false;
             // The booster cases cast straight to CGNShopCountableService and touch tiers 0 to 2,
             // so those services must carry at least three data entries.
-            switch (q.m_ServiceType)
+            switch (service.m_ServiceType)
             {
             case CGNShopService.EService.SERVICE_EXPBOOSTER:
                 for (int c = 0; c < 3; c++) {
-                    ((CGNShopCountableService)q).m_aDatas[c].m_Emblem = CGNGame.s_Cost_EXPBoostEmblem[c];
-                    ((CGNShopCountableService)q).m_aDatas[c].m_IsEvent = CGNGame.s_Event_EXPBoost[c];
-                    if (CGNGame.s_Event_EXPBoost[c]) { aa = true; }
+                    ((CGNShopCountableService)service).m_aDatas[c].m_Emblem = CGNGame.s_Cost_EXPBoostEmblem[c];
+                    ((CGNShopCountableService)service).m_aDatas[c].m_IsEvent = CGNGame.s_Event_EXPBoost[c];
+                    if (CGNGame.s_Event_EXPBoost[c]) { anyonsale = true; }
                 }
                 // The service shows as on sale if any one of its three tiers is on sale.
-                q.m_IsEvent = aa;
+                service.m_IsEvent = anyonsale;
                 break;
             case CGNShopService.EService.SERVICE_RANKBOOSTER:
                 for (int c = 0; c < 3; c++) {
-                    ((CGNShopCountableService)q).m_aDatas[c].m_Emblem = CGNGame.s_Cost_RankBoostEmblem[c];
-                    ((CGNShopCountableService)q).m_aDatas[c].m_IsEvent = CGNGame.s_Event_RankBoost[c];
-                    if (CGNGame.s_Event_RankBoost[c]) { aa = true; }
+                    ((CGNShopCountableService)service).m_aDatas[c].m_Emblem = CGNGame.s_Cost_RankBoostEmblem[c];
+                    ((CGNShopCountableService)service).m_aDatas[c].m_IsEvent = CGNGame.s_Event_RankBoost[c];
+                    if (CGNGame.s_Event_RankBoost[c]) { anyonsale = true; }
                 }
-                q.m_IsEvent = aa;
+                service.m_IsEvent = anyonsale;
                 break;
             case CGNShopService.EService.SERVICE_HOT7:
-                q.m_aGolds[0] = CGNGame.s_Cost_Hot7Gold_Current;
-                q.m_IsEvent = CGNGame.s_Event_Hot7;
+                service.m_aGolds[0] = CGNGame.s_Cost_Hot7Gold_Current;
+                service.m_IsEvent = CGNGame.s_Event_Hot7;
                 // Only Hot7 has a single price label. Booster prices live on the three countable
                 // buttons instead.
-                m_aServiceOneUIs[b].m_ValueLabel.m_Component.text = q.m_aGolds[0].ToString();
+                m_aServiceOneUIs[b].m_ValueLabel.m_Component.text = service.m_aGolds[0].ToString();
                 break;
             }
         }
@@ -199,11 +199,11 @@ public partial class CGNCharUI : IDisposable {
 
     private void UpdateItemUseLabel()
     {
-        CGNSaveData a = CGNGame.s_Singleton.m_Value.m_SaveData;
+        CGNSaveData savedata = CGNGame.s_Singleton.m_Value.m_SaveData;
 
-        string v = m_ItemUseLabelText.Replace("2", (2 + CGNTeamStat.GetAddMaxOneItems(a.GetLevel())).ToString());
-        v = v.Replace("1", (1 + CGNTeamStat.GetAddFreeOneItems(a.GetLevel())).ToString());
-        m_ItemUseLabel.m_Component.text = v;
+        string labeltext = m_ItemUseLabelText.Replace("2", (2 + CGNTeamStat.GetAddMaxOneItems(savedata.GetLevel())).ToString());
+        labeltext = labeltext.Replace("1", (1 + CGNTeamStat.GetAddFreeOneItems(savedata.GetLevel())).ToString());
+        m_ItemUseLabel.m_Component.text = labeltext;
     }
 
     private void _UpdateSpecialUIEventSprite(bool isevent, CLHSUIComponent<UISprite> uisprite)
@@ -223,35 +223,35 @@ public partial class CGNCharUI : IDisposable {
 
     private void UpdateSpecialUI()
     {
-        CGNShopItemManager a = CGNShopItemManager.s_Singleton.m_Value;
+        CGNShopItemManager shopmanager = CGNShopItemManager.s_Singleton.m_Value;
 
         for (int b = 0; b < m_aPotionOneUIs.Length; b++)
         {
-            CGNShopItem q = a.GetShopItem(CGNShopItem.c_OneTimeItemBase + b);
-            _UpdateSpecialUIEventSprite(q.m_IsEvent, m_aPotionOneUIs[b].m_EventSprite);
+            CGNShopItem item = shopmanager.GetShopItem(CGNShopItem.c_OneTimeItemBase + b);
+            _UpdateSpecialUIEventSprite(item.m_IsEvent, m_aPotionOneUIs[b].m_EventSprite);
         }
 
         for (int b = 0; b < m_aServiceOneUIs.Length; b++)
         {
             CSpecialOneUI oneui = m_aServiceOneUIs[b];
-            CGNShopService q = a.GetShopService(b);
+            CGNShopService service = shopmanager.GetShopService(b);
 
             // The effect is only resized while visible: 0.117 when checked, 0.096 otherwise.
             if (oneui.m_Effect.gameObject.activeInHierarchy) {
                 oneui.m_Effect.maxParticleSize = oneui.m_CheckBox.m_Component.value ? 0.117f : 0.096f;
             }
 
-            _UpdateSpecialUIEventSprite(q.m_IsEvent, oneui.m_EventSprite);
+            _UpdateSpecialUIEventSprite(service.m_IsEvent, oneui.m_EventSprite);
 
             // This is an exact type test, so subclasses of CGNShopCountableService are not treated
             // as countable.
-            if (q.GetType() == typeof(CGNShopCountableService)) {
-                CGNShopCountableService u = (CGNShopCountableService)q;
+            if (service.GetType() == typeof(CGNShopCountableService)) {
+                CGNShopCountableService countable = (CGNShopCountableService)service;
                 // The three buy buttons are shared, so only the selected countable service drives
                 // their sale sprites.
-                if (object.ReferenceEquals(q, m_CurrentService)) {
+                if (object.ReferenceEquals(service, m_CurrentService)) {
                     for (int c = 0; c < m_aBuyCountalbeServiceButtons.Length; c++) {
-                        _UpdateSpecialUIEventSprite(u.m_aDatas[c].m_IsEvent, m_aBuyCountalbeServiceButtons[c].m_EventSprite);
+                        _UpdateSpecialUIEventSprite(countable.m_aDatas[c].m_IsEvent, m_aBuyCountalbeServiceButtons[c].m_EventSprite);
                     }
                 }
             }
@@ -280,22 +280,22 @@ public partial class CGNCharUI : IDisposable {
 
     public void SetupAllCountableServiceUIs()
     {
-        CGNShopItemManager a = CGNShopItemManager.s_Singleton.m_Value;
+        CGNShopItemManager shopmanager = CGNShopItemManager.s_Singleton.m_Value;
 
         //Mechanical Update
         for (int b = 0; b < m_aServiceOneUIs.Length; b++)
         {
-            CGNShopService q = a.GetShopService(b);
+            CGNShopService service = shopmanager.GetShopService(b);
 
-            if (q.GetType() == typeof(CGNShopCountableService)) {
-                CGNShopCountableService c = (CGNShopCountableService)q;
+            if (service.GetType() == typeof(CGNShopCountableService)) {
+                CGNShopCountableService countable = (CGNShopCountableService)service;
                 // The detail string is ignored here. Only ServiceActivated uses it.
-                m_aServiceOneUIs[b].SetupCountableServiceUIAndGetDetailString(c);
+                m_aServiceOneUIs[b].SetupCountableServiceUIAndGetDetailString(countable);
             }
             
-            if (q.m_ServiceType == CGNShopService.EService.SERVICE_HOT7) {
-                q.m_aGolds[0] = CGNGame.s_Cost_Hot7Gold_Current;
-                m_aServiceOneUIs[b].m_ValueLabel.m_Component.text = q.m_aGolds[0].ToString();
+            if (service.m_ServiceType == CGNShopService.EService.SERVICE_HOT7) {
+                service.m_aGolds[0] = CGNGame.s_Cost_Hot7Gold_Current;
+                m_aServiceOneUIs[b].m_ValueLabel.m_Component.text = service.m_aGolds[0].ToString();
             }
         }
 
@@ -355,20 +355,20 @@ public partial class CGNCharUI : IDisposable {
 
     public void PotionActivated(CGNShopItem.EOneTime onetimetype)
     {
-        CGNShopItemManager a = CGNShopItemManager.s_Singleton.m_Value;
-        CLHSOutStringManager b = CLHSOutStringManager.s_Singleton;
+        CGNShopItemManager shopmanager = CGNShopItemManager.s_Singleton.m_Value;
+        CLHSOutStringManager strmanager = CLHSOutStringManager.s_Singleton;
 
         for (int c = 0; c < m_aPotionOneUIs.Length; c++)
         {
             if (!m_aPotionOneUIs[c].m_CheckBox.m_Component.value) { continue; }
 
             // The first checked entry wins. The loop returns after filling the detail area.
-            m_CurrentOneTimeItem = a.GetShopItem(CGNShopItem.c_OneTimeItemBase + c);
-            m_DetailSpecialLabel.m_Component.text = b.GetOutString(m_CurrentOneTimeItem.m_Detail);
+            m_CurrentOneTimeItem = shopmanager.GetShopItem(CGNShopItem.c_OneTimeItemBase + c);
+            m_DetailSpecialLabel.m_Component.text = strmanager.GetOutString(m_CurrentOneTimeItem.m_Detail);
             m_CurrentService = null;
             m_SelectedSpecialGroup.SetActive(true);
             m_SelectedSpecialIcon.m_Component.spriteName = m_CurrentOneTimeItem.m_IconSpriteName;
-            m_SelectedSpecialNameLabel.m_Component.text = b.GetOutString(m_CurrentOneTimeItem.m_Title);
+            m_SelectedSpecialNameLabel.m_Component.text = strmanager.GetOutString(m_CurrentOneTimeItem.m_Title);
             m_SelectedSpecialGoldGroup.SetActive(true);
             m_SelectedSpecialGoldLabel.m_Component.text = m_CurrentOneTimeItem.m_aGolds[0].ToString();
             m_BuyServiceGroup.SetActive(true);
@@ -389,14 +389,14 @@ public partial class CGNCharUI : IDisposable {
 
     public void ServiceActivated(CGNShopService.EService servicetype)
     {
-        CGNShopItemManager a = CGNShopItemManager.s_Singleton.m_Value;
-        CLHSOutStringManager b = CLHSOutStringManager.s_Singleton;
+        CGNShopItemManager shopmanager = CGNShopItemManager.s_Singleton.m_Value;
+        CLHSOutStringManager strmanager = CLHSOutStringManager.s_Singleton;
 
         for (int c = 0; c < m_aServiceOneUIs.Length; c++)
         {
             if (!m_aServiceOneUIs[c].m_CheckBox.m_Component.value) { continue; }
 
-            m_CurrentService = a.GetShopService(c);
+            m_CurrentService = shopmanager.GetShopService(c);
             m_CurrentOneTimeItem = null;
             string detail = CLHSOutStringManager.s_Singleton.GetOutString(m_CurrentService.m_Detail);
             // During the rank-boost daily event, every " 10" in the localized detail (with a
@@ -408,7 +408,7 @@ public partial class CGNCharUI : IDisposable {
             m_DetailSpecialLabel.m_Component.text = detail;
             m_SelectedSpecialGroup.SetActive(true);
             m_SelectedSpecialIcon.m_Component.spriteName = m_CurrentService.m_IconSpriteName;
-            m_SelectedSpecialNameLabel.m_Component.text = b.GetOutString(m_CurrentService.m_Title);
+            m_SelectedSpecialNameLabel.m_Component.text = strmanager.GetOutString(m_CurrentService.m_Title);
 
             if (m_CurrentService.GetType() == typeof(CGNShopCountableService))
             {
@@ -491,17 +491,17 @@ public partial class CGNCharUI : IDisposable {
         if (m_CurrentOneTimeItem != null) {
             // Items can only be bought while the special window is open.
             if (m_WindowType != EWindowType.WINDOW_SPECIAL) { return; }
-            CLHSSoundObject a = null;
-            CLHSSoundObject.PlaySound(ref a, m_Owner.m_SoundManager, "sound/game/button/maket_buy", CGNSaveData.s_EffectVolume, false, false, 0.0f, 0.0f);
+            CLHSSoundObject soundobj = null;
+            CLHSSoundObject.PlaySound(ref soundobj, m_Owner.m_SoundManager, "sound/game/button/maket_buy", CGNSaveData.s_EffectVolume, false, false, 0.0f, 0.0f);
 
-            CGNTeamManagerBase g = (CGNTeamManagerBase)CLHSNetworkPlayerManagerBase.s_Singleton.m_Value;
+            CGNTeamManagerBase teammanager = (CGNTeamManagerBase)CLHSNetworkPlayerManagerBase.s_Singleton.m_Value;
             // CGNCharUI is not a MonoBehaviour, so the purchase coroutine runs on the framework's
             // master behaviour. The item ID must fit in a short.
-            CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine(CLHSFrameworkBase.FrameworkCoroutine(g.BuyItem((short)m_CurrentOneTimeItem.m_ID, num, CGNShopBuyable.EDuration.DUR_INFINITE)));
+            CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine(CLHSFrameworkBase.FrameworkCoroutine(teammanager.BuyItem((short)m_CurrentOneTimeItem.m_ID, num, CGNShopBuyable.EDuration.DUR_INFINITE)));
 
         } else if (m_CurrentService != null) {
-            CGNSaveData u = CGNGame.s_Singleton.m_Value.m_SaveData;
-            CGNTeamManagerBase g = (CGNTeamManagerBase)CLHSNetworkPlayerManagerBase.s_Singleton.m_Value;
+            CGNSaveData savedata = CGNGame.s_Singleton.m_Value.m_SaveData;
+            CGNTeamManagerBase teammanager = (CGNTeamManagerBase)CLHSNetworkPlayerManagerBase.s_Singleton.m_Value;
 
             string soundpath = "sound/game/button/maket_buy";
             switch (m_CurrentService.m_ServiceType)
@@ -510,7 +510,7 @@ public partial class CGNCharUI : IDisposable {
                 // Hot7 is only bought while fatigue is above 0. Otherwise the character just
                 // dances, and the drinking sound plays either way.
                 if ((int)m_CurrentSaveData.m_Fatigue > 0) {
-                    CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine(CLHSFrameworkBase.FrameworkCoroutine(g.BuyHot7(num)));
+                    CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine(CLHSFrameworkBase.FrameworkCoroutine(teammanager.BuyHot7(num)));
                 } else {
                     m_MyCharacter.SetDance(true);
                 }
@@ -523,8 +523,8 @@ public partial class CGNCharUI : IDisposable {
                 break;
             }
 
-            CLHSSoundObject a = null;
-            CLHSSoundObject.PlaySound(ref a, m_Owner.m_SoundManager, soundpath, CGNSaveData.s_EffectVolume, false, false, 0.0f, 0.0f);
+            CLHSSoundObject soundobj = null;
+            CLHSSoundObject.PlaySound(ref soundobj, m_Owner.m_SoundManager, soundpath, CGNSaveData.s_EffectVolume, false, false, 0.0f, 0.0f);
         }
     }
 
@@ -532,25 +532,25 @@ public partial class CGNCharUI : IDisposable {
     {
         if (m_CurrentService == null) { return; }
 
-        CGNSaveData u = CGNGame.s_Singleton.m_Value.m_SaveData;
+        CGNSaveData savedata = CGNGame.s_Singleton.m_Value.m_SaveData;
 
         // This is an exact type test, matching the one used in ServiceActivated.
         CGNShopCountableService serv = (m_CurrentService.GetType() == typeof(CGNShopCountableService)) ? (CGNShopCountableService)m_CurrentService : null;
         if (serv == null) { return; }
 
-        string s = null;
+        string soundpath = null;
         switch (serv.m_ServiceType)
         {
         case CGNShopService.EService.SERVICE_EXPBOOSTER:
-            s = "sound/game/button/exp_booster";
+            soundpath = "sound/game/button/exp_booster";
             break;
         case CGNShopService.EService.SERVICE_RANKBOOSTER:
-            s = "sound/game/button/rank_booster";
+            soundpath = "sound/game/button/rank_booster";
             break;
         }
-        if (s != null) {
-            CLHSSoundObject a = null;
-            CLHSSoundObject.PlaySound(ref a, m_Owner.m_SoundManager, s, CGNSaveData.s_EffectVolume, false, false, 0.0f, 0.0f);
+        if (soundpath != null) {
+            CLHSSoundObject soundobj = null;
+            CLHSSoundObject.PlaySound(ref soundobj, m_Owner.m_SoundManager, soundpath, CGNSaveData.s_EffectVolume, false, false, 0.0f, 0.0f);
         }
 
         // Indexes 1 to 3 select a billing code. Any other index only plays the sound.

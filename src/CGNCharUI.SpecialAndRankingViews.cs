@@ -365,8 +365,8 @@ public partial class CGNCharUI : IDisposable
 
         public void UIClicked(int indexinlist)
         {
-            CLHSSoundObject lastBGMObject = null;
-            CLHSSoundObject.PlaySound(ref lastBGMObject, m_Owner.m_Owner.m_SoundManager, "sound/game/button/maket_click", CGNSaveData.s_EffectVolume);
+            CLHSSoundObject soundobj = null;
+            CLHSSoundObject.PlaySound(ref soundobj, m_Owner.m_Owner.m_SoundManager, "sound/game/button/maket_click", CGNSaveData.s_EffectVolume);
 
             ChangeSelectedIndex(indexinlist);
         }

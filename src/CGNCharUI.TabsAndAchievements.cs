@@ -178,7 +178,7 @@ public partial class CGNCharUI : IDisposable {
                         m_CurrentSaveData.m_PortraitURL != m_SocialPortraitURL) {
                         // If there is no social nickname, the saved nick font is kept. Otherwise
                         // the current GUI font name is stored.
-                        string    nickname = string.IsNullOrEmpty(m_SocialNickname) ? m_CurrentSaveData.m_NickFont : CLHSNGUIFuncs.s_CurrentGUIFont.m_Name.ToString();
+                        string    nickfont = string.IsNullOrEmpty(m_SocialNickname) ? m_CurrentSaveData.m_NickFont : CLHSNGUIFuncs.s_CurrentGUIFont.m_Name.ToString();
                         // If there is no social portrait URL, the saved portrait code is kept.
                         // Otherwise the code becomes 0 and the URL is used.
                         int       portrait = string.IsNullOrEmpty(m_SocialPortraitURL) ? m_CurrentSaveData.m_PortraitCode : 0;
@@ -187,13 +187,13 @@ public partial class CGNCharUI : IDisposable {
                         // CopyNickInfoFrom) and the profile sent to the server get the same four
                         // values.
                         cgnsaveData.m_NickName     = m_SocialNickname;
-                        cgnsaveData.m_NickFont     = nickname;
+                        cgnsaveData.m_NickFont     = nickfont;
                         cgnsaveData.m_PortraitCode = portrait;
                         cgnsaveData.m_PortraitURL  = m_SocialPortraitURL;
                         m_CurrentSaveData.CopyNickInfoFrom(cgnsaveData);
 
                         CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine(CLHSFrameworkBase.FrameworkCoroutine(
-                            teamManager.SendMyProfile(m_SocialNickname, nickname, portrait, m_SocialPortraitURL)
+                            teamManager.SendMyProfile(m_SocialNickname, nickfont, portrait, m_SocialPortraitURL)
                             ));
                     }
                 }
@@ -300,7 +300,7 @@ public partial class CGNCharUI : IDisposable {
     /// </summary>
     public void OutClicked() {
         bool isEquiped    = false;
-        bool computerTier = false;
+        bool hasbetteritem = false;
 
         for (int i = 0; i < m_CurrentSaveData.m_aPartItemIndices.Length; i++) {
             if (i == 0 ||
@@ -323,11 +323,11 @@ public partial class CGNCharUI : IDisposable {
 
                 isEquiped = true;
                 for (int j = 0; j < m_CurrentSaveData.m_MyItems.Count; j++) {
-                    ushort    tmpIndex;
-                    short     tmpCount;
-                    CGNSaveData.DecodeMyItem(out tmpIndex, out tmpCount, m_CurrentSaveData.m_MyItems[j]);
+                    ushort    itemid;
+                    short     duration;
+                    CGNSaveData.DecodeMyItem(out itemid, out duration, m_CurrentSaveData.m_MyItems[j]);
 
-                    CGNShopItem    myItem = CGNShopItemManager.s_Singleton.m_Value.GetShopItem(tmpIndex);
+                    CGNShopItem    myItem = CGNShopItemManager.s_Singleton.m_Value.GetShopItem(itemid);
                     if (myItem == null){
                         continue;
                     }
@@ -336,14 +336,14 @@ public partial class CGNCharUI : IDisposable {
                     // warning is raised if any owned item for that part has a higher tier than the
                     // one in the slot.
                     if (i == ((int)myItem.m_Part - 1) && myItem.m_Tier > shopItem.m_Tier) {
-                        computerTier = true;
+                        hasbetteritem = true;
                         break;
                     }
                 }
             }
         }
 
-        if (computerTier) {
+        if (hasbetteritem) {
             // Any earlier message box is removed before the warning opens, so only one is shown at
             // a time.
             DestroyCharUIMessageBox();
@@ -860,8 +860,8 @@ public partial class CGNCharUI : IDisposable {
                     outStrManager.GetOutString("postmsg_achievement"),
                     outStrManager.GetOutString(m_CurrentRewardAchievement.m_Name));
 
-            string    imageURL = CGNKakao.s_AchievementPostingImageFilename;
-            m_Kakao.RequestPost(post, imageURL, "msgid=achievement", 
+            string    imagefile = CGNKakao.s_AchievementPostingImageFilename;
+            m_Kakao.RequestPost(post, imagefile, "msgid=achievement", 
                                 new KakaoResponseHandler.delegatePostStoryComplete(OnKakaoAchievementPostingSuccess),
                                 new KakaoResponseHandler.delegatePostStoryError(OnKakaoAchievementPostingFailed));
         }

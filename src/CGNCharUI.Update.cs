@@ -344,12 +344,12 @@ public partial class CGNCharUI : IDisposable
             UpdateSkillLotteryUI();
             CheckNumMailState();
 
-            TALDELOR.CLHSIndexedString song = new TALDELOR.CLHSIndexedString("ParticleLifetime");
+            TALDELOR.CLHSIndexedString lifetimekey = new TALDELOR.CLHSIndexedString("ParticleLifetime");
             // The emblem animation stays visible until all three emblem effects have paused their
             // particle lifetime.
-            if (m_EmblemEffect1.GetSubComponent(song).m_Paused == true
-                && m_EmblemEffect2.GetSubComponent(song).m_Paused == true
-                && m_EmblemEffect3.GetSubComponent(song).m_Paused == true)
+            if (m_EmblemEffect1.GetSubComponent(lifetimekey).m_Paused == true
+                && m_EmblemEffect2.GetSubComponent(lifetimekey).m_Paused == true
+                && m_EmblemEffect3.GetSubComponent(lifetimekey).m_Paused == true)
             {
                 m_EmblemEffectAnimation.gameObject.SetActive(false);
             }
@@ -609,10 +609,10 @@ public partial class CGNCharUI : IDisposable
                         // The pending count is read and cleared before the lottery UI opens, so
                         // the lotteries are entered exactly once even if this screen is entered
                         // again.
-                        int temp = m_Owner.m_NumLotteriesWhenCharUIShow;
+                        int numlotteries = m_Owner.m_NumLotteriesWhenCharUIShow;
                         m_Owner.m_NumLotteriesWhenCharUIShow = 0;
                         ShowSkillLotteryUI();
-                        SkillLotteryEnterClicked(temp);
+                        SkillLotteryEnterClicked(numlotteries);
                     }
                     else if (m_InitSettingPanel.activeInHierarchy == false)
                     {

@@ -401,7 +401,7 @@ public class GNCharViewNGUIEvent : MonoBehaviour
 		if (ui != null && UIButton.current != null)
 		{
 			GameObject button = UIButton.current.gameObject;
-			m_Queue.Add(delegate { ui.MainPreviousClicked(button); });
+			m_Queue.Add(delegate { ui.MailPreviousClicked(button); });
 		}
 	}
 	public void OnNoticeNextClick()
