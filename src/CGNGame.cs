@@ -305,7 +305,7 @@ public class CGNGame : MonoBehaviour
             }
 
             CLHSOutStringManager.CreateManager(langDirName);
-            CGNStageServerCommon.CheckNickAndRidicules(languageCountryLetter2);
+            CGNStageServerCommon.MakeDummyNicknames(languageCountryLetter2);
             
             CLHSFontInfo.s_FontDir = "FONT/";
             CLHSFontInfo fontInfo = CLHSFontInfo.GetOrLoadFontInfo(strFontDatumName);

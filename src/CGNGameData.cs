@@ -176,7 +176,7 @@ public class CGNStageServerCommon
 	/// Makes the 50 dummy nicknames of the country (KOR, CHN, TWN): head x tail of the country's
 	/// word lists (Chinese for CHN and TWN).
 	/// </summary>
-	public static void CheckNickAndRidicules(string country)
+	public static void MakeDummyNicknames(string country)
 	{
 		bool chinese = (country == "CHN" || country == "TWN");
 		string[] heads = chinese ? s_aNickHeads_CHN : s_aNickHeads;

@@ -10,7 +10,7 @@ public class CGNKeeperIK : CLHSAvatarIK
 	public Transform m_LeftHandDummyTarget;
 	// ~Public members
 
-	private float ComputeIKWeight(Transform transform, Transform target, GameObject body, Vector3 armcenter, bool right)
+	private float ComputeIKWeight(Transform armtransform, Transform target, GameObject body, Vector3 armcenter, bool right)
 	{	// return weight
 		if(target == null)
 		{
@@ -21,7 +21,7 @@ public class CGNKeeperIK : CLHSAvatarIK
 
 		// compute weight
 		Vector3 targetPos = target.position;
-		Vector3 v = targetPos - transform.position;
+		Vector3 v = targetPos - armtransform.position;
 		float distance = v.magnitude;
 		const float minDist = 2f;
 		const float maxDist = 5f;

@@ -499,9 +499,9 @@ public class CGNRankingManager : IDisposable
         }
         if (data != null)
         {
-            int ranking = Convert.ToInt32(data["PT7"].ToString());
-            m_FriendsRankingList.SetMyRankPoint(ranking);
-            m_GlobalTopRankingList.SetMyRankPoint(ranking);
+            int rankpoint = Convert.ToInt32(data["PT7"].ToString());
+            m_FriendsRankingList.SetMyRankPoint(rankpoint);
+            m_GlobalTopRankingList.SetMyRankPoint(rankpoint);
             m_GlobalTopRankingList.m_MyPlayer.m_CurrentRanking = Convert.ToInt32(data["total"].ToString());
         }
         else

@@ -301,10 +301,10 @@ public class CGNSaveData : TALDELOR.ILHSSerializable, IDisposable
 		if (ser.m_IsLoading)
 		{
 			m_MyItems.Clear();
-			int tmpELcnt = 0;
+			int tmpEntryCount = 0;
 
-			ser.Add(ref tmpELcnt);
-			for (int i = 0; i < tmpELcnt; ++i)
+			ser.Add(ref tmpEntryCount);
+			for (int i = 0; i < tmpEntryCount; ++i)
 			{
 				uint tmpE = 0;
 				ser.Add(ref tmpE);
@@ -314,14 +314,14 @@ public class CGNSaveData : TALDELOR.ILHSSerializable, IDisposable
 			int[] tmpAchievementIDs = new int[5];
 			tmpi = tmpAchievementIDs.Length;
 
-			int tmpAlcnt = 0;
-			ser.Add(ref tmpAlcnt);
-			for (int i = 0; i < tmpAlcnt; i++)
+			int tmpAchievementCount = 0;
+			ser.Add(ref tmpAchievementCount);
+			for (int i = 0; i < tmpAchievementCount; i++)
 			{
-				string tmpA = string.Empty;
-				ser.Add(ref tmpA);
+				string tmpAname = string.Empty;
+				ser.Add(ref tmpAname);
 
-				var achievementBase = achievementManager.GetAchievement(tmpA);
+				var achievementBase = achievementManager.GetAchievement(tmpAname);
 
 				ser.AddFixedArray(tmpAchievementIDs, ref tmpi);
 
@@ -331,9 +331,9 @@ public class CGNSaveData : TALDELOR.ILHSSerializable, IDisposable
 			}
 
 			CLHSSocialBase.s_FriendInviteRequests.Clear();
-			tmpELcnt = 0;
-			ser.Add(ref tmpELcnt);
-			for (int i = 0; i < tmpELcnt; ++i)
+			tmpEntryCount = 0;
+			ser.Add(ref tmpEntryCount);
+			for (int i = 0; i < tmpEntryCount; ++i)
 			{
 				string fid = null;
 				ser.Add(ref fid);
@@ -343,9 +343,9 @@ public class CGNSaveData : TALDELOR.ILHSSerializable, IDisposable
 
 			}
 			CLHSSocialBase.s_FriendGiftRequests.Clear();
-			tmpELcnt = 0;
-			ser.Add(ref tmpELcnt);
-			for (int i = 0; i < tmpELcnt; ++i)
+			tmpEntryCount = 0;
+			ser.Add(ref tmpEntryCount);
+			for (int i = 0; i < tmpEntryCount; ++i)
 			{
 				string fid = string.Empty;
 				ser.Add(ref fid);
@@ -355,9 +355,9 @@ public class CGNSaveData : TALDELOR.ILHSSerializable, IDisposable
 			}
 
 			CLHSMail.s_RewardedGlobalMails.Clear();
-			tmpELcnt = 0;
-			ser.Add(ref tmpELcnt);
-			for (int i = 0; i < tmpELcnt; ++i)
+			tmpEntryCount = 0;
+			ser.Add(ref tmpEntryCount);
+			for (int i = 0; i < tmpEntryCount; ++i)
 			{
 				int tmpE = 0;
 				ser.Add(ref tmpE);
@@ -365,9 +365,9 @@ public class CGNSaveData : TALDELOR.ILHSSerializable, IDisposable
 			}
 
 			CGNCharUI.CNotice.s_ReadNotices.Clear();
-			tmpELcnt = 0;
-			ser.Add(ref tmpELcnt);
-			for (int i = 0; i < tmpELcnt; ++i)
+			tmpEntryCount = 0;
+			ser.Add(ref tmpEntryCount);
+			for (int i = 0; i < tmpEntryCount; ++i)
 			{
 				int tmpE = 0;
 				ser.Add(ref tmpE);
@@ -596,13 +596,13 @@ public class CGNSaveData : TALDELOR.ILHSSerializable, IDisposable
         TimeSpan ts = ct - m_LastGameTime;
         if (ts.TotalSeconds > 0)
         {
-            int addAmount = (int)(ts.TotalSeconds / regentime);
-            m_Fatigue -= addAmount;
+            int regenPeriods = (int)(ts.TotalSeconds / regentime);
+            m_Fatigue -= regenPeriods;
             if (m_Fatigue < 0)
             {
                 m_Fatigue = 0;
             }
-            m_LastGameTime = m_LastGameTime.AddSeconds(addAmount * regentime);
+            m_LastGameTime = m_LastGameTime.AddSeconds(regenPeriods * regentime);
         }
         else
         {

@@ -33,14 +33,14 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 
         public void Init()
         {
-            CGNStageClient param = s_Singleton.m_Value;
-            GameObject parent = CLHSUtilFuncs.FindTransformRecursively(param.m_UIRoot.gameObject.transform, "ScoreTextAnchor").gameObject;
+            CGNStageClient stage = s_Singleton.m_Value;
+            GameObject parent = CLHSUtilFuncs.FindTransformRecursively(stage.m_UIRoot.gameObject.transform, "ScoreTextAnchor").gameObject;
             GameObject template = CLHSUtilFuncs.LoadResource<GameObject>("GUI/BattleScoreBuffPanel");
 
             m_BuffPanel = (GameObject)GameObject.Instantiate(template);
             CLHSUtilFuncs.AttachToParentWithoutTransformChange(parent, m_BuffPanel);
             CLHSNGUIFuncs.ChangeAllStringsWithOutStrings(m_BuffPanel);
-            CLHSNGUIFuncs.AddOrChangeALLGUIText(m_BuffPanel, param.m_UICamera.GetComponent<UICamera>(), CLHSNGUIFuncs.s_CurrentGUIFont);
+            CLHSNGUIFuncs.AddOrChangeALLGUIText(m_BuffPanel, stage.m_UICamera.GetComponent<UICamera>(), CLHSNGUIFuncs.s_CurrentGUIFont);
             CLHSNGUIFuncs.AddRenderQueueForAllParticles(m_BuffPanel, 1000);
 
             m_aBuffSprites[0] = CLHSUIComponent<UISprite>.CreateUIComponent(m_BuffPanel, "BuffSprite1");
@@ -281,9 +281,9 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
             // reuses the existing effect instead of stacking another one.
             if (effect == null)
             {
-                GameObject effectresource = (GameObject)(GameObject.Instantiate(CLHSUtilFuncs.LoadResource<GameObject>("EFFECT/Effect_win")));
-                effectresource.name = c_WinEffectName;
-                CLHSUtilFuncs.AttachToParentWithoutTransformChange(m_MyKeeper.m_GroundBallNode, effectresource);
+                GameObject effectobject = (GameObject)(GameObject.Instantiate(CLHSUtilFuncs.LoadResource<GameObject>("EFFECT/Effect_win")));
+                effectobject.name = c_WinEffectName;
+                CLHSUtilFuncs.AttachToParentWithoutTransformChange(m_MyKeeper.m_GroundBallNode, effectobject);
             }
         }
     }
@@ -375,8 +375,8 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 				    if (m_GameSetting.m_BossIndex == 0)
 				    {
 					    m_WaitingVSSprite.m_GameObject.SetActive(true);
-					    float delay2 = 0.5f;
-					    if (m_StatusTime > delay2)
+					    float vsshrinktime = 0.5f;
+					    if (m_StatusTime > vsshrinktime)
 					    {
 						    m_WaitingVSSprite.m_Component.width = (int)m_WaitingVSSpriteSize.x;
 						    m_WaitingVSSprite.m_Component.height = (int)m_WaitingVSSpriteSize.y;
@@ -387,7 +387,7 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 						    // over 0.5 s; at 0.25 s it is twice the stored size. The z is set to 1
 						    // so that no zero z comes from the size vector, which only feeds width
 						    // and height.
-						    Vector3 sz = ((m_WaitingVSSpriteSize * 3f) * (delay2 - m_StatusTime) + m_WaitingVSSpriteSize * m_StatusTime) / delay2;
+						    Vector3 sz = ((m_WaitingVSSpriteSize * 3f) * (vsshrinktime - m_StatusTime) + m_WaitingVSSpriteSize * m_StatusTime) / vsshrinktime;
 						    sz.z = 1f;
 						    m_WaitingVSSprite.m_Component.width = (int)sz.x;
 						    m_WaitingVSSprite.m_Component.height = (int)sz.y;

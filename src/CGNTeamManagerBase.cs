@@ -204,7 +204,7 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
 
     public void ConnectToServer(EMode mode)
     {
-        int appid;
+        int port;
         string serveraddress;
 
         m_CurrentMode = mode;
@@ -243,11 +243,11 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
         // The server port depends on the transport protocol in use: 4530 for TCP, 5055 otherwise.
         if (PhotonNetwork.networkingPeer.UsedProtocol == ConnectionProtocol.Tcp)
         {
-            appid = 4530;
+            port = 4530;
         }
         else
         {
-            appid = 5055;
+            port = 5055;
         }       
 
         // A saved master address is reused so a reconnect reaches the server holding the room.
@@ -275,11 +275,11 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
         {
             // Both branches connect the same way. The last argument is true only for store-style
             // modes, not the game or the character view.
-            this.ConnectServer(serveraddress, appid, UserID, NickName, (mode != EMode.MODE_GAME && mode != EMode.MODE_CHARVIEW));
+            this.ConnectServer(serveraddress, port, UserID, NickName, (mode != EMode.MODE_GAME && mode != EMode.MODE_CHARVIEW));
         }
         else
         {
-            this.ConnectServer(serveraddress, appid, UserID, NickName, (mode != EMode.MODE_GAME && mode != EMode.MODE_CHARVIEW));
+            this.ConnectServer(serveraddress, port, UserID, NickName, (mode != EMode.MODE_GAME && mode != EMode.MODE_CHARVIEW));
         }
     }
 
@@ -350,14 +350,14 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
     {
         CGNSaveData savedata = CGNGame.s_Singleton.m_Value.m_SaveData;
         m_CustomRoomProperties[CGNPacket.s_RoomPropertyLevel] = savedata.GetLevel();
-        CGNSaveData.EGameCounterCode ocode;
-        CGNSaveData.EGameCounterCode icode;
+        CGNSaveData.EGameCounterCode curcode;
+        CGNSaveData.EGameCounterCode nextcode;
         int n;
-        CGNSaveData.AnalizeGameCounter(out ocode, out icode, out n, (int)savedata.m_GameCounter);
+        CGNSaveData.AnalizeGameCounter(out curcode, out nextcode, out n, (int)savedata.m_GameCounter);
 
         // A pending special game counter code gives a private one-player special room; otherwise
         // an open two-player room with a server-chosen name is created for others to join.
-        if (icode != CGNSaveData.EGameCounterCode.NONE)
+        if (nextcode != CGNSaveData.EGameCounterCode.NONE)
         {
             PhotonNetwork.CreateRoom(CLHSCommonDatum.s_UID + "_Special_", false, false, 1, m_CustomRoomProperties, null);
         }
@@ -535,9 +535,9 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
                         // USERINDEX and NETWORKID are required; a negative network id is treated
                         // as corrupt data and ends the connection before any player is created.
                         long u = (long)operationResponse.Parameters[(byte)CGNPacket.EPKey.USERINDEX];
-                        int sx = (int)operationResponse.Parameters[(byte)CGNPacket.EPKey.NETWORKID];
+                        int networkid = (int)operationResponse.Parameters[(byte)CGNPacket.EPKey.NETWORKID];
 
-                        if(sx < 0)
+                        if(networkid < 0)
                         {
                             CLHSErrorManager.ShowMessage(CLHSErrorManager.EType.MSG_ERROR, "UserData is received. but networkid < 0");
                             Disconnect();
@@ -554,7 +554,7 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
                         }
                         team.m_SessionID = (long)operationResponse.Parameters[(byte)CGNPacket.EPKey.SESSIONID];
 
-                        AddActivePlayer(team, sx);
+                        AddActivePlayer(team, networkid);
 
                         if (team == m_MyPlayer)
                         {
@@ -1117,17 +1117,17 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
 
                     string nickname = (string)operationResponse.Parameters[(byte)CGNPacket.EPKey.NICKNAME];
                     string font = (string)operationResponse.Parameters[(byte)CGNPacket.EPKey.NICKNAME_FONT];
-                    var default_name = CLHSOutStringManager.s_Singleton.GetOutString("defaultridicule");
+                    var default_ridicule = CLHSOutStringManager.s_Singleton.GetOutString("defaultridicule");
                     // An empty or undecryptable nickname falls back to the localized default
                     // ridicule text.
-                    string my_nickname = string.IsNullOrEmpty(nickname)? default_name : m_AES.AESDecrypt256(nickname);
+                    string ridicule_msg = string.IsNullOrEmpty(nickname)? default_ridicule : m_AES.AESDecrypt256(nickname);
                     
-                    if (string.IsNullOrEmpty(my_nickname))
+                    if (string.IsNullOrEmpty(ridicule_msg))
                     {
-                        my_nickname = default_name;
+                        ridicule_msg = default_ridicule;
                     }
                     
-                    stageclient.SetRidicule(otherplayer, my_nickname, font);
+                    stageclient.SetRidicule(otherplayer, ridicule_msg, font);
                     
                 }
                 break;

@@ -385,9 +385,9 @@ public partial class CGNTeamManager_ClientStore : CGNTeamManagerBase
             object[] servers = (object[])data["server"];
             int[] skills = (int[])data["Skill"];
 
-            long UID;
-            savedata.m_UserIndex = UID = System.Convert.ToInt64(((Dictionary<string, object>)userdata[0])["value"].ToString());
-            CLHSNetworkPlayerManagerBase.s_MyUserIndex = UID;
+            long userindex;
+            savedata.m_UserIndex = userindex = System.Convert.ToInt64(((Dictionary<string, object>)userdata[0])["value"].ToString());
+            CLHSNetworkPlayerManagerBase.s_MyUserIndex = userindex;
             if (CGNCharUI.s_Singleton.m_Value != null)
             {
                 CGNCharUI.s_Singleton.m_Value.m_EffectVolumeSlider.m_Component.value = CGNSaveData.s_EffectVolume;

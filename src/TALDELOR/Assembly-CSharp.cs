@@ -14,19 +14,19 @@ namespace TALDELOR
 
 		public static bool s_KakaotalkLinked = false;
 
-		private string _CurrentMessageID;
+		private string m_PendingMessageID;
 
 		private CLHSKakaoBase.RequestSuccessHandler OnUserSendMessageSuccess;
 
 		private CLHSKakaoBase.RequestFailHandler OnUserSendMessageFail;
 
-		private string _CurrentImageMessageID;
+		private string m_PendingImageMessageID;
 
 		private CLHSKakaoBase.RequestSuccessHandler OnUserSendImageMessageSuccess;
 
 		private CLHSKakaoBase.RequestFailHandler OnUserSendImageMessageFail;
 
-		private string _CurrentInviteMessageID;
+		private string m_PendingInviteMessageID;
 
 		private CLHSKakaoBase.RequestSuccessHandler OnUserSendInviteMessageSuccess;
 
@@ -320,14 +320,14 @@ namespace TALDELOR
 		/// </summary>
 		private void _OnRequestSuccess(ref string id, ref CLHSKakaoBase.RequestSuccessHandler success, ref CLHSKakaoBase.RequestFailHandler fail)
 		{
-			string arg = id;
+			string pendingid = id;
 			CLHSKakaoBase.RequestSuccessHandler requestSuccessHandler = success;
 			id = null;
 			success = null;
 			fail = null;
 			if (requestSuccessHandler != null)
 			{
-				requestSuccessHandler(arg);
+				requestSuccessHandler(pendingid);
 			}
 		}
 
@@ -337,14 +337,14 @@ namespace TALDELOR
 		/// </summary>
 		private void _OnRequestFail(ref string id, ref CLHSKakaoBase.RequestSuccessHandler success, ref CLHSKakaoBase.RequestFailHandler fail, string status, string msg)
 		{
-			string arg = id;
+			string pendingid = id;
 			CLHSKakaoBase.RequestFailHandler requestFailHandler = fail;
 			id = null;
 			success = null;
 			fail = null;
 			if (requestFailHandler != null)
 			{
-				requestFailHandler(arg, status, msg);
+				requestFailHandler(pendingid, status, msg);
 			}
 		}
 
@@ -353,9 +353,9 @@ namespace TALDELOR
 		/// pending id means one is in flight, and the new caller's fail handler gets the given
 		/// message code instead of a send.
 		/// </summary>
-		private bool _CheckMultiRequest(string icheckid, string id, CLHSKakaoBase.RequestFailHandler fail, string msgcode)
+		private bool _CheckMultiRequest(string pendingid, string id, CLHSKakaoBase.RequestFailHandler fail, string msgcode)
 		{
-			if (icheckid != null)
+			if (pendingid != null)
 			{
 				if (fail != null)
 				{
@@ -368,12 +368,12 @@ namespace TALDELOR
 
 		private void OnSendMessageSuccess()
 		{
-			this._OnRequestSuccess(ref this._CurrentMessageID, ref this.OnUserSendMessageSuccess, ref this.OnUserSendMessageFail);
+			this._OnRequestSuccess(ref this.m_PendingMessageID, ref this.OnUserSendMessageSuccess, ref this.OnUserSendMessageFail);
 		}
 
 		private void OnSendMessageFail(string status, string msg)
 		{
-			this._OnRequestFail(ref this._CurrentMessageID, ref this.OnUserSendMessageSuccess, ref this.OnUserSendMessageFail, status, msg);
+			this._OnRequestFail(ref this.m_PendingMessageID, ref this.OnUserSendMessageSuccess, ref this.OnUserSendMessageFail, status, msg);
 		}
 
 		public bool RequestSendMessage(CLHSSocialBase.CFriendInfo friend, string msg, string execurl, CLHSKakaoBase.RequestSuccessHandler onsucess, CLHSKakaoBase.RequestFailHandler onfail)
@@ -386,11 +386,11 @@ namespace TALDELOR
 			{
 				return false;
 			}
-			if (!this._CheckMultiRequest(this._CurrentMessageID, friend.m_RawSocialID, onfail, "sendmsgerr_multisend"))
+			if (!this._CheckMultiRequest(this.m_PendingMessageID, friend.m_RawSocialID, onfail, "sendmsgerr_multisend"))
 			{
 				return false;
 			}
-			this._CurrentMessageID = friend.m_RawSocialID;
+			this.m_PendingMessageID = friend.m_RawSocialID;
 			this.OnUserSendMessageSuccess = onsucess;
 			this.OnUserSendMessageFail = onfail;
 			KakaoNativeExtension.Instance.SendMessage(msg, friend.m_RawSocialID, execurl, new KakaoResponseHandler.delegateSendMessageComplete(this.OnSendMessageSuccess), new KakaoResponseHandler.delegateSendMessageError(this.OnSendMessageFail));
@@ -399,12 +399,12 @@ namespace TALDELOR
 
 		private void OnSendImageMessageSuccess()
 		{
-			this._OnRequestSuccess(ref this._CurrentImageMessageID, ref this.OnUserSendImageMessageSuccess, ref this.OnUserSendImageMessageFail);
+			this._OnRequestSuccess(ref this.m_PendingImageMessageID, ref this.OnUserSendImageMessageSuccess, ref this.OnUserSendImageMessageFail);
 		}
 
 		private void OnSendImageMessageFail(string status, string msg)
 		{
-			this._OnRequestFail(ref this._CurrentImageMessageID, ref this.OnUserSendImageMessageSuccess, ref this.OnUserSendImageMessageFail, status, msg);
+			this._OnRequestFail(ref this.m_PendingImageMessageID, ref this.OnUserSendImageMessageSuccess, ref this.OnUserSendImageMessageFail, status, msg);
 		}
 
 		public bool RequestSendImageMessage(CLHSSocialBase.CFriendInfo friend, string templid, string imagelink, string execurl, Dictionary<string, string> metaInfo, CLHSKakaoBase.RequestSuccessHandler onsucess, CLHSKakaoBase.RequestFailHandler onfail)
@@ -417,11 +417,11 @@ namespace TALDELOR
 			{
 				return false;
 			}
-			if (!this._CheckMultiRequest(this._CurrentImageMessageID, friend.m_RawSocialID, onfail, "sendmsgerr_multisend"))
+			if (!this._CheckMultiRequest(this.m_PendingImageMessageID, friend.m_RawSocialID, onfail, "sendmsgerr_multisend"))
 			{
 				return false;
 			}
-			this._CurrentImageMessageID = friend.m_RawSocialID;
+			this.m_PendingImageMessageID = friend.m_RawSocialID;
 			this.OnUserSendImageMessageSuccess = onsucess;
 			this.OnUserSendImageMessageFail = onfail;
 			KakaoNativeExtension.Instance.SendImageMessage(templid, friend.m_RawSocialID, imagelink, execurl, metaInfo, new KakaoResponseHandler.delegateSendImageMessageComplete(this.OnSendImageMessageSuccess), new KakaoResponseHandler.delegateSendImageMessageError(this.OnSendImageMessageFail));
@@ -431,14 +431,14 @@ namespace TALDELOR
 		private void OnSendInviteMessageSuccess()
 		{
 			// The invite time is recorded only after the SDK confirms delivery, and it must be
-			// read before _OnRequestSuccess nulls _CurrentInviteMessageID.
-			SetInviteReqInfo(this._CurrentInviteMessageID, CLHSTime.GetCurrentDateTime());
-			this._OnRequestSuccess(ref this._CurrentInviteMessageID, ref this.OnUserSendInviteMessageSuccess, ref this.OnUserSendInviteMessageFail);
+			// read before _OnRequestSuccess nulls m_PendingInviteMessageID.
+			SetInviteReqInfo(this.m_PendingInviteMessageID, CLHSTime.GetCurrentDateTime());
+			this._OnRequestSuccess(ref this.m_PendingInviteMessageID, ref this.OnUserSendInviteMessageSuccess, ref this.OnUserSendInviteMessageFail);
 		}
 
 		private void OnSendInviteMessageFail(string status, string msg)
 		{
-			this._OnRequestFail(ref this._CurrentInviteMessageID, ref this.OnUserSendInviteMessageSuccess, ref this.OnUserSendInviteMessageFail, status, msg);
+			this._OnRequestFail(ref this.m_PendingInviteMessageID, ref this.OnUserSendInviteMessageSuccess, ref this.OnUserSendInviteMessageFail, status, msg);
 		}
 
 		public bool RequestSendInviteImageMessage(CLHSSocialBase.CFriendInfo friend, string templ, string execurl, Dictionary<string, string> metaInfo, CLHSKakaoBase.RequestSuccessHandler onsuccess, CLHSKakaoBase.RequestFailHandler onfail)
@@ -451,11 +451,11 @@ namespace TALDELOR
 			{
 				return false;
 			}
-			if (!this._CheckMultiRequest(this._CurrentInviteMessageID, friend.m_RawSocialID, onfail, "sendmsgerr_multiinvite"))
+			if (!this._CheckMultiRequest(this.m_PendingInviteMessageID, friend.m_RawSocialID, onfail, "sendmsgerr_multiinvite"))
 			{
 				return false;
 			}
-			this._CurrentInviteMessageID = friend.m_RawSocialID;
+			this.m_PendingInviteMessageID = friend.m_RawSocialID;
 			this.OnUserSendInviteMessageSuccess = onsuccess;
 			this.OnUserSendInviteMessageFail = onfail;
 			KakaoNativeExtension.Instance.SendInviteImageMessage(templ, friend.m_RawSocialID, execurl, metaInfo, new KakaoResponseHandler.delegateSendInviteImageMessageComplete(this.OnSendInviteMessageSuccess), new KakaoResponseHandler.delegateSendInviteImageMessageError(this.OnSendInviteMessageFail));
@@ -505,17 +505,17 @@ namespace TALDELOR
 
 		public bool IsFriendInvitable(string friendid, int days)
 		{
-			DateTime dateTime;
-			if (!CLHSSocialBase.s_FriendInviteRequests.TryGetValue(friendid, out dateTime))
+			DateTime invitetime;
+			if (!CLHSSocialBase.s_FriendInviteRequests.TryGetValue(friendid, out invitetime))
 			{
 				return true;
 			}
 			// A stored DateTime.MinValue marks the friend as never invitable again.
-			if (dateTime == DateTime.MinValue)
+			if (invitetime == DateTime.MinValue)
 			{
 				return false;
 			}
-			TimeSpan timeSpan = CLHSTime.GetCurrentDateTime() - dateTime;
+			TimeSpan timeSpan = CLHSTime.GetCurrentDateTime() - invitetime;
 			// Only an age above 30 whole days counts; the days argument is not read. An entry
 			// stamped 30 days and 23 hours ago still blocks the invite.
 			return timeSpan.Days > 30;
@@ -533,8 +533,8 @@ namespace TALDELOR
 
 		public bool IsFriendGiftable(string friendid, int days)
 		{
-			DateTime dateTime;
-			if (!CLHSSocialBase.s_FriendGiftRequests.TryGetValue(friendid, out dateTime))
+			DateTime gifttime;
+			if (!CLHSSocialBase.s_FriendGiftRequests.TryGetValue(friendid, out gifttime))
 			{
 				return true;
 			}
@@ -546,9 +546,9 @@ namespace TALDELOR
 			case 0:
 				return true;
 			case 1:
-				return !CLHSUtilFuncs.IsSameDay(dateTime, CLHSTime.GetCurrentDateTime());
+				return !CLHSUtilFuncs.IsSameDay(gifttime, CLHSTime.GetCurrentDateTime());
 			case 7:
-				return !CLHSUtilFuncs.IsSameWeek(dateTime, CLHSTime.GetCurrentDateTime());
+				return !CLHSUtilFuncs.IsSameWeek(gifttime, CLHSTime.GetCurrentDateTime());
 			default:
 				return false;
 			}
@@ -629,15 +629,15 @@ namespace TALDELOR
 			if (message.args.Count > 0)
 			{
 				stringBuilder.Append("?");
-				int num = 0;
-				foreach (KeyValuePair<string, string> keyValuePair in message.args)
+				int argindex = 0;
+				foreach (KeyValuePair<string, string> arg in message.args)
 				{
-					if (num > 0)
+					if (argindex > 0)
 					{
 						stringBuilder.Append("&");
 					}
-					stringBuilder.AppendFormat("{0}={1}", keyValuePair.Key, keyValuePair.Value);
-					num++;
+					stringBuilder.AppendFormat("{0}={1}", arg.Key, arg.Value);
+					argindex++;
 				}
 			}
 			return stringBuilder.ToString();
@@ -842,19 +842,19 @@ public class CGNRankingPlayer
 	public void InitRanking()
 	{
 		this.m_CurrentRanking = (this.m_OldRanking = (this.m_OldRankingBackup = -1));
-		CGNRankingManager.CRankingList.CRankingOneInfo cRankingOneInfo = null;
+		CGNRankingManager.CRankingList.CRankingOneInfo rankinginfo = null;
 		if (this.m_Index == TALDELOR.CLHSNetworkPlayerManagerBase.s_MyUserIndex)
 		{
 			this.m_Owner.UpdateMyPlayer();
-			cRankingOneInfo = this.m_Owner.m_MyRankingInfo;
+			rankinginfo = this.m_Owner.m_MyRankingInfo;
 		}
 		else
 		{
-			this.m_Owner.m_RankingInfos.TryGetValue(this.m_Index, out cRankingOneInfo);
+			this.m_Owner.m_RankingInfos.TryGetValue(this.m_Index, out rankinginfo);
 		}
-		if (cRankingOneInfo != null)
+		if (rankinginfo != null)
 		{
-			this.m_OldRankingBackup = (this.m_CurrentRanking = (this.m_OldRanking = cRankingOneInfo.m_Ranking));
+			this.m_OldRankingBackup = (this.m_CurrentRanking = (this.m_OldRanking = rankinginfo.m_Ranking));
 		}
 	}
 

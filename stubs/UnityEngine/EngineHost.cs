@@ -198,28 +198,28 @@ namespace UnityEngine
 
 		static MethodInfo PickMethod(MethodInfo[] methods, object value)
 		{
-			MethodInfo zero = null;
-			MethodInfo one = null;
+			MethodInfo noArgMethod = null;
+			MethodInfo oneArgMethod = null;
 			foreach (MethodInfo m in methods)
 			{
 				ParameterInfo[] ps = m.GetParameters();
 				if (ps.Length == 0)
 				{
-					if (zero == null)
+					if (noArgMethod == null)
 					{
-						zero = m;
+						noArgMethod = m;
 					}
 				}
-				else if (one == null && (value == null ? !ps[0].ParameterType.IsValueType || ps[0].IsOptional : ps[0].ParameterType.IsInstanceOfType(value)))
+				else if (oneArgMethod == null && (value == null ? !ps[0].ParameterType.IsValueType || ps[0].IsOptional : ps[0].ParameterType.IsInstanceOfType(value)))
 				{
-					one = m;
+					oneArgMethod = m;
 				}
 			}
 			if (value != null)
 			{
-				return one ?? zero;
+				return oneArgMethod ?? noArgMethod;
 			}
-			return zero ?? one;
+			return noArgMethod ?? oneArgMethod;
 		}
 
 		internal static bool HasMethod(MonoBehaviour mb, string name) { return FindMethods(mb.GetType(), name).Length > 0; }
@@ -528,12 +528,12 @@ namespace UnityEngine
 				Finish(co);
 				return;
 			}
-			object y = co.m_Routine.Current;
-			co.m_Wait = y;
+			object yielded = co.m_Routine.Current;
+			co.m_Wait = yielded;
 			co.m_ResumeFrame = s_Frame + 1;
-			if (y is Coroutine)
+			if (yielded is Coroutine)
 			{
-				Coroutine child = (Coroutine)y;
+				Coroutine child = (Coroutine)yielded;
 				if (child.m_Done)
 				{
 					co.m_Wait = null;
@@ -543,9 +543,9 @@ namespace UnityEngine
 					child.m_Waiter = co;
 				}
 			}
-			else if (y is IEnumerator)
+			else if (yielded is IEnumerator)
 			{
-				Coroutine child = Begin(co.m_Owner, (IEnumerator)y);
+				Coroutine child = Begin(co.m_Owner, (IEnumerator)yielded);
 				if (child.m_Done)
 				{
 					co.m_Wait = null;
@@ -599,20 +599,20 @@ namespace UnityEngine
 					Kill(co);
 					continue;
 				}
-				object w = co.m_Wait;
+				object wait = co.m_Wait;
 				if (co.m_ResumeFrame > s_Frame)
 				{
 					continue;
 				}
-				if (w is Coroutine && !((Coroutine)w).m_Done)
+				if (wait is Coroutine && !((Coroutine)wait).m_Done)
 				{
 					continue;
 				}
-				if (w is WWW && !((WWW)w).isDone)
+				if (wait is WWW && !((WWW)wait).isDone)
 				{
 					continue;
 				}
-				if (w is AsyncOperation && !((AsyncOperation)w).isDone)
+				if (wait is AsyncOperation && !((AsyncOperation)wait).isDone)
 				{
 					continue;
 				}

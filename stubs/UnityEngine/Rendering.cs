@@ -147,12 +147,12 @@ namespace UnityEngine
 		{
 			get
 			{
-				Instance();
+				InstantiateMaterials();
 				return sharedMaterial;
 			}
 		}
 
-		void Instance()
+		void InstantiateMaterials()
 		{
 			if (m_Instanced)
 			{
