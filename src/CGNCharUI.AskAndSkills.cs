@@ -64,7 +64,7 @@ public partial class CGNCharUI : System.IDisposable
 			CGNTeamManagerBase teammanager = (CGNTeamManagerBase)(CLHSNetworkPlayerManagerBase.s_Singleton.m_Value);
 			CLHSFrameworkBase.s_MasterBehaviour.StartCoroutine( CLHSFrameworkBase.FrameworkCoroutine( teammanager.Unregister(myuserindex)));
 
-			// WorkBook No.005 : [iOS]プッシュ通知に関する修正
+			// [iOS]プッシュ通知に関する修正
 			// ECPN
 			ECPNManager ecpnmanager = CGNCommon.GetECPNManager();
 			if (ecpnmanager != null) {

@@ -148,7 +148,7 @@ public partial class CGNCharUI : System.IDisposable
         // player goes back to the main title.
         if (m_GameSelectBilling)
         {
-            // t_Add. 120720. KRD-3246 빌링 후 돈이 부족하면, 1만골드 교환창으로 점프
+            // 빌링 후 돈이 부족하면, 1만골드 교환창으로 점프
             if (CGNGame.s_Singleton.m_Value.m_SaveData.m_Gold < CGNGameSetting.s_GameGold)
             {
                 ShowGoldExchangeUI();
@@ -169,7 +169,7 @@ public partial class CGNCharUI : System.IDisposable
         m_FriendListUI.UpdateAllUIs();
     }
 
-    // t_Add. 카카오톡 메시지 블락 체크
+    // 카카오톡 메시지 블락 체크
     public void CheckMessageBlockFailed(CGNRankingPlayer player, OnCheckMessageBlock onresult)
     {
         // Result -1 means the block check itself failed, distinct from 0 (not blocked) and 1
@@ -552,10 +552,8 @@ public partial class CGNCharUI : System.IDisposable
         if (IsPlayableFriend(gift) == false)
             return;
 
-        // t_Add. 120720. KRD-3246
         m_GameSelectBilling = false;
 
-        // t_Add. Direct
         DestroyCharUIMessageBox();
 
         CLHSNGUIMessageBox.StrParam param = new CLHSNGUIMessageBox.StrParam();
@@ -684,7 +682,7 @@ public partial class CGNCharUI : System.IDisposable
         {
             if (m_aMultiInviteUIs[loop].m_GameObject.activeInHierarchy)
             {
-                // t_Change. 120522. 초대 체크 안된 사람에게 때리지 않도록 수정
+                // 초대 체크 안된 사람에게 때리지 않도록 수정
                 if (m_aMultiInviteUIs[loop].m_CheckBox.value)
                 {
                     string rawid = m_aMultiInviteUIs[loop].m_Friend.m_RawSocialID;
@@ -729,7 +727,7 @@ public partial class CGNCharUI : System.IDisposable
         {
             if (m_aMultiInviteUIs[loop].m_GameObject.activeInHierarchy)
             {
-                // t_Change. 120522. 초대 체크 안된 사람에게 때리지 않도록 수정
+                // 초대 체크 안된 사람에게 때리지 않도록 수정
                 if (m_aMultiInviteUIs[loop].m_CheckBox.value)
                 {
                     // The first checked friend's name goes into the message and num counts the
@@ -742,7 +740,7 @@ public partial class CGNCharUI : System.IDisposable
             }
         }
 
-        // t_Add. 120522. 초대 체크 안된 사람에게 때리지 않도록 수정
+        // 초대 체크 안된 사람에게 때리지 않도록 수정
         if (name == null)
             return;
 
