@@ -272,10 +272,9 @@ public partial class CGNCharUI : System.IDisposable
 		m_SkillSystemPanel.SetActive(true);
 
 		for(int i = 0; i < m_aSkillUIs.Length; ++i){
-			CSkillUI ui = m_aSkillUIs[i];
 			// Slot i is paired with m_aSkills[i], so m_aSkills must hold at least three entries,
 			// ordered EXPUP, RANKUP, ITEMUP like the slots built in InitSkillUI.
-			ui.SetupWithSkill(skillsystem.m_aSkills[i]);
+			m_aSkillUIs[i].SetupWithSkill(skillsystem.m_aSkills[i]);
 		}
 
 		// activeかどうかに関わらずいったんセットしておく？？
@@ -349,8 +348,7 @@ public partial class CGNCharUI : System.IDisposable
 
 	CLHSUIComponent<UIButton> GetSkillLotteryEnterButton(string name)
 	{
-		var renpot_enterbutton = CLHSUIComponent<UIButton>.CreateUIComponent(m_SkillLotteryPanel, name);
-		return renpot_enterbutton;
+		return CLHSUIComponent<UIButton>.CreateUIComponent(m_SkillLotteryPanel, name);
 	}
 
 	void InitSkillLotteryUI()
@@ -544,7 +542,6 @@ public partial class CGNCharUI : System.IDisposable
 			m_aSkillLotteryRankUIs[i].Update();
 		}
 
-		float processtime = CGNGame.s_Singleton.m_Value.m_GameTime;
 		float diff = CGNGame.s_Singleton.m_Value.m_GameTime - m_SkillLastLotteryCheckTime;
 		// Polls the server once 60 seconds of game time have passed since the last request;
 		// GetSkillLotteryStatus resets the timer.

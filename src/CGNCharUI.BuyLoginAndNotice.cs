@@ -632,9 +632,7 @@ public partial class CGNCharUI : IDisposable
             return;
         }
 
-        CNotice curNotice = m_Notices[index];
-
-        m_NoticeLabel.m_Component.text = curNotice.m_NoticeMessage;
+        m_NoticeLabel.m_Component.text = m_Notices[index].m_NoticeMessage;
 
         m_NoticePreviousButton.m_Component.isEnabled = (index > 0);
         m_NoticeNextButton.m_Component.isEnabled = (index < (m_Notices.Count - 1));

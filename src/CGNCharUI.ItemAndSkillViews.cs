@@ -139,7 +139,6 @@ public partial class CGNCharUI : IDisposable {
 					m_NameLabel.m_Component.color = Color.red;
 					m_SpecLabel.m_Component.color = Color.red;
 				}
-				var outStringManager = CLHSOutStringManager.s_Singleton;
 				if (m_BuyGroup != null)
 				{
 					// Buy is offered only for items that are not owned and are equipable by the
@@ -266,8 +265,7 @@ public partial class CGNCharUI : IDisposable {
         /// </summary>
         public override int GetRemainedDays(int index)
         {
-			var myitem = m_Items[index];
-			return myitem.m_Duration;
+			return m_Items[index].m_Duration;
         }
 	}
 	#endregion

@@ -584,8 +584,7 @@ public partial class CGNCharUI : IDisposable{
 			SetPosition(y);
 		}
 		public void SetItem(int itemcode){
-			CGNShopItemManager nsm = CGNShopItemManager.s_Singleton.m_Value;
-			m_Item = nsm.GetShopItem(itemcode);
+			m_Item = CGNShopItemManager.s_Singleton.m_Value.GetShopItem(itemcode);
 			// An unknown code hides the panel and returns early with m_Item null. The labels,
 			// preview and arrows keep their previous state.
 			if(m_Item == null){

@@ -186,8 +186,7 @@ public partial class CGNCharUI : IDisposable {
 	/// </summary>
 	private void SetSkillLotteryRatios(int[] ratios) {
 		for (int i = 0; i < ratios.Length; i++) {
-			CGNCharUI.CSkillLotteryRankOneUI ui = m_aSkillLotteryRankUIs[i];
-			ui.SetRatio(ratios[i]);
+			m_aSkillLotteryRankUIs[i].SetRatio(ratios[i]);
 		}
 	}
 
@@ -310,8 +309,7 @@ public partial class CGNCharUI : IDisposable {
 	/// </summary>
 	public void SkillLotteryInfoReceived(int[] inits, int[] remains, int[] ratios) {
 		for (int i = 0; i < m_aSkillLotteryRankUIs.Length; i++) {
-			CGNCharUI.CSkillLotteryRankOneUI ui = m_aSkillLotteryRankUIs[i];
-			ui.SetRemain(remains[i], inits[i]);
+			m_aSkillLotteryRankUIs[i].SetRemain(remains[i], inits[i]);
 		}
 		SetSkillLotteryRatios(ratios);
 	}

@@ -578,8 +578,6 @@ public partial class CGNCharUI : IDisposable
 
         private void AddAchievement(CGNAchievementBase ach)
         {
-			CLHSOutStringManager outstrman = CLHSOutStringManager.s_Singleton;
-			
             // The new row's index is the content count before AddContent, so indices follow
             // insertion order.
             CAchievementOneUI ui = new CGNCharUI.CAchievementListUI.CAchievementOneUI(this, m_Contents.Count, m_OneUITemplate);

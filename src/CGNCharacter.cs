@@ -328,13 +328,11 @@ public class CGNCharacter : IDisposable
         {
             // The component is set up from the body and part transforms so that gloves and shoes,
             // parented to the master rather than to a bone, follow the body.
-            CLHS3DObjectPartsInfo glovesInfo = this.m_GlovesGameObject.AddComponent<CLHS3DObjectPartsInfo>();
-            glovesInfo.Setup(this.m_BodyGameObject.transform, this.m_GlovesGameObject.transform);
+            this.m_GlovesGameObject.AddComponent<CLHS3DObjectPartsInfo>().Setup(this.m_BodyGameObject.transform, this.m_GlovesGameObject.transform);
         }
         if (this.m_ShoesGameObject != null)
         {
-            CLHS3DObjectPartsInfo shoesInfo = this.m_ShoesGameObject.AddComponent<CLHS3DObjectPartsInfo>();
-            shoesInfo.Setup(this.m_BodyGameObject.transform, this.m_ShoesGameObject.transform);
+            this.m_ShoesGameObject.AddComponent<CLHS3DObjectPartsInfo>().Setup(this.m_BodyGameObject.transform, this.m_ShoesGameObject.transform);
         }
         // Textures must be applied after every part is loaded, because the setup reads each part
         // renderer.

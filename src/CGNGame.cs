@@ -135,8 +135,7 @@ public class CGNGame : MonoBehaviour
     {
         GUI.DrawTexture(CLHSCommonDatum.s_FullScreenRect, CLHSCommonDatum.s_BlackTexture, ScaleMode.StretchToFill);
         TALDELOR.CLHSFrameworkBase.DrawCommonLoadingTexture();
-        CLHSTooltipManagerBase ttm = CLHSTooltipManagerBase.s_Singleton.m_Value;
-        ttm.ShowTooltipInLoading();
+        CLHSTooltipManagerBase.s_Singleton.m_Value.ShowTooltipInLoading();
 
         Rect rect = new Rect(50, Screen.height * 0.0f, Screen.width - 100, Screen.height * 0.1f);
         // This is the skin's own label style object, so these settings stay on it after this call

@@ -17,8 +17,6 @@ public class CGNKeeperIK : CLHSAvatarIK
 			return 0.0f;
 		}
 		
-		CGNStageClient manager = CGNStageClient.s_Singleton.m_Value;
-
 		// compute weight
 		Vector3 targetPos = target.position;
 		Vector3 v = targetPos - armtransform.position;

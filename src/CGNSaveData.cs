@@ -211,8 +211,7 @@ public class CGNSaveData : TALDELOR.ILHSSerializable, IDisposable
 
     static public float GetVisualValueOfStat(int val)
     {
-        float ret = (float)(Math.Pow(1.0717734625, val - 10) * 10);
-        return ret;
+        return (float)(Math.Pow(1.0717734625, val - 10) * 10);
     }
 	public bool _Serialize_DontCall_(CLHSSerializerBase ser)
 	{

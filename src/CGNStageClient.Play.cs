@@ -1413,8 +1413,7 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
 	public void SetUIPositionFromWorldPosition(GameObject uiobject, Vector3 worldposition)
 	{
 		Vector3 screen = m_Owner.m_MainCamera.WorldToScreenPoint(worldposition);
-		Camera uicamera = m_UICamera.GetComponent<Camera>();
-		Vector3 pos = uicamera.ScreenToWorldPoint(screen);
+		Vector3 pos = m_UICamera.GetComponent<Camera>().ScreenToWorldPoint(screen);
 		pos.z = uiobject.transform.position.z;
 		uiobject.transform.position = pos;
 	}

@@ -570,7 +570,6 @@ public partial class CGNStageClient : CGNStageBase, IDisposable
                 m_RidiculeShowSubGroup.transform.localPosition = pos;
             }
             {
-                int oldlevel = CGNSaveData.GetLevelFromEXP(m_OldEXP);
                 int newlevel = CGNSaveData.GetLevelFromEXP(m_NewEXP);
                 int currentlevel = CGNSaveData.GetLevelFromEXP(m_CurrentEXP);
                 // The EXP run-up lasts twice the gained EXP's fraction of the next level's cost.

@@ -401,7 +401,7 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
             param.m_Modal = true;
             param.m_ConfirmButton = true;
             param.m_ConvertToOutString = true;
-            CLHSNGUIMessageBox messagebox = CLHSNGUIMessageBox.ShowMessage("connectfailed", param, OnDisconnectedResult);
+            CLHSNGUIMessageBox.ShowMessage("connectfailed", param, OnDisconnectedResult);
         }
         else
         {
@@ -456,7 +456,6 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
     {
         RoomJoined(true);
 
-        CGNSaveData savedata = CGNGame.s_Singleton.m_Value.m_SaveData;
         Dictionary<byte, object> customparam = new Dictionary<byte, object>();
 
         customparam[(byte)CGNPacket.EPKey.HARDWARE_ID] = CLHSCommonDatum.s_HardwareID;
@@ -1175,7 +1174,7 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
         param.m_Modal = true;
         param.m_ConfirmButton = true;
         param.m_ConvertToOutString = true;
-        CLHSNGUIMessageBox messagebox = CLHSNGUIMessageBox.ShowMessage(msg, param, OnStoreErrorResult);
+        CLHSNGUIMessageBox.ShowMessage(msg, param, OnStoreErrorResult);
     }
 
     public void ShowConnectionErrorMessage(string msg, CLHSNGUIMessageBox.ResultFunc func)

@@ -515,10 +515,9 @@ namespace TALDELOR
 			{
 				return false;
 			}
-			TimeSpan timeSpan = CLHSTime.GetCurrentDateTime() - invitetime;
 			// Only an age above 30 whole days counts; the days argument is not read. An entry
 			// stamped 30 days and 23 hours ago still blocks the invite.
-			return timeSpan.Days > 30;
+			return (CLHSTime.GetCurrentDateTime() - invitetime).Days > 30;
 		}
 
 		public void RequestInvite(string friendid, string templ, string execurl, Dictionary<string, string> metaInfo, CLHSKakaoBase.RequestSuccessHandler onsuccess, CLHSKakaoBase.RequestFailHandler onfail)
