@@ -563,7 +563,7 @@ namespace UnityEngine
 			co.m_Done = true;
 			s_Coroutines.Remove(co);
 			Coroutine waiter = co.m_Waiter;
-			if (waiter != null && !waiter.m_Done && waiter.m_Wait == (object)co && !waiter.m_Owner.m_Destroyed)
+			if (waiter != null && !waiter.m_Done && waiter.m_Wait == co && !waiter.m_Owner.m_Destroyed)
 			{
 				Step(waiter);
 			}
