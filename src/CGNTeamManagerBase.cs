@@ -195,9 +195,9 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
     {
         if (m_ConnectingMessageBox != null)
         {
-            // Closed as cancel, so ConnectCancelFunc runs and disconnects. Callers that mean to
-            // keep the connection clear the box before calling this.
-            m_ConnectingMessageBox.CloseImmediately(CLHSUIDialog.EModalResult.MR_CANCEL);
+            // Closed without its result function, so ConnectCancelFunc doesn't run and the
+            // connection stays; callers that mean to drop it call Disconnect themselves.
+            m_ConnectingMessageBox.CloseImmediately(CLHSUIDialog.EModalResult.MR_CANCEL, false);
         }
         m_ConnectingMessageBox = null;
     }
@@ -335,8 +335,8 @@ public abstract class CGNTeamManagerBase : CLHSNetworkPlayerManagerBase
             }
             else if (stageclient.m_GameType == CGNStageBase.EGameType.GAME_FRIENDMATCH)
             {
-                // Friend match rooms are named from the UID, hidden and hold one player.
-                PhotonNetwork.CreateRoom(CLHSCommonDatum.s_UID + "_Match_", false, true, 1, m_CustomRoomProperties, null);
+                // Friend match rooms are named from the UID, hidden and hold the two players.
+                PhotonNetwork.CreateRoom(CLHSCommonDatum.s_UID + "_Match_", false, true, 2, m_CustomRoomProperties, null);
             }
         }
         else

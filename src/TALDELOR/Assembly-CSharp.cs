@@ -484,13 +484,8 @@ namespace TALDELOR
 			}
 			try
 			{
+				// The SDK calls onsuccess or onfail when the post completes.
 				KakaoNativeExtension.Instance.PostToKakaoStory(msg, imagepath, execurl, onsuccess, onfail);
-				// The success callback is also passed to PostToKakaoStory and is then fired here
-				// as well, so it can run twice.
-				if (onsuccess != null)
-				{
-					onsuccess();
-				}
 			}
 			catch (Exception)
 			{
